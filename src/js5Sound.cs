@@ -41,6 +41,8 @@ public class js5Sound : MonoBehaviour {
     private List<AudioClip> _ActiveEffectClips          = new List<AudioClip>();
     [SerializeField]
     private List<ClipListInfo> _EnvClips                = new List<ClipListInfo>();
+    [SerializeField]
+    private List<ClipListInfo> _SeClips                 = new List<ClipListInfo>();        //SeMapの音
     private List<ClipListInfo> _ActiveEnvClips          = new List<ClipListInfo>();
 
     public void AddVoiceClip( string name , AudioClip clip , float defVolume = 0f , float maxVolume = 0f )
@@ -286,7 +288,7 @@ public class js5Sound : MonoBehaviour {
         return PlayVoice( idx , vol , delay , true );
     }
 
-    public float PlayVoiceRandom( js5SndMap.VoiceMap[] idxs , float[] vols , float delay = 0f , bool must = false )
+    public float PlayVoiceRandom( js5SndMap.VoiceMap[] idxs , float[] vols = null , float delay = 0f , bool must = false )
     {
         int id = Random.Range( 0 , idxs.Length );
         if( vols == null )
@@ -398,6 +400,24 @@ public class js5Sound : MonoBehaviour {
             return 0f;
         StartCoroutine(czPlayEffect(layer , (int)idx , vol , delay));
         return _EffectClips[(int)idx].clip.length;        //クリップの長さを返す。
+    }
+
+    //SeMapの音をレイヤー0で鳴らす。loopならStopEffect(0)まで鳴り続ける
+    public float PlayEffect(js5SndMap.SeMap idx , float vol , float delay , bool loop)
+    {
+        StartCoroutine(czPlaySe((int)idx , vol , delay , loop));
+        return _SeClips[(int)idx].clip.length;
+    }
+
+    IEnumerator czPlaySe(int idx , float vol , float delay , bool loop)
+    {
+        yield return new WaitForSeconds(delay);
+        if(vol == 0f)                                                      //ボリューム指定がなかったら
+            vol = ( _SeClips[idx].defalutVolume != 0f )? _SeClips[idx].defalutVolume : 1f ;
+        _EffectSource_0.clip = _SeClips[idx].clip;
+        _EffectSource_0.loop = loop;
+        _EffectSource_0.volume = Mathf.Clamp( vol , 0f , EffectVolume );
+        _EffectSource_0.Play();
     }
 
     public float PlayEffectRandom( int layer , js5SndMap.EffectMap[] idxs , float[] vols , float delay = 0f )

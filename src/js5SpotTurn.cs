@@ -49,6 +49,21 @@ public class js5SpotTurn : MonoBehaviour {
         _NextStepTime = Time.time + 0.25f;
     }
 
+    // 首は動かさずに、fromからtoの方向へその場で向きを変える
+    public void SetTurn(Vector3 from, Vector3 to)
+    {
+        _root._Anim.MakeTransition("rig|Moving", 0);
+
+        _targetVector = to - from;
+        _targetVector.y = 0f;
+
+        Vector3 inputVec = this.transform.InverseTransformDirection(_targetVector);
+        _TargetTurnAmount = Mathf.Atan2(inputVec.x, inputVec.z);
+
+        _TargetGameObject = null;
+        _OriginalHLC = null;
+    }
+
     public bool IsTurnEnd()
     {
         return (_TargetTurnAmount == 0 ? true : false);
@@ -63,13 +78,13 @@ public class js5SpotTurn : MonoBehaviour {
                 _TargetTurnAmount = 0f;
                 _PassedTime = 0;
 
-                if (_OriginalHLC == null)
-                {
-                    _root._BC.ReturnToRotation("head", 0.1f, "hips");
-                }
-                else
+                if (_OriginalHLC != null)
                 {
                     _root._HLC.SetTarget(_OriginalHLC, 0f, 0.1f);
+                }
+                else if (_TargetGameObject != null)
+                {
+                    _root._BC.ReturnToRotation("head", 0.1f, "hips");
                 }
             }
             else

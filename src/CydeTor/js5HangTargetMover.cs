@@ -57,7 +57,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 				while( true ) {
 
 					root._BC.RotateBoneWorld("head", _World.GetPlayerEye(), 0.2f, "neck",
-					                         disableLimit : true);
+					                         autoUpdate : true);
 
 					if(pastTimeChest > timeChest){
 						root._BC.RotateBoneLocal( "chest",

@@ -302,7 +302,7 @@ public class JSBOXScript : MonoBehaviour
 
         yield return new WaitForSeconds(2f);
 
-        if (_NewJSRoot._Think.CheckNingen())
+        if (_NewJSRoot._Think.CheckNingen() != js5Think.NingensensorZone.none)
         {
             _NewJSRoot._SoptTurn.SetTurnLookAt(_NewJSRoot._World.GetPlayer().transform);
 

@@ -273,7 +273,7 @@ public partial class js5Think : MonoBehaviour {
 						break;
 					  default:
 						if(eyeWaitTime<Time.time){
-							_root._HLC.SetTarget(_root._World.GetPlayer().transform.position, 0.0f, 0.2f);
+							_root._HLC.SetTarget(_root._World.GetPlayer(), 0.0f, 0.2f);
 						}
 						if(Time.time>_BenkiActionTime){
 							_MyBenkiStep=Benki.BenkiStep.hand_stretch_before;
@@ -873,7 +873,7 @@ public partial class js5Think : MonoBehaviour {
 				//別でさよならアニメしてるからここでさよならアニメを終了する prog_win1
 				_root._Anim.MakeTransition("rig|NakiSuwariSigh");
 				yield return new WaitForSeconds(0.25f);
-				while(_root._Anim.IsAnimFadeing()){
+				while(_root._Anim.IsInTransition()){
 					yield return null;
 				}
 				yield return new WaitForSeconds(0.25f);
@@ -1174,7 +1174,7 @@ public partial class js5Think : MonoBehaviour {
 	IEnumerator	cKurekureAction(){
 		ClearLockTarget();
 		while(_root.Look(_root._World.GetPlayerEye(),0.6f));
-		_root._HLC.SetTarget(_root._World.GetPlayer().transform,0.0f,0.1f);
+		_root._HLC.SetTarget(_root._World.GetPlayer(),0.0f,0.1f);
 		_root._Anim.MakeTransition("rig|Kureklee");
 		do{
 			yield return null;
@@ -1419,10 +1419,10 @@ public partial class js5Think : MonoBehaviour {
 				_root._Anim.MakeTransition("rig|UshiroArumi");
 				break;
 			  case	js5Think.AppealType.媚び:
-				_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,trans.transform);
+				_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,trans.gameObject);
 				break;
 			  case	js5Think.AppealType.ごあいさつ:
-				_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,trans.transform);
+				_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,trans.gameObject);
 				_root._Anim.MakeTransition("rig|UshiroArumi");
 				break;
 			}
@@ -1532,7 +1532,7 @@ public partial class js5Think : MonoBehaviour {
 
 		_CapColl.radius=0.003f;
 		_root._Anim.MakeTransition("rig|Syagamikomi");
-		_root._Anim.SetPlayBackRate(0.09f);
+		_root._Anim.SetSpeed(0.09f);
 
 		_root._Anim.MakeTransition("rig|NemuruNormal");
 		_root._Emotion.EarAngle(0.1f);
@@ -1569,10 +1569,7 @@ public partial class js5Think : MonoBehaviour {
 						if(CheckDanger())	yield break;
 						yield return null;
 					}
-					while(_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,_root._World.GetPlayerEye())){
-						if(CheckDanger())	yield break;
-						yield return null;
-					}
+					_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,_root._World.GetPlayerEye());
 					while(_root._SoptTurn.IsTurnEnd()==false){
 						if(CheckDanger())	yield break;
 						yield return null;
@@ -1580,7 +1577,7 @@ public partial class js5Think : MonoBehaviour {
 					_root._HLC.SetTarget(_root._World.GetPlayerEye(),0.0f,0.1f);
 
 					_root._Anim.MakeTransition("rig|Moving");
-					_root._Ghost.PlaySound(2);
+					_root._Sound.PlayVoiceMust(js5SndMap.VoiceMap.C02_茶q);
 					_root._Face.SetFaceType(js5Face.JsFacePreset.ミャン);
 					yield return null;
 					break;
@@ -1590,14 +1587,14 @@ public partial class js5Think : MonoBehaviour {
 
 			if(CheckFood(false) && _Food.Count>0){
 				_root._Anim.MakeTransition("rig|Moving");
-				_root._Ghost.PlaySound(2);
+				_root._Sound.PlayVoiceMust(js5SndMap.VoiceMap.C02_茶q);
 				break;
 			}
 
 			//ペキペキのペットを同じ部屋にいたら起きる
 			if(Vector3.SqrMagnitude(_root._World.GetPlayer().transform.position-_root._transform.position)<=6.25f){
 				_root._Anim.MakeTransition("rig|Moving");
-				_root._Ghost.PlaySound(2);
+				_root._Sound.PlayVoiceMust(js5SndMap.VoiceMap.C02_茶q);
 				while(Look(_root._World.GetPlayerEye(),1.5f));
 				break;
 			}
@@ -1606,7 +1603,7 @@ public partial class js5Think : MonoBehaviour {
 			for(int c1=0;c1<fields.Count;c1++){
 				if(fields[c1].CheckVisible0Cnt(_root._World.GetPlayer().transform.position,0.2f)<0.0f){
 					_root._Anim.MakeTransition("rig|Moving");
-					_root._Ghost.PlaySound(2);
+					_root._Sound.PlayVoiceMust(js5SndMap.VoiceMap.C02_茶q);
 					break;
 				}
 			}
@@ -1618,7 +1615,7 @@ public partial class js5Think : MonoBehaviour {
 				_root._Emotion.FukidashiOn(js5Emotion.FukidashiType.怒り);
 				while(Look(_root._World.GetPlayerEye(),1.5f));
 				_root._Anim.MakeTransition("rig|Moving");
-				_root._Ghost.PlaySound(2);
+				_root._Sound.PlayVoiceMust(js5SndMap.VoiceMap.C02_茶q);
 				break;
 			}
 
@@ -1810,7 +1807,7 @@ public partial class js5Think : MonoBehaviour {
 				}
 			}
 
-			_root._HLC.SetTarget(_LockTargetObject.transform.position,0.4f,0.1f);
+			_root._HLC.SetTarget(_LockTargetObject,0.4f,0.1f);
 			yield return new WaitForSeconds(0);
 
 			do{
@@ -1849,11 +1846,11 @@ public partial class js5Think : MonoBehaviour {
 					}
 				}
 				if(diff){
-					_root._HLC.SetTarget(_LockTargetObject.transform.position,0.4f,0.1f);
+					_root._HLC.SetTarget(_LockTargetObject,0.4f,0.1f);
 				}else{
 					if(_LockTargetObject.CompareTag("Konpeito") || _LockTargetObject.CompareTag("Unko")){
 						if(TouchObjectCheck()==TouchType.miss){
-							_root._HLC.SetTarget(_LockTargetObject.transform.position,0.4f,0.1f);
+							_root._HLC.SetTarget(_LockTargetObject,0.4f,0.1f);
 							try{
 								_LockTargetPositioner.DeleteObject(true);
 							}catch{
@@ -1905,5 +1902,52 @@ public partial class js5Think : MonoBehaviour {
 			yield return new WaitForSeconds(0.5f+Mathf.Lerp(0,2.0f,_root._Live.PersonalityValue));			_root._HLC.SetTarget(null,0.0f,0.1f);
 			p=(p==0)?1:0;
 		}while(true);
+	}
+
+//----------------------------------------------------------------------------------
+// 補助
+//----------------------------------------------------------------------------------
+	private	bool	Look(GameObject target,float time){
+		return	_root.Look(target,time);
+	}
+	//	0〜wの揺らぎ
+	private	float	h1(float w){
+		return	Random.Range(0.0f,w);
+	}
+	//	-w〜wの揺らぎ
+	private	float	h11(float w){
+		return	Random.Range(-w,w);
+	}
+	private	bool	IsBalconyArea(){
+		return	_root._Live.GetMyField().name=="BAL_BASE";
+	}
+	//	どちらかがナビメッシュに乗っていない間はtrue
+	private	bool	Vector3NavmeshCheck(Vector3 from,Vector3 to){
+		NavMeshHit	hit;
+		return	!NavMesh.SamplePosition(from,out hit,1.0f,NavMesh.AllAreas) || !NavMesh.SamplePosition(to,out hit,1.0f,NavMesh.AllAreas);
+	}
+	private	void	ThinkMoveToPlayer(float speed){
+		SetMoveTarget(_root._World.GetPlayer().transform.position,speed);
+	}
+	//	その場所の部屋の床から段差以上ずれている(のぼれない階段の途中)ならtrue
+	private	bool	IsOneWayStair(Vector3 pos){
+		return	Mathf.Abs(pos.y-_root._World.GetField(pos).height)>0.1f;
+	}
+	//	ふわふわ(自分の部屋の床からh以上浮いている＝持ち上げられている)ならtrue
+	private	bool	CheckFluffyField(float h){
+		return	_root._transform.position.y-_root._Live.GetMyField(true).height>h;
+	}
+	private	float	PlayerDistance(){
+		return	Vector3.Distance(_root._transform.position,_root._World.GetPlayer().transform.position);
+	}
+	private	float	Happy{ get{ return _root._Live.Happy; } }
+
+	public	enum	TouchType{ hit, miss }
+	//	ターゲットが足元に入った(踏んでしまった)らmiss
+	private	TouchType	TouchObjectCheck(){
+		Vector3	d=_LockTargetObject.transform.position-_root._transform.position;
+		float	r=_CapColl.radius*_root._transform.localScale.x;
+		d.y=0.0f;
+		return	(d.sqrMagnitude<r*r)?TouchType.miss:TouchType.hit;
 	}
 }

@@ -246,7 +246,7 @@ public partial class js5Think : MonoBehaviour {
         _root._Anim.MakeTransition("rig|Osuwari");
         while (!_root._Anim.IsStateDone("rig|Osuwari")) yield return new WaitForSeconds(0.1f);
 
-        if (CheckNingen() != TargetType.non) _root._HLC.SetTarget(_root._World.GetPlayerEye());
+        if (CheckNingen() != NingensensorZone.none) _root._HLC.SetTarget(_root._World.GetPlayerEye());
         _root._Sound.PlayVoice(js5SndMap.VoiceMap.TCA08_手茶r, 0f, 0f, false);
 
         yield return new WaitForSeconds(0.5f);
@@ -304,7 +304,7 @@ public partial class js5Think : MonoBehaviour {
         yield return new WaitForSeconds(1.0f);
         _root._Anim.MakeTransition("rig|Osuwari"); //椅子から降りる挙動に変更
         while (!_root._Anim.IsStateDone("rig|Osuwari")) yield return new WaitForSeconds(0.1f);
-        if (CheckNingen() != TargetType.non) _root._HLC.SetTarget(_root._World.GetPlayerEye());
+        if (CheckNingen() != NingensensorZone.none) _root._HLC.SetTarget(_root._World.GetPlayerEye());
         for (int gpk = 0; gpk < 3; ++gpk) {
             _root._Emotion.EarAngle(0f);
             yield return new WaitForSeconds(0.1f);

@@ -7,6 +7,38 @@ public partial class js5Think : MonoBehaviour
 {
 	private sealed partial class es : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
+		private int bhq;
+
+		private object bhr;
+
+		public js5Think bhs;
+
+		private string[] bht;
+
+		private int[] bhu;
+
+		private float bhv;
+
+		private float bhw;
+
+		private js5SndMap.VoiceMap[] bhx;
+
+		private float bhy;
+
+		private int bhz;
+
+		[System.Diagnostics.DebuggerHidden]
+		public es(int state)
+		{
+			this.bhq = state;
+		}
+
+		[System.Diagnostics.DebuggerHidden]
+		void System.IDisposable.Dispose()
+		{
+			this.bhq = -1;
+		}
+
 		bool System.Collections.IEnumerator.MoveNext()
 		{
 			js5Think think = this.bhs;
@@ -194,7 +226,7 @@ public partial class js5Think : MonoBehaviour
 
 		private static void LookAtPlayer(js5Think think)
 		{
-			if (think.CheckNingen() != js5Think.NingenType.none)
+			if (think.CheckNingen() != js5Think.NingensensorZone.none)
 			{
 				think._root._HLC.SetTarget(think._root._World.GetPlayerEye(), 0f, 0.1f);
 			}
@@ -1042,6 +1074,21 @@ public partial class js5Think : MonoBehaviour
 		}
 
 		object System.Collections.Generic.IEnumerator<System.Object>.Current
+		{
+			[System.Diagnostics.DebuggerHidden]
+			get
+			{
+				return this.biv;
+			}
+		}
+
+		[System.Diagnostics.DebuggerHidden]
+		void System.Collections.IEnumerator.Reset()
+		{
+			throw new System.NotSupportedException();
+		}
+
+		object System.Collections.IEnumerator.Current
 		{
 			[System.Diagnostics.DebuggerHidden]
 			get

@@ -205,7 +205,8 @@ public partial class js5Think : MonoBehaviour{
         low,
         middle,
         high,
-        veryHigh
+        veryHigh,
+        no = none
     }
     
     public enum MyTargetType
@@ -224,7 +225,8 @@ public partial class js5Think : MonoBehaviour{
     {
         none,
         near,
-        wide
+        wide,
+        front = near
     }
     
     private enum PlayToyMode
@@ -233,7 +235,8 @@ public partial class js5Think : MonoBehaviour{
         soloRun,
         soloCatch,
         playerCatch,
-        friendCatch
+        friendCatch,
+        soloThrow = soloRun
     }
     
     private enum SayonaraStep
@@ -243,28 +246,10 @@ public partial class js5Think : MonoBehaviour{
         hizadachi,
         pakin,
         theEnd,
-        terminate
-    }
-    
-    public enum ThinkMode
-    {
-        none,
-        ragdoll,
-        eatFood,
-        doUnko,
-        atSleep,
-        Walking,
-        inRest,
-        Posing,
-        Dead,
-        ChaseFood,
-        danger,
-        inBenki,
-        loveApp,
-        playToy,
-        PreWalking,
-        inBalcony,
-        Callme
+        terminate,
+        start,
+        fade,
+        last_wait
     }
     
     private enum ToyReleaseType

@@ -14,6 +14,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 	GameObject _Home;
 	[SerializeField]
 	HandScript _Hands;
+	HandScript.Keiren _Keiren { get { return _Hands._Keiren; } }	// 手の痙攣(デコピンのため)の設定
 	[SerializeField]
 	js5Sound _Sound;
 	[SerializeField]
@@ -336,6 +337,22 @@ public partial class js5HangTargetMover : MonoBehaviour
 
 		StartCoroutine(cxThrowJS(_TargetRoot, velo, this._transform.position.y));
 
+	}
+
+	// 髪抜きを(再)開始する。止めるのはStopPluckAnimation
+	void StartPluckAnimation(js5Root root)
+	{
+		if(_PluckHairFront)
+		{
+			root._Hair.EnableFrontHairSpring(false);
+			_PluckAnimation = czPluckHair(HairType.Front, root);
+		}
+		else
+		{
+			root._Hair.EnableBackHairSpring(false);
+			_PluckAnimation = czPluckHair(HairType.Back, root);
+		}
+		StartCoroutine(_PluckAnimation);
 	}
 
 	// ==================== ここから拾い上げ処理 ===============================

@@ -249,7 +249,7 @@ public class js5Anim : MonoBehaviour {
     public void ResetSpeed(){
         _Animator.speed = _MyDefaultAnimSpeed;
     }
-    public bool IsStateDone(string name,float normalizedTime) {
+    public bool IsStateDone(string name,float normalizedTime = 1f) {
         string front_name = "rig|";
         if (name.StartsWith("rig|")) {
             front_name = string.Empty;
@@ -501,5 +501,40 @@ public class js5Anim : MonoBehaviour {
 
     public void KameWalk() {
         _root._Think.SetMoveTarget(_root._transform.position + (_root._transform.forward*0.2f),0.2f,false, true, 0.1f);
+    }
+
+    // マーカー: 頭が見ている所(首の注視先、なければ顔の正面)に置く印。
+    // Markerで頼むと、その回のアニメーションの後(LateUpdate)に置かれ、それまでtransformはnull
+    public struct AnimMarker {
+        public Transform transform;
+    }
+    private List<Transform> _Markers = new List<Transform>();
+    private List<int> _MarkerRequest = new List<int>();
+
+    public void Marker(int no) {
+        while (_Markers.Count <= no) {
+            _Markers.Add(null);
+        }
+        if (_Markers[no] != null) {
+            Destroy(_Markers[no].gameObject);
+        }
+        _Markers[no] = null;
+        _MarkerRequest.Add(no);
+    }
+    public AnimMarker GetCurrentMarker(int no) {
+        AnimMarker marker = new AnimMarker();
+        if (no < _Markers.Count) {
+            marker.transform = _Markers[no];
+        }
+        return marker;
+    }
+    void LateUpdate() {
+        for (int i = 0; i < _MarkerRequest.Count; i++) {
+            Transform head = _root._Bone.GetBone("head").tr;
+            Transform mark = new GameObject(name + "_Marker" + _MarkerRequest[i]).transform;
+            mark.position = (_root._HLC.Target != null) ? _root._HLC.Target.position : head.position + head.forward;
+            _Markers[_MarkerRequest[i]] = mark;
+        }
+        _MarkerRequest.Clear();
     }
 }

@@ -163,7 +163,7 @@ public class js5BController : MonoBehaviour {
     void TerminateRotate(string name) {
         DequeRotate(name);
     }
-    public void ReturnToRotation(string name, float targetSec, string rootBone ) {
+    public void ReturnToRotation(string name, float targetSec = 0f, string rootBone = "head" ) {
         js5Bone.JSBonePart bone_part = _root._Bone.GetBone(name);
         if (bone_part.go == null) {
             return;

@@ -124,7 +124,7 @@ public partial class js5Think : MonoBehaviour
 					if (rdn < 1) _root._Anim.MakeTransition("rig|Kaechitee2");
 					else if (rdn < 5) _root._Anim.MakeTransition("rig|Kaechitee3");
 					else _root._Anim.MakeTransition("rig|Kaechitee4");
-					_root._SoundMotion.MakeTransition("KaechiteKazaru", -1);
+					_root._Anim.MakeTransition("KaechiteKazaru", -1);
 					_root._Emotion.SetMouse(0.0f, 0.0f, 0.0f, 1.0f);
 					_root._Emotion.EarAngle(90f);
 					
@@ -136,7 +136,7 @@ public partial class js5Think : MonoBehaviour
 						yield return null;
 					}
 					
-					_root._SoundMotion.MakeTransition("KaechiteToUku");
+					_root._Anim.MakeTransition("KaechiteToUku");
 					_root._Emotion.SetMouse(0.0f, 0.5f, 0.0f, 1.0f);
 					_root._Emotion.EarAngle(0f);
 					
@@ -224,7 +224,7 @@ public partial class js5Think : MonoBehaviour
 		}
 		if ( isnear == false )
 		{
-			_root._HLC.SetTarget(_root._World.GetJSBed(),0.0f, 0.1f); 
+			_root._HLC.SetTarget(_root._World.GetJSBedTurnPoint().gameObject,0.0f, 0.1f); 
 		}
 		else
 		{

@@ -5,8 +5,6 @@ using Random = UnityEngine.Random;
 
 public partial class js5HangTargetMover : MonoBehaviour {
 	int _PointControl;
-	HandScript _Hands;
-	public js5Target _TargetRoot;
 	public js5LiveMgr _LiveTarget;
 
 	float moveTime;
@@ -18,22 +16,6 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	float _MovingDist;
 	Vector3 _RechargePos;
 
-	void Awake () {
-		_Hands = GameObject.Find("HandRig").GetComponent<HandScript>();
-		_TargetRoot = GetComponent<js5Target>() as js5Target;
-		_LiveTarget = transform.GetComponent<js5LiveMgr>() as js5LiveMgr;
-	}
-	void Start () {
-
-		moveTime = 0;
-	}
-	
-	void Update () {
-		moveTime += Time.deltaTime;
-
-		MoveBody();
-	}
-
 	IEnumerator CheckHandState() {
 		if (_Hands.GetComponent<Rigidbody>().velocity.y < 1f) {
 			_TargetRoot._Live.GrabCount = 0;
@@ -44,7 +26,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 			Kill();
 		}
 		else {
-			_TargetRoot._Ghost.UnFreeze();
+			_TargetRoot._Live.SetLiveStatFreeze(false);
 			_PointControl = 0;
 		}
 	}

@@ -7,153 +7,13 @@ public partial class js5Think : MonoBehaviour
     // 愛情表現
     // ##################################################
     #region 愛情表現
-    IEnumerator LoveAppeal()
-    {
-        yield return null;
-
-        Vector3 target = _root._World.GetPlayer().transform.position + _root._World.GetPlayer().transform.forward;
-
-        if (CheckNingen() == 0)
-        {
-            while (_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f) == false)
-            {
-                yield return new WaitForSeconds(0.1f);
-            }
-
-            yield return null;
-            yield return null;
-
-            while (_root._AIC.IsArrived() == false)
-            {
-                yield return null;
-            }
-        }
-
-        if(_root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲)
-        {
-            _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY14_テーーんq_泣);
-
-
-            string[] AngyaLab = new string[] {
-                "[스시를 바치라는 테챠!!]",
-                "[스테이크를 대령하란 테챠!!]",
-                "[똥닌겐이 굼뜬테챠!!]",
-                "[쓸모없는 똥노예인 테챠!!]",
-                "[우마우마를 대령하라는 테챠!!]",
-            };
-
-            if (_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals(""))
-            {
-                bool checkOB = false;
-                for (int i = 0; i < AngyaLab.Length; ++i)
-                {
-                    if (AngyaLab[i].Equals(_root._Live.MyName))
-                    {
-                        checkOB = true;
-                        break;
-                    }
-                }
-
-                if (!checkOB)
-                {
-                    _root._Live.OrigName = _root._Live.MyName; 
-                }
-            }
-            _root._Live.MyName = AngyaLab[Random.Range(0, AngyaLab.Length)];
-
-        }
-        else if (_root._Live.JSBEhav == js5LiveMgr.JSBehavType.知能)
-        {
-            _root._Emotion.Namida(true);
-            _root._HLC.SetTarget(null, 0, 0.1f);
-
-            _root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
-                js5SndMap.VoiceMap.none,
-                js5SndMap.VoiceMap.HY05_テチッ_弱,
-                });
-
-            string[] NakiLab = new string[]
-            {
-                "[굶으러고 이 집에 온게 아닌 테치!!]",
-                "[배고파 죽겠는 테치!!]",
-                "[밥을 내놓는 테치!!]",
-            };
-
-            if (_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals(""))
-            {
-                bool checkOB = false;
-                for (int i = 0; i < NakiLab.Length; ++i)
-                {
-                    if (NakiLab[i].Equals(_root._Live.MyName))
-                    {
-                        checkOB = true;
-                        break;
-                    }
-                }
-
-                if (!checkOB)
-                {
-                    _root._Live.OrigName = _root._Live.MyName;
-                }
-            }
-
-
-            _root._Live.MyName = NakiLab[Random.Range(0, NakiLab.Length)];
-        }
-        else if(_root._Live.JSBEhav == js5LiveMgr.JSBehavType.優良)
-        {
-            _root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
-                js5SndMap.VoiceMap.none,
-                js5SndMap.VoiceMap.TCH04_て_地,
-                });
-
-            string[] RabLab = new string[]
-            {
-                "[배가 고픈 테치!!]",
-                "[먹을 것을 주시는 테치!!]",
-                "[배고파요 테치!!]",
-                "[밥주세요 테치!!]"
-            };
-
-
-            if (_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals(""))
-            {
-                bool checkOB = false;
-                for (int i = 0; i < RabLab.Length; ++i)
-                {
-                    if (RabLab[i].Equals(_root._Live.MyName))
-                    {
-                        checkOB = true;
-                        break;
-                    }
-                }
-
-                if (!checkOB)
-                {
-                    _root._Live.OrigName = _root._Live.MyName;
-                }
-            }
-
-
-            _root._Live.MyName = RabLab[Random.Range(0, RabLab.Length)];
-        }
-
-        _root._Live.MyName = _root._Live.OrigName;
-
-        _RunningLoveAppeal = false;
-
-        _root.EndOfCo();
-        _root._Ghost.AutoRecover = true;
-    }
-
-
     IEnumerator HoldAppeal()
     {
         yield return null;
 
         Vector3 target = _root._World.GetPlayer().transform.position + _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f) == false)
             {
@@ -313,7 +173,7 @@ public partial class js5Think : MonoBehaviour
 
         Vector3 target = _root._World.GetPlayer().transform.position + _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f) == false)
             {
@@ -473,7 +333,7 @@ public partial class js5Think : MonoBehaviour
 
         Vector3 target = _root._World.GetPlayer().transform.position + _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f) == false)
             {
@@ -639,7 +499,7 @@ public partial class js5Think : MonoBehaviour
 
         Vector3 target = _root._World.GetPlayer().transform.position + _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f) == false)
             {

@@ -10,7 +10,7 @@ public partial class js5Think : MonoBehaviour
         Vector3 target = _root._World.GetPlayer().transform.position;
         target += _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (!_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f))
             {
@@ -112,7 +112,7 @@ public partial class js5Think : MonoBehaviour
         Vector3 target = _root._World.GetPlayer().transform.position;
         target += _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (!_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f))
             {
@@ -211,7 +211,7 @@ public partial class js5Think : MonoBehaviour
         Vector3 target = _root._World.GetPlayer().transform.position;
         target += _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (!_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f))
             {
@@ -314,7 +314,7 @@ public partial class js5Think : MonoBehaviour
         Vector3 target = _root._World.GetPlayer().transform.position;
         target += _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (!_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f))
             {
@@ -416,7 +416,7 @@ public partial class js5Think : MonoBehaviour
         Vector3 target = _root._World.GetPlayer().transform.position;
         target += _root._World.GetPlayer().transform.forward;
 
-        if (CheckNingen() == 0)
+        if (CheckNingen() == NingensensorZone.none)
         {
             while (!_root._Think.SetMoveTarget(target, 1f, false, true, 0.1f))
             {

@@ -182,6 +182,11 @@ public class js5Ghost:MonoBehaviour {
 	Vector3	_Force;
 	float	_ImpactTime;
 
+	// デコピン(頭への一撃)の力がまだかかっている間true
+	public bool IsDekopin(){
+		return _ForcePartName == "head" && _ImpactTime > Time.time;
+	}
+
 	public void AttackJS( string name, Vector3 force, float danger, js5SndMap.VoiceMap voiceIdx=js5SndMap.VoiceMap.none ){
 		if( _root._Live.LiveStatValue == js5LiveMgr.LiveStat.freeze )	return;
 		if( !_ragdoll ){

@@ -349,7 +349,7 @@ public partial class js5Think : MonoBehaviour {
 
 	// 限界フルコンボ
 	IEnumerator cHungryAction() {
-		_Think._ActionEvent = true;
+		_ActionEvent = true;
 
 		_root._World.StopPlayTimer();
 		_root._World.PlayBGM(js5World.BGM.BOTURE);

@@ -31,7 +31,7 @@ public partial class js5Think : MonoBehaviour {
 		return moveMarker.transform;
 	}
 
-	public bool SetMoveTarget(Vector3 targetPos, float speed, bool immediate, bool hlcReset = true, float stopping = 0.1f)
+	public bool SetMoveTarget(Vector3 targetPos, float speed, bool immediate = false, bool hlcReset = true, float stopping = 0.1f)
 	{
 		if(_root._AIC.CanWalking() == false)
 			return false;
@@ -205,7 +205,8 @@ public partial class js5Think : MonoBehaviour {
 		loveApp,			// 挨拶
 		restAppeal,			// 挨拶後落ち着き中
 		Posing,				// ランダムポーズ
-		playToy
+		playToy,
+		pick_up				// 持ち上げられている
 
 	};
 
@@ -263,12 +264,6 @@ public partial class js5Think : MonoBehaviour {
 	private int		_AppealStep = 0;
 
 
-	public enum NingensensorZone
-	{ none = -1
-	, near
-	, wide
-	};
-
 	private Benki.BenkiStep _BenkiStep;
 	private Benki.BenkiStep _MyBenkiStep;
 	private float _BenkiActionTime;
@@ -286,14 +281,6 @@ public partial class js5Think : MonoBehaviour {
 	private bool 		_Calling;
 
 
-	public enum JSDangerLegel
-	{ none = -1
-	, lv1
-	, lv2
-	, lv3
-	, lv4
-	};
-
 	private JSDangerLegel	_DLevel;// 危険度レベルに応じて逃走値補正
 
 	[SerializeField]
@@ -307,11 +294,6 @@ public partial class js5Think : MonoBehaviour {
 	private float _WallHitTime;
 	private int _WallHitCnt;
 
-
-	private enum SayonaraStep
-	{ before = 0
-	, doing = 1
-	}
 
 	private SayonaraStep _SayonaraStep;
 	private bool _StartSayonaraAction;
@@ -343,15 +325,18 @@ public partial class js5Think : MonoBehaviour {
 	private bool		_BallShot;
 	private bool		_CatchToy;
 
-	private enum ToyReleaseType
-	{ none = -1
-	, Catch = 0
-	, Throw = 1
-	, Undefine = 2
-	}
-
 	private ToyReleaseType	_ReleaseType;
 	private float			_ReleasePower;
+	private const float		SoloPlayDistance = 1.5f;	// 同じ種類のおもちゃをキープする距離
+	private bool			_ActionEvent;
+
+	// さよなら演出用
+	private float			_JustAlpha;
+	[SerializeField]
+	private SkinnedMeshRenderer	_eSkinmesh;
+	private bool			CatchFoodAtAwake;
+	private bool			_RunningToyPlaying;
+	private bool			_RunningKaechitee;
 
 
 
@@ -395,16 +380,6 @@ public partial class js5Think : MonoBehaviour {
 		_LockTargetIO = null;
 		_LockTargetPositioner = null;
 		_ToyController = null;
-	}
-
-	public enum MyTargetType {
-		none = -1,
-		food = 0,
-		Konpeito,
-		Unko,
-		Otomodachi,
-		TargetPoint,
-		Toy,
 	}
 
 	[SerializeField]

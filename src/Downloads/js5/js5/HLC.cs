@@ -26,9 +26,14 @@ public class js5HLC : MonoBehaviour
 
 	IEnumerator _ieLookAtTarget;
 
-	public void SetTarget(GameObject targetGO, float delay = 0, float followSpeed = 0.1f)
+	public Transform Target
 	{
-		if (targetGO != null && _root._Live.LiveStatValue == JS5.JS5Live.LiveStat.alive)
+		get { return _TargetTransform; }
+	}
+
+	public void SetTarget(GameObject targetGO = null, float delay = 0, float followSpeed = 0.1f)
+	{
+		if (targetGO != null && _root._Live.LiveStatValue == js5LiveMgr.LiveStat.alive)
 		{
 			_FollowSpeed = followSpeed; 
 			SetTargetTransform (targetGO.transform, delay, followSpeed);

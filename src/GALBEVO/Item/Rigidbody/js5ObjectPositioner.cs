@@ -49,9 +49,18 @@ public class js5ObjectPositioner : MonoBehaviour
     [SerializeField]
     private HandScript.RHandPose _RhandPose;
 
+    // JSが取りに来る位置(手でつかむ所、口で食べる所)。なければ物の位置
+    public GameObject goCatch;
+    public GameObject goMouth;
+
+    // JSが食べたり片付けたりしない物
+    [SerializeField]
+    private bool _NoClean;
+
     public js5World.GameField MyArea { get { return _MyArea; } }
 
     public bool PlayerKeeping { get { return _KeepPlayer; } set { _KeepPlayer = value; } }
+    public bool NoClean { get { return _NoClean; } }
     public bool AddTargetAim(Vector3 subjectPos)
     {
         if (_IsAttached) { return false; }
@@ -125,6 +134,19 @@ public class js5ObjectPositioner : MonoBehaviour
         }
     }
     public void LockObject(bool sw) { _Semaph.LockObject = sw; }
+
+    // 物を消す。hideNowならこのフレームのうちに見えなくする
+    public void DeleteObject(bool hideNow)
+    {
+        if (hideNow) { gameObject.SetActive(false); }
+        Destroy(gameObject);
+    }
+
+    // いる部屋を今の位置で更新する
+    public void UpdateInfo()
+    {
+        _MyArea = _world.GetField(_transform.position);
+    }
 
     public js5World.JSObjectType ObjectType
     {

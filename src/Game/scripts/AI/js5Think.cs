@@ -8,7 +8,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat2(){
 		yield return null;
-		if(_root._Live.LiveStatValue == default(js5LiveMgr.JSLiveStat)){
+		if(_root._Live.LiveStatValue == default(js5LiveMgr.LiveStat)){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			target += _root._World.GetPlayer().transform.forward;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
@@ -49,7 +49,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat3(){
 		yield return null;
-		if(_root._Live.LiveStatValue == default(js5LiveMgr.JSLiveStat)){
+		if(_root._Live.LiveStatValue == default(js5LiveMgr.LiveStat)){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
 				yield return new WaitForSeconds(0.1f);
@@ -89,7 +89,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat4(){
 		yield return null;
-		if(_root._Live.LiveStatValue == default(js5LiveMgr.JSLiveStat)){
+		if(_root._Live.LiveStatValue == default(js5LiveMgr.LiveStat)){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
 				yield return new WaitForSeconds(0.1f);
@@ -138,7 +138,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat5(){
 		yield return null;
-		if(CheckNingen() == 0){
+		if(CheckNingen() == NingensensorZone.none){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			target += _root._World.GetPlayer().transform.forward;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
@@ -188,7 +188,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat6(){
 		yield return null;
-		if(CheckNingen() == 0){
+		if(CheckNingen() == NingensensorZone.none){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			target += _root._World.GetPlayer().transform.forward;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
@@ -235,7 +235,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat7(){
 		yield return null;
-		if(CheckNingen() == 0){
+		if(CheckNingen() == NingensensorZone.none){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			target += _root._World.GetPlayer().transform.forward;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
@@ -280,7 +280,7 @@ public partial class js5Think : MonoBehaviour
 		IEnumerator IENUM_LovePat8(){
 		yield return null;
 		_root._Sound.StopVoice();
-		if(CheckNingen() == 0){
+		if(CheckNingen() == NingensensorZone.none){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			target += _root._World.GetPlayer().transform.forward;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){

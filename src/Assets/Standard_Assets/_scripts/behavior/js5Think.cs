@@ -129,7 +129,7 @@ public partial class js5Think : MonoBehaviour
     {
         Vector3 target = _root._World.GetPlayer(null).transform.position;
         target += _root._World.GetPlayer(null).transform.forward;
-        if (CheckNingen() != CheckResult.WonderMayerNingen)
+        if (CheckNingen() == NingensensorZone.none)
         {
             yield break;
         }

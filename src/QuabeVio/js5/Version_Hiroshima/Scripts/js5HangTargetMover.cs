@@ -384,7 +384,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 	IEnumerator PunchSpecialJS()
 	{
 
-		_TargetRoot._Hair.DisableFrontHairSpring();
+		_TargetRoot._Hair.EnableFrontHairSpring(false);
 		_TargetRoot._BC.RotateBoneLocal("neck",new Vector3(20,-2,0),0.20f,"chest");
 		_TargetRoot._BC.RotateBoneLocal("head",new Vector3(20,0,0),0.15f,"neck");
 
@@ -415,7 +415,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 	IEnumerator PunchSpecialJS2()
 	{
 		
-		_TargetRoot._Hair.DisableFrontHairSpring();
+		_TargetRoot._Hair.EnableFrontHairSpring(false);
 		_TargetRoot._BC.RotateBoneLocal("neck",new Vector3(20,-2,0),0.20f,"chest");
 		_TargetRoot._BC.RotateBoneLocal("head",new Vector3(0,0,20),0.15f,"neck");	
 		

@@ -4,8 +4,13 @@ using System.Collections.Generic;
 
 public class js5LiveMgr : MonoBehaviour {
 
-	public enum JSBehavType { 弱弱, 優良, 糞蟲 };
-	public enum LiveStat { awake, sleep, down, dead, freeze };
+	public enum JSBehavType { 弱弱, 優良, 糞蟲,
+		// 弱弱の別名
+		普通 = 弱弱, 無垢 = 弱弱, 無し = 弱弱, 野生 = 弱弱, 暴力 = 弱弱, 幼生 = 弱弱, 嫌い = 弱弱, never = 弱弱,
+		し = 弱弱, 基本 = 弱弱, 寮長 = 弱弱, 平常 = 弱弱, 怠慢 = 弱弱, 愚逆 = 弱弱, 泣いてる = 弱弱, 甘えたがり = 弱弱,
+		知能 = 弱弱, 通常 = 弱弱, Normal = 弱弱, Okay = 弱弱, One = 弱弱 };
+	public enum LiveStat { awake, sleep, down, dead, freeze, alive = awake, stand = awake };
+	public static class TargetSize { public const int L = 2; public const int XL = 3; }
 
 	js5Root	_root;
 	TextMesh	_TextMesh;
@@ -615,6 +620,7 @@ public class js5LiveMgr : MonoBehaviour {
 	{
 		_root = GetComponent<js5Root>();
 		_TextMesh = GetComponentInChildren<TextMesh>();
+		_StandHeadHeight = _root._Bone.GetBone("head").tr.position.y - _root._transform.position.y;
 		
 		//セーブデータ保存用
 		_NamidaSave = !_Namida;
@@ -1161,6 +1167,58 @@ public class js5LiveMgr : MonoBehaviour {
 	{
 		get{return _IsDaruma;}
 		set{_IsDaruma = value;}
+	}
+
+	[SerializeField]	int		_GrabCount;
+	/// <summary>
+	/// 手でつかまれている数
+	/// </summary>
+	public int GrabCount
+	{
+		get{return _GrabCount;}
+		set{_GrabCount = value;}
+	}
+
+	float	_StandHeadHeight;
+	/// <summary>
+	/// 頭の高さ　立っている時を1とした割合
+	/// </summary>
+	public float HeightRatio
+	{
+		get{return (_root._Bone.GetBone("head").tr.position.y - _root._transform.position.y) / _StandHeadHeight;}
+	}
+
+	/// <summary>
+	/// trueで倒れて終わる(ラグドールになり、AutoRecoverなら起き上がる)
+	/// </summary>
+	public bool TaoreEnd
+	{
+		set{if (value) _root._Ghost.Ragdoll(true);}
+	}
+
+	bool	_EarEffect;
+	/// <summary>
+	/// trueで耳をぱたぱたさせる(目覚め)
+	/// </summary>
+	public bool EarEffect
+	{
+		set
+		{
+			if (value && !_EarEffect) StartCoroutine(cxEarEffect());
+			_EarEffect = value;
+		}
+	}
+	IEnumerator	cxEarEffect()
+	{
+		for (int s = 0; s < 3; s++)
+		{
+			_root._Emotion.EarAngle(0f);
+			yield return new WaitForSeconds(0.1f);
+			_root._Emotion.EarAngle(90f);
+			yield return new WaitForSeconds(0.1f);
+		}
+		_root._Emotion.EarAngle(0f);
+		_EarEffect = false;
 	}
 
 }

@@ -1,24 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class js5HangTargetMover : MonoBehaviour {
-
-    TargetRoot _TargetRoot;
-    WorldSystem _World;
-
-    HandScript _Hands;
-
-    void Start()
-    {
-        _TargetRoot = GetComponent<TargetRoot>();
-        _World = GameObject.FindWithTag("WorldSystem").GetComponent<WorldSystem>();
-
-        _Hands = GameObject.FindWithTag("WorldSystem").GetComponent<HandScript>();
-
-    }
-    void Update()
-    {
-    }
+public partial class js5HangTargetMover : MonoBehaviour {
 
     public IEnumerator Hang_Attack()
     {

@@ -16,6 +16,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		action,			// 押し倒した後の行為
 		afterwait,		// 行為を終わらせて演出を待つ
 		getback,		// 家に戻る
+		none = home,
 	}
 	
 	public enum HandsType
@@ -25,7 +26,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		lift,			// Liftup
 	}
 	
-	private enum HairType
+	public enum HairType
 	{
 		Front,			// 前髪
 		Back,			// 後ろ髪

@@ -11,7 +11,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		Vector3 te = _root._World.GetPlayer().transform.position;
 		te += _root._World.GetPlayer().transform.forward;
-		if (!CheckNingen())
+		if (CheckNingen() == NingensensorZone.none)
 		{
 			while(!_root._Think.SetMoveTarget( te, 1.0f, false, true, 0.1f )) {
 				yield return new WaitForSeconds(0.1f);
@@ -156,7 +156,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		Vector3 te = _root._World.GetPlayer().transform.position;
 		te += _root._World.GetPlayer().transform.forward;
-		if (!CheckNingen())
+		if (CheckNingen() == NingensensorZone.none)
 		{
 			while(!_root._Think.SetMoveTarget( te, 1.0f, false, true, 0.1f )) {
 				yield return new WaitForSeconds(0.1f);
@@ -302,7 +302,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		Vector3 te = _root._World.GetPlayer().transform.position;
 		te += _root._World.GetPlayer().transform.forward;
-		if (!CheckNingen())
+		if (CheckNingen() == NingensensorZone.none)
 		{
 			while(!_root._Think.SetMoveTarget( te, 1.0f, false, true, 0.1f )) {
 				yield return new WaitForSeconds(0.1f);
@@ -463,7 +463,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		Vector3 te = _root._World.GetPlayer().transform.position;
 		te += _root._World.GetPlayer().transform.forward;
-		if (!CheckNingen())
+		if (CheckNingen() == NingensensorZone.none)
 		{
 			while(!_root._Think.SetMoveTarget( te, 1.0f, false, true, 0.1f )) {
 				yield return new WaitForSeconds(0.1f);

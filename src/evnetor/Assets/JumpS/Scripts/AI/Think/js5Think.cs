@@ -13,7 +13,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		this._root._Sound.StopVoice();
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			Vector3 pos = this._root._World.GetPlayer().transform.position;
 			pos = pos + this._root._World.GetPlayer().transform.forward;
@@ -76,7 +76,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		this._root._Sound.StopVoice();
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			Vector3 pos = this._root._World.GetPlayer().transform.position;
 			pos = pos + this._root._World.GetPlayer().transform.forward;
@@ -140,7 +140,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		this._root._Sound.StopVoice();
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			Vector3 pos = this._root._World.GetPlayer().transform.position;
 			pos = pos + this._root._World.GetPlayer().transform.forward;
@@ -206,7 +206,7 @@ public partial class js5Think : MonoBehaviour
 		Vector3 pos = this._root._World.GetPlayer().transform.position;
 		pos = pos + this._root._World.GetPlayer().transform.forward;
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			while (true)
 			{
@@ -268,7 +268,7 @@ public partial class js5Think : MonoBehaviour
 		Vector3 pos = this._root._World.GetPlayer().transform.position;
 		pos = pos + this._root._World.GetPlayer().transform.forward;
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			while (true)
 			{
@@ -330,7 +330,7 @@ public partial class js5Think : MonoBehaviour
 		Vector3 pos = this._root._World.GetPlayer().transform.position;
 		pos = pos + this._root._World.GetPlayer().transform.forward;
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			while (true)
 			{
@@ -392,7 +392,7 @@ public partial class js5Think : MonoBehaviour
 		Vector3 pos = this._root._World.GetPlayer().transform.position;
 		pos = pos + this._root._World.GetPlayer().transform.forward;
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			while (true)
 			{
@@ -455,7 +455,7 @@ public partial class js5Think : MonoBehaviour
 		yield return null;
 		this._root._Sound.StopVoice();
 
-		if (CheckNingen() == JsInma.IsNinType.人間)
+		if (CheckNingen() != NingensensorZone.none)
 		{
 			Vector3 pos = this._root._World.GetPlayer().transform.position;
 			pos = pos + this._root._World.GetPlayer().transform.forward;

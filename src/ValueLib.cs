@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public static class ValueLib
+{
+	// value に add を足し、min..max (両端含む) を越えたら反対の端に回す
+	public static int cycric(int value, int add, int min, int max)
+	{
+		value += add;
+		if (value > max) value = min;
+		if (value < min) value = max;
+		return value;
+	}
+
+	// min..max (両端含む) の乱数
+	public static int rnd(int min, int max)
+	{
+		return Random.Range(min, max + 1);
+	}
+}

@@ -1,0 +1,297 @@
+// Stand-in for UnityEngine's physics, plain: rigidbodies fall to the ground plane y = 0, colliders are world boxes
+// compared each fixed step for trigger/collision messages, raycasts test those boxes; joints only hold settings
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+	public class Rigidbody : Component
+	{
+		internal Vector3 _velocity, _angularVelocity;
+		[NonSerialized] internal int rest;
+		[NonSerialized] internal Vector3 stepVelocity;
+
+		public Vector3 velocity { get { return _velocity; } set { _velocity = value; rest = 0; } }
+		public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; rest = 0; } }
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public float mass { get; set; } = 1f;
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += Change(force, mode); }
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += Change(torque, mode); }
+		// the inertia of the plain body is its mass
+		Vector3 Change(Vector3 f, ForceMode mode)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force: return f * (Engine.dt / mass);
+				case ForceMode.Acceleration: return f * Engine.dt;
+				case ForceMode.Impulse: return f / mass;
+				default: return f;
+			}
+		}
+		public void MovePosition(Vector3 position) { transform.position = position; }
+		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+		// resting: kinetic energy per mass under Unity's sleep threshold for two steps
+		public bool IsSleeping() { return rest >= 2; }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (var t = transform; t != null; t = t.p)
+				{
+					var r = t.go.GetComponent<Rigidbody>();
+					if (r != null) return r;
+				}
+				return null;
+			}
+		}
+		public virtual Bounds bounds { get { return default(Bounds); } }
+
+		// world AABB of a local box through the transform (rotation and scale)
+		internal Bounds Box(Vector3 center, Vector3 size)
+		{
+			var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+				b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
+			return b;
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+		public override Bounds bounds { get { return Box(center, size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				float r = radius * Mathf.Max(Mathf.Max(Math.Abs(s.x), Math.Abs(s.y)), Math.Abs(s.z));
+				return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
+			}
+		}
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+		public int direction { get; set; } = 1;
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 size = Vector3.one * (2f * radius);
+				size[direction] = Mathf.Max(height, 2f * radius);
+				return Box(center, size);
+			}
+		}
+	}
+
+	public class Collision
+	{
+		public Vector3 relativeVelocity { get; internal set; }
+		public Rigidbody rigidbody { get; internal set; }
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
+		public GameObject gameObject { get { return transform.gameObject; } }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; internal set; }
+		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+		public Transform transform { get { var r = rigidbody; return r != null ? r.transform : collider.transform; } }
+	}
+
+	public struct SoftJointLimit
+	{
+		public float limit { get; set; }
+	}
+
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody { get; set; }
+		public Vector3 axis { get; set; } = Vector3.right;
+		public Vector3 anchor { get; set; }
+	}
+
+	public class CharacterJoint : Joint
+	{
+		public Vector3 swingAxis { get; set; } = Vector3.up;
+		public SoftJointLimit lowTwistLimit { get; set; } = new SoftJointLimit { limit = -20f };
+		public SoftJointLimit highTwistLimit { get; set; } = new SoftJointLimit { limit = 70f };
+		public SoftJointLimit swing1Limit { get; set; } = new SoftJointLimit { limit = 40f };
+		public SoftJointLimit swing2Limit { get; set; } = new SoftJointLimit { limit = 40f };
+	}
+
+	public static class Physics
+	{
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
+		const float gravity = -9.81f;
+		static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+		static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
+
+		internal static void Clear()
+		{
+			ignored.Clear();
+			contacts.Clear();
+		}
+
+		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
+		{
+			if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
+			else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
+		}
+
+		static int Depth(Transform t) { int d = 0; for (; t.p != null; t = t.p) d++; return d; }
+
+		internal static void Step()
+		{
+			float dt = Engine.dt;
+			var colliders = Engine.Live<Collider>().FindAll(c => c.enabled);
+			var attached = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+			// parents first: a child body's world pose is set after its parent moved
+			var bodies = Engine.Live<Rigidbody>().OrderBy(b => Depth(b.transform)).ToList();
+			var start = bodies.ConvertAll(b => (b.transform.position, b.transform.rotation));
+			for (int i = 0; i < bodies.Count; i++)
+			{
+				var b = bodies[i];
+				Vector3 v = b.velocity, w = b.angularVelocity;
+				if (b.isKinematic)
+				{
+					b.stepVelocity = v;
+					b.rest = 0.5f * (v.sqrMagnitude + w.sqrMagnitude) < 0.005f ? b.rest + 1 : 0;
+					continue;
+				}
+				if (b.useGravity) v.y += gravity * dt;
+				b.transform.position = start[i].position + v * dt;
+				float speed = w.magnitude;
+				b.transform.rotation = speed > 0f ? Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, w / speed) * start[i].rotation : start[i].rotation;
+				b.stepVelocity = v;
+				float low = b.transform.position.y;
+				var own = colliders.FindAll(c => !c.isTrigger && attached[c] == b);
+				if (own.Count > 0) low = own.Min(c => c.bounds.min.y);
+				if (low < 0f)
+				{
+					b.transform.position += new Vector3(0f, -low, 0f);
+					v = w = Vector3.zero;
+				}
+				b._velocity = v;
+				b._angularVelocity = w;
+				b.rest = 0.5f * (v.sqrMagnitude + w.sqrMagnitude) < 0.005f ? b.rest + 1 : 0;
+			}
+			Contacts(colliders, attached);
+		}
+
+		// pairs with a rigidbody on at least one side (a moving one for collisions), not on the same body, not ignored
+		static void Contacts(List<Collider> cs, Dictionary<Collider, Rigidbody> attached)
+		{
+			// grown by Unity's default contact offset (0.01) so resting contacts count
+			var boxes = cs.ConvertAll(c => { Bounds b = c.bounds; return new Bounds(b.center, b.size + Vector3.one * 0.02f); });
+			var now = new Dictionary<(Collider, Collider), bool>();
+			for (int i = 0; i < cs.Count; i++)
+				for (int j = i + 1; j < cs.Count; j++)
+				{
+					Collider a = cs[i], b = cs[j];
+					Rigidbody ra = attached[a], rb = attached[b];
+					if (ra == rb) continue;
+					bool trigger = a.isTrigger || b.isTrigger;
+					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
+					if (ignored.Contains((a, b)) || !boxes[i].Intersects(boxes[j])) continue;
+					now[(a, b)] = trigger;
+				}
+			var before = contacts;
+			contacts = now;
+			foreach (var kv in now) Send(kv.Key.Item1, kv.Key.Item2, kv.Value, before.ContainsKey(kv.Key) ? "Stay" : "Enter");
+			foreach (var kv in before)
+				if (!now.ContainsKey(kv.Key) && Alive(kv.Key.Item1) && Alive(kv.Key.Item2)) Send(kv.Key.Item1, kv.Key.Item2, kv.Value, "Exit");
+		}
+
+		static bool Alive(Collider c) { return c && c.enabled && c.go.live; }
+
+		static void Send(Collider a, Collider b, bool trigger, string phase)
+		{
+			if (trigger) { Notify(a, "OnTrigger" + phase, b); Notify(b, "OnTrigger" + phase, a); }
+			else { Notify(a, "OnCollision" + phase, Hit(a, b)); Notify(b, "OnCollision" + phase, Hit(b, a)); }
+		}
+
+		static Collision Hit(Collider self, Collider other)
+		{
+			Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
+			return new Collision
+			{
+				collider = other,
+				rigidbody = ro,
+				relativeVelocity = (ro != null ? ro.stepVelocity : Vector3.zero) - (rs != null ? rs.stepVelocity : Vector3.zero),
+			};
+		}
+
+		// to the collider's object and to its rigidbody's object
+		static void Notify(Collider c, string message, object arg)
+		{
+			var r = c.attachedRigidbody;
+			Deliver(c.go, message, arg);
+			if (r != null && r.go != c.go) Deliver(r.go, message, arg);
+		}
+
+		static void Deliver(GameObject g, string message, object arg)
+		{
+			if (!g.live) return;
+			foreach (var comp in g.components.ToArray())
+				if (comp is MonoBehaviour mb) Engine.Message(mb, message, arg, true);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+		}
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = RaycastAll(ray, maxDistance, layerMask);
+			hitInfo = hits.Length > 0 ? hits.OrderBy(h => h.distance).First() : default(RaycastHit);
+			return hits.Length > 0;
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = new List<RaycastHit>();
+			foreach (var c in Engine.Live<Collider>())
+			{
+				if (!c.enabled || (layerMask & (1 << c.go.layer)) == 0) continue;
+				Bounds b = c.bounds;
+				if (!b.IntersectRay(ray, out float d) || d < 0f || d > maxDistance) continue;
+				Vector3 p = ray.GetPoint(d), n = Vector3.zero, q = p - b.center;
+				int axis = 0;
+				for (int k = 1; k < 3; k++) if (Math.Abs(q[k]) * b.extents[axis] > Math.Abs(q[axis]) * b.extents[k]) axis = k;
+				n[axis] = q[axis] < 0f ? -1f : 1f;
+				hits.Add(new RaycastHit { point = p, normal = n, distance = d, collider = c });
+			}
+			return hits.ToArray();
+		}
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+		{
+			return Engine.Live<Collider>().FindAll(c => c.enabled && (layerMask & (1 << c.go.layer)) != 0 && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
+		}
+	}
+}
