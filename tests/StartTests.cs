@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J01 (start) and J02 (the creature lives by itself)
+public class StartTests
+{
+	[Fact]
+	public void J01_SceneStartsHudAndCreatureComeUpEscapeTogglesEndDialog()
+	{
+		// Escape during the title is ignored; after it, Escape shows and hides the end dialog
+		string output = Game.Run("wait 1\npress Escape\nwait 4\npress Escape\nwait 1\npress Escape\nwait 1");
+		Assert.DoesNotContain("EXCEPTION", output);
+		Assert.Contains("TEXT NameTag: 미도리", output);
+		var lines = output.Split('\n').Select(l => l.Trim()).ToList();
+		int title = lines.IndexOf("HIDE TitlePanel"), show = lines.IndexOf("SHOW EndDialog"), hide = lines.IndexOf("HIDE EndDialog");
+		Assert.True(title >= 0 && title < show && show < hide);
+		Assert.Equal(1, lines.Count(l => l == "SHOW EndDialog"));
+
+		var js = GameObject.Find("JS");
+		Assert.Equal(0, js.GetComponent<js5LiveMgr>().JSID);
+		Assert.Same(js.GetComponent<js5Root>(), GameObject.Find("GameWorld").GetComponent<js5World>().GetJSRoot(js));
+		// it blinks: the body's eye_Close.L shape closes within a few seconds
+		var body = js.transform.Find("JS_Model/body").GetComponent<SkinnedMeshRenderer>();
+		int eye = body.sharedMesh.GetBlendShapeIndex("eye_Close.L");
+		float closed = 0f;
+		for (int f = 0; f < 180; f++)
+		{
+			Engine.Frame();
+			closed = Mathf.Max(closed, body.GetBlendShapeWeight(eye));
+		}
+		Assert.True(closed > 50f);
+	}
+
+	[Fact]
+	public void J02_MainLoopWalksPosesChattersStatsDriftBruisesHeal()
+	{
+		var output = Game.Start();
+		Engine.Frame();
+		var live = Game.JS<js5LiveMgr>();
+		var think = Game.JS<js5Think>();
+		float hp = live.HitPoints, tired = live.Tired, unko = live.UnkoTankValue, bruise = Game.Field<float>(live, "_EyeDamageL");
+		var modes = new HashSet<js5Think.ThinkMode>();
+		for (int s = 0; s < 60; s++)
+		{
+			Engine.Execute("wait 1");
+			modes.Add(think.Mode);
+		}
+		string text = output.ToString();
+		Assert.DoesNotContain("EXCEPTION", text);
+		Assert.Contains(js5Think.ThinkMode.Walking, modes);
+		Assert.Contains(js5Think.ThinkMode.Posing, modes);
+		var voices = System.Enum.GetNames(typeof(js5SndMap.VoiceMap));
+		Assert.True(text.Split('\n').Count(l => l.StartsWith("SOUND JS: ") && voices.Contains(l.Substring(10).Split(' ')[0])) >= 3);
+		Assert.Contains("SOUND JS: SE33_PokoStep", text);
+		Assert.True(live.HitPoints < hp && live.Tired > tired && live.UnkoTankValue > unko);
+		Assert.True(Game.Field<float>(live, "_EyeDamageL") < bruise - 10f);
+	}
+}
