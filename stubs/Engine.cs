@@ -473,8 +473,8 @@ namespace UnityEngine
 				return "[" + list.Count + "]" + (items.Count > 0 ? " " + string.Join(", ", items) : "");
 			}
 			if (!Object.Custom(t)) return null;
-			if (t.IsValueType && t.Assembly == engine && t.GetFields().All(f => f.FieldType == typeof(float)))
-				return Vec(t.GetFields().Select(f => (float)f.GetValue(v)).ToArray());
+			if (t.IsValueType && t.Assembly == engine && t.GetFields(BindingFlags.Instance | BindingFlags.Public).All(f => f.FieldType == typeof(float)))
+				return Vec(t.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => (float)f.GetValue(v)).ToArray());
 			var parts = new List<string>();
 			foreach (var f in Fields(t, typeof(object)))
 			{

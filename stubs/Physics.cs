@@ -60,10 +60,11 @@ namespace UnityEngine
 		// world AABB of a local box through the transform (rotation and scale)
 		internal Bounds Box(Vector3 center, Vector3 size)
 		{
-			var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-				b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
-			return b;
+			Quaternion r = transform.rotation;
+			Vector3 h = Vector3.Scale(transform.lossyScale, size * 0.5f);
+			Vector3 x = r * new Vector3(h.x, 0f, 0f), y = r * new Vector3(0f, h.y, 0f), z = r * new Vector3(0f, 0f, h.z);
+			Vector3 e = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+			return new Bounds(transform.TransformPoint(center), e * 2f);
 		}
 	}
 
@@ -175,6 +176,7 @@ namespace UnityEngine
 			// parents first: a child body's world pose is set after its parent moved
 			var bodies = Engine.Live<Rigidbody>().OrderBy(b => Depth(b.transform)).ToList();
 			var start = bodies.ConvertAll(b => (b.transform.position, b.transform.rotation));
+			var own = colliders.Where(c => !c.isTrigger && attached[c] != null).GroupBy(c => attached[c]).ToDictionary(g => g.Key, g => g.ToList());
 			for (int i = 0; i < bodies.Count; i++)
 			{
 				var b = bodies[i];
@@ -191,8 +193,7 @@ namespace UnityEngine
 				b.transform.rotation = speed > 0f ? Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, w / speed) * start[i].rotation : start[i].rotation;
 				b.stepVelocity = v;
 				float low = b.transform.position.y;
-				var own = colliders.FindAll(c => !c.isTrigger && attached[c] == b);
-				if (own.Count > 0) low = own.Min(c => c.bounds.min.y);
+				if (own.TryGetValue(b, out var mine)) low = mine.Min(c => c.bounds.min.y);
 				if (low < 0f)
 				{
 					b.transform.position += new Vector3(0f, -low, 0f);
@@ -210,16 +211,19 @@ namespace UnityEngine
 		{
 			// grown by Unity's default contact offset (0.01) so resting contacts count
 			var boxes = cs.ConvertAll(c => { Bounds b = c.bounds; return new Bounds(b.center, b.size + Vector3.one * 0.02f); });
+			// sweep along x: only boxes that overlap in x are compared
+			var order = Enumerable.Range(0, cs.Count).OrderBy(i => boxes[i].min.x).ToArray();
 			var now = new Dictionary<(Collider, Collider), bool>();
-			for (int i = 0; i < cs.Count; i++)
-				for (int j = i + 1; j < cs.Count; j++)
+			for (int oi = 0; oi < order.Length; oi++)
+				for (int oj = oi + 1; oj < order.Length && boxes[order[oj]].min.x <= boxes[order[oi]].max.x; oj++)
 				{
+					int i = Math.Min(order[oi], order[oj]), j = Math.Max(order[oi], order[oj]);
 					Collider a = cs[i], b = cs[j];
 					Rigidbody ra = attached[a], rb = attached[b];
-					if (ra == rb) continue;
+					if (ReferenceEquals(ra, rb)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-					if (ignored.Contains((a, b)) || !boxes[i].Intersects(boxes[j])) continue;
+					if (!boxes[i].Intersects(boxes[j]) || ignored.Contains((a, b))) continue;
 					now[(a, b)] = trigger;
 				}
 			var before = contacts;
@@ -233,8 +237,8 @@ namespace UnityEngine
 
 		static void Send(Collider a, Collider b, bool trigger, string phase)
 		{
-			if (trigger) { Notify(a, "OnTrigger" + phase, b); Notify(b, "OnTrigger" + phase, a); }
-			else { Notify(a, "OnCollision" + phase, Hit(a, b)); Notify(b, "OnCollision" + phase, Hit(b, a)); }
+			if (trigger) { string m = string.Intern("OnTrigger" + phase); Notify(a, m, b); Notify(b, m, a); }
+			else { string m = string.Intern("OnCollision" + phase); Notify(a, m, Hit(a, b)); Notify(b, m, Hit(b, a)); }
 		}
 
 		static Collision Hit(Collider self, Collider other)
