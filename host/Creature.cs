@@ -79,7 +79,7 @@ public static partial class Scene
 	};
 
 	// animation events on those clips (every side): clip, function, time, string / int parameter; a one-shot the code
-	// waits to leave (the greeting's backward walk, the begging) steps back to walking at its end (KameWalk)
+	// waits to leave (the greeting's backward walk, the fawning, the begging) steps back to walking at its end (KameWalk)
 	static readonly (string clip, string fn, float t, string s, int i)[] MotionEvents =
 	{
 		("Moving", "FootStep", 0.25f, null, 1), ("Moving", "FootStep", 0.75f, null, -1),
@@ -93,9 +93,10 @@ public static partial class Scene
 		("YokomukiNeteru", "NeikiTes", 1.5f, null, 0), ("MaemukiNeteru", "NeikiTes", 1.5f, null, 0), ("NemuruNormal", "NeikiTes", 1.5f, null, 0),
 		("OsuwariShitdown", "HipStep", 0.8f, null, 0), ("DownFacetoRecover", "TransStep", 0.5f, null, 0), ("DownBacktoRecover", "TransStep", 0.5f, null, 0),
 		("AomukeOkiru", "TransStep", 0.5f, null, 0), ("OsuwariStandup", "TransStep", 0.5f, null, 0),
-		("UshiroArumi", "KameWalk", 2f, null, 0), ("Kureklee", "KameWalk", 2f, null, 0),
+		("UshiroArumi", "KameWalk", 2f, null, 0), ("Kureklee", "KameWalk", 2f, null, 0), ("Techu001b", "KameWalk", 2f, null, 0),
 		("UnkoPose", "UnkoPoseStandby", 1f, null, 0), ("OsuwariCatch", "CatchFood", 0.6f, null, 0), ("OsuwariCatch", "CatchFoodEnd", 1.2f, null, 0),
-		("PlayGetAndHold", "CatchToy", 0.5f, null, 0), ("PlayGetAndHold", "CatchToyEnd", 1.2f, null, 0), ("PlayHoldToShot", "EndToyShot", 1.2f, null, 0),
+		("PlayGetAndHold", "CatchToy", 0.5f, null, 0), ("PlayGetAndHold", "CatchToyEnd", 1.2f, null, 0), ("PlayHoldToShot", "ReleaseToy", 0.8f, null, 0),
+		("PlayHoldToShot", "EndToyShot", 1.2f, null, 0),
 	};
 
 	static GameObject BuildCreature()
@@ -136,7 +137,10 @@ public static partial class Scene
 			if (!m.on) g.SetActive(false);
 		}
 		var hide = Obj("HideChara", js, V(0f, 0.15f, 0f));
-		Add<ParticleSystem>(hide);
+		var puff = Add<ParticleSystem>(hide).main;
+		puff.duration = 2f;
+		puff.loop = false;
+		puff.stopAction = ParticleSystemStopAction.Disable;
 		hide.SetActive(false);
 		var tag = Obj("NameTag", js, V(0f, 0.6f, 0f));
 		Add<TextMesh>(tag);
@@ -151,6 +155,8 @@ public static partial class Scene
 		os.radius = 0.8f;
 		os.isTrigger = true;
 		var particle = Add<ParticleSystem>(Obj("UnkoParticle", rig["Anal"]));
+		var spray = particle.main;
+		spray.playOnAwake = false;
 
 		// js5Root first; a part whose Start reads another part's Start results comes after it
 		var root = Add<js5Root>(js).Set("_dispSelf", model).Set("_HideChara", hide).Set("_MyVarNo", 1);
@@ -161,8 +167,8 @@ public static partial class Scene
 		Sounds(Add<js5Sound>(js), true);
 		Add<js5Bone>(js).Set("_BoneTree", rig["rig"]).Set("_AddBones", new js5Bone.AddBonesData[0]);
 		Add<js5Anim>(js);
-		Add<js5BController>(js);
 		Add<js5Ghost>(js).Set("_AutoRecover", true)._GhostPrefab = BuildGhost();
+		Add<js5BController>(js);	// after the ghost: the bone turns it queues go over the ragdoll's pose
 		Add<js5Face>(js);
 		Add<js5HLC>(js).Set("_LookSpeed", 0.2f).Set("_BackSpeed", 0.2f);
 		Add<js5Emotion>(js);
@@ -196,7 +202,7 @@ public static partial class Scene
 		return js;
 	}
 
-	// the bone tree under parent; the ghost's ragdoll bones are kinematic trigger bodies until it ragdolls
+	// the bone tree under parent; the ghost's ragdoll bones are kinematic trigger bodies until it ragdolls, each jointed to the one above it
 	static Dictionary<string, GameObject> Rig(GameObject parent, bool ghost)
 	{
 		var rig = new Dictionary<string, GameObject> { ["rig"] = Obj("rig", parent) };
@@ -209,8 +215,21 @@ public static partial class Scene
 			var c = Add<SphereCollider>(g);
 			c.radius = 0.02f;
 			c.isTrigger = true;
+			for (var t = g.transform.parent; t != rig["rig"].transform; t = t.parent)
+				if (t.GetComponent<Rigidbody>() != null) { Add<CharacterJoint>(g).connectedBody = t.GetComponent<Rigidbody>(); break; }
 		}
 		return rig;
+	}
+
+	// the hair the pluck puts in the hand: a copy of the JS's bone tree under a js5Bone, its fields filled before its Awake
+	static void HairDummy(GameObject dummy)
+	{
+		dummy.SetActive(false);
+		var rig = Rig(dummy, false);
+		rig["hips"].tag = "Untagged";
+		foreach (var g in rig.Values) g.name = "HairDummy-" + g.name;	// js5Bone keys "A-b" as "b"
+		Add<js5Bone>(dummy).Set("_BoneTree", rig["rig"]).Set("_AddBones", new js5Bone.AddBonesData[0]);
+		dummy.SetActive(true);
 	}
 
 	static GameObject BuildGhost()

@@ -32,6 +32,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Action> redraw = new List<Action>();
 		static readonly Assembly engine = typeof(Engine).Assembly;
 		static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
@@ -40,6 +41,7 @@ namespace UnityEngine
 			objects.Clear();
 			pendingDestroy.Clear();
 			coroutines.Clear();
+			redraw.Clear();
 			time = 0;
 			Time.frameCount = 0;
 			Input.Clear();
@@ -68,6 +70,7 @@ namespace UnityEngine
 			Pass("Update");
 			foreach (var a in Live<Animator>()) if (a.enabled) a.Advance(dt);
 			foreach (var a in Live<AI.NavMeshAgent>()) if (a.enabled) a.Advance(dt);
+			foreach (var p in Live<ParticleSystem>()) p.Advance(dt);
 			ResumeCoroutines();
 			Pass("LateUpdate");
 			while (pendingDestroy.Count > 0)
@@ -82,6 +85,8 @@ namespace UnityEngine
 						else o.destroyed = true;
 					}
 			}
+			foreach (var d in redraw) d();
+			redraw.Clear();
 		}
 
 		public static void RunSeconds(float seconds)
@@ -134,6 +139,7 @@ namespace UnityEngine
 						StopCoroutines(mb, co => true);
 					}
 				}
+				else if (c is ParticleSystem ps) ps.Activated(now);
 			foreach (var k in g.transform.kids.ToArray()) if (k.go.self) ActivationChanged(k.go, now);
 		}
 

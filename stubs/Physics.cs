@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's physics, plain: rigidbodies fall to the ground plane y = 0, colliders are world boxes
-// compared each fixed step for trigger/collision messages, raycasts test those boxes; joints only hold settings
+// Stand-in for UnityEngine's physics, plain: rigidbodies fall to the ground plane y = 0 and stop on static colliders, colliders are world boxes
+// compared each fixed step for trigger/collision messages, raycasts test those boxes; joints hold positions only
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,9 +131,20 @@ namespace UnityEngine
 		public float limit { get; set; }
 	}
 
+	// keeps its anchor (in its own space) at the point of the connected body where it was when connected (Physics.Step)
 	public class Joint : Component
 	{
-		public Rigidbody connectedBody { get; set; }
+		Rigidbody _connectedBody;
+		internal Vector3 connectedPoint;
+		public Rigidbody connectedBody
+		{
+			get { return _connectedBody; }
+			set
+			{
+				_connectedBody = value;
+				if (value != null) connectedPoint = value.transform.InverseTransformPoint(transform.TransformPoint(anchor));
+			}
+		}
 		public Vector3 axis { get; set; } = Vector3.right;
 		public Vector3 anchor { get; set; }
 	}
@@ -177,6 +188,7 @@ namespace UnityEngine
 			var bodies = Engine.Live<Rigidbody>().OrderBy(b => Depth(b.transform)).ToList();
 			var start = bodies.ConvertAll(b => (b.transform.position, b.transform.rotation));
 			var own = colliders.Where(c => !c.isTrigger && attached[c] != null).GroupBy(c => attached[c]).ToDictionary(g => g.Key, g => g.ToList());
+			var statics = colliders.FindAll(c => !c.isTrigger && attached[c] == null).ConvertAll(c => c.bounds);
 			for (int i = 0; i < bodies.Count; i++)
 			{
 				var b = bodies[i];
@@ -193,7 +205,16 @@ namespace UnityEngine
 				b.transform.rotation = speed > 0f ? Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, w / speed) * start[i].rotation : start[i].rotation;
 				b.stepVelocity = v;
 				float low = b.transform.position.y;
-				if (own.TryGetValue(b, out var mine)) low = mine.Min(c => c.bounds.min.y);
+				if (own.TryGetValue(b, out var mine))
+				{
+					float t = Sweep(mine, v * dt, statics);
+					if (t < 1f)
+					{
+						b.transform.position = start[i].position + v * (dt * t);
+						v = w = Vector3.zero;
+					}
+					low = mine.Min(c => c.bounds.min.y);
+				}
 				if (low < 0f)
 				{
 					b.transform.position += new Vector3(0f, -low, 0f);
@@ -203,7 +224,62 @@ namespace UnityEngine
 				b._angularVelocity = w;
 				b.rest = 0.5f * (v.sqrMagnitude + w.sqrMagnitude) < 0.005f ? b.rest + 1 : 0;
 			}
+			Joints(bodies, start);
 			Contacts(colliders, attached);
+		}
+
+		// a few passes move each joint's moving side(s) (half each when both move) so that its anchor is back at its connected
+		// point: the stand-in turns no body by a joint, so the connected body counts as turning freely about its centre and the
+		// anchor keeps the point's distance from it; kinematic bodies stay where they were put; the velocities take the correction
+		static void Joints(List<Rigidbody> bodies, List<(Vector3 position, Quaternion rotation)> start)
+		{
+			var joints = Engine.Live<Joint>().FindAll(j => j.connectedBody && j.GetComponent<Rigidbody>());
+			if (joints.Count == 0) return;
+			var pos = new Dictionary<Rigidbody, Vector3>();
+			var links = joints.ConvertAll(j =>
+			{
+				Rigidbody a = j.GetComponent<Rigidbody>(), c = j.connectedBody;
+				foreach (var b in new[] { a, c }) pos[b] = b.isKinematic ? start[bodies.IndexOf(b)].position : b.transform.position;
+				return (a, c, j.transform.TransformPoint(j.anchor) - a.transform.position, (c.transform.TransformPoint(j.connectedPoint) - c.transform.position).magnitude);
+			});
+			for (int pass = 0; pass < 20; pass++)
+				foreach (var (a, c, offA, reach) in links)
+				{
+					float wa = a.isKinematic ? 0f : 1f, wc = c.isKinematic ? 0f : 1f;
+					Vector3 r = pos[a] + offA - pos[c];
+					float len = r.magnitude;
+					if (wa + wc == 0f || len == 0f) continue;
+					Vector3 d = r * ((reach - len) / len);
+					pos[a] += d * (wa / (wa + wc));
+					pos[c] -= d * (wc / (wa + wc));
+				}
+			foreach (var b in pos.Keys) if (!b.isKinematic) b._velocity += (pos[b] - b.transform.position) / Engine.dt;
+			// parents first, so that a child is put after its parent dragged it
+			foreach (var b in bodies)
+			{
+				if (!pos.TryGetValue(b, out Vector3 p)) continue;
+				b.transform.position = p;
+				if (b.isKinematic) b.transform.rotation = start[bodies.IndexOf(b)].rotation;
+			}
+		}
+
+		// the part of a step's move before a body's collider would enter a static one (no rigidbody, no trigger), a contact
+		// offset short of it: the body stops there as on the ground; one that starts inside is let out
+		static float Sweep(List<Collider> mine, Vector3 move, List<Bounds> statics)
+		{
+			float len = move.magnitude, t = 1f;
+			if (len == 0f) return t;
+			foreach (var c in mine)
+			{
+				Bounds b = c.bounds;
+				var ray = new Ray(b.center - move, move);
+				foreach (var s in statics)
+				{
+					var e = new Bounds(s.center, s.size + b.size);
+					if (!e.Contains(ray.origin) && e.IntersectRay(ray, out float d) && d < len) t = Mathf.Min(t, Mathf.Max(0f, d - 0.001f) / len);
+				}
+			}
+			return t;
 		}
 
 		// pairs with a rigidbody on at least one side (a moving one for collisions), not on the same body, not ignored

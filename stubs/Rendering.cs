@@ -34,8 +34,9 @@ namespace UnityEngine
 	{
 		Material[] _materials = new Material[0];
 		[NonSerialized] bool instanced;
+		[SerializeField] bool m_Enabled = true;
 
-		public bool enabled { get; set; } = true;
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material[] sharedMaterials { get { return (Material[])_materials.Clone(); } set { _materials = (Material[])value.Clone(); instanced = false; } }
 		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { sharedMaterials = new[] { value }; } }
 		// this renderer's own copies, made on first use as Unity does ("<name> (Instance)")
@@ -71,8 +72,9 @@ namespace UnityEngine
 
 	public class TextMesh : Component
 	{
-		string _text = "";
-		public Color color { get; set; } = Color.white;
+		string _text = "", _shown = "";
+		[SerializeField] Color m_Color = Color.white;
+		public Color color { get { return m_Color; } set { m_Color = value; } }
 		public string text
 		{
 			get { return _text; }
@@ -81,8 +83,14 @@ namespace UnityEngine
 				value = value ?? "";
 				if (value == _text) return;
 				_text = value;
-				if (go.live) Engine.Out.WriteLine("TEXT " + name + ": " + value.Replace("\r\n", "\n").Replace("\n", "\\n"));
+				Engine.redraw.Add(Draw);
 			}
+		}
+		// the screen shows the text as it is when the frame is drawn
+		void Draw()
+		{
+			if (go.live && _text != _shown) Engine.Out.WriteLine("TEXT " + name + ": " + _text.Replace("\r\n", "\n").Replace("\n", "\\n"));
+			_shown = _text;
 		}
 	}
 
@@ -93,13 +101,55 @@ namespace UnityEngine
 		public static Camera main { get { return Engine.Live<Camera>().Find(c => c.enabled && c.CompareTag("MainCamera")); } }
 	}
 
+	public enum ParticleSystemStopAction { None = 0, Disable = 1 }
+
+	// the main module's settings (Unity's defaults); a placeholder emits no particle that outlives the duration
 	public class ParticleSystem : Component
 	{
 		[NonSerialized] bool playing;
+		[NonSerialized] float _time;
+		float _duration = 5f;
+		bool _loop = true, _playOnAwake = true;
+		ParticleSystemStopAction _stopAction;
+
+		public struct MainModule
+		{
+			readonly ParticleSystem s;
+			internal MainModule(ParticleSystem s) { this.s = s; }
+			public float duration { get { return s._duration; } set { s._duration = value; } }
+			public bool loop { get { return s._loop; } set { s._loop = value; } }
+			public bool playOnAwake { get { return s._playOnAwake; } set { s._playOnAwake = value; } }
+			public ParticleSystemStopAction stopAction { get { return s._stopAction; } set { s._stopAction = value; } }
+		}
+
+		public MainModule main { get { return new MainModule(this); } }
 		public bool isPlaying { get { return playing; } }
 		// with its child systems, as Unity's default
-		public void Play() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = true; }
+		public void Play() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.Begin(); }
 		public void Stop() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = false; }
+
+		void Begin()
+		{
+			if (!playing) _time = 0f;
+			playing = true;
+		}
+
+		// its object switched on (play on awake) or off (the system stops)
+		internal void Activated(bool on)
+		{
+			if (!on) playing = false;
+			else if (_playOnAwake) Begin();
+		}
+
+		// a system that does not loop ends after its duration, then does its stop action
+		internal void Advance(float dt)
+		{
+			if (!playing || _loop) return;
+			_time += dt;
+			if (_time < _duration) return;
+			playing = false;
+			if (_stopAction == ParticleSystemStopAction.Disable) gameObject.SetActive(false);
+		}
 	}
 
 	public enum ShadowResolution { Low = 0, Medium = 1, High = 2, VeryHigh = 3 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Transform and RectTransform: local pose, hierarchy, world pose through the parents
+// Stand-in for UnityEngine's Transform and RectTransform: local pose (rotations kept normalized), hierarchy, world pose through the parents
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
+		public Quaternion localRotation { get { return lr; } set { lr = Quaternion.Normalize(value); } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
@@ -47,7 +47,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return p == null ? lr : p.rotation * lr; }
-			set { lr = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
+			set { lr = Quaternion.Normalize(p == null ? value : Quaternion.Inverse(p.rotation) * value); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }

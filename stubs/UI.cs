@@ -51,7 +51,7 @@ namespace UnityEngine.UI
 
 	public class Text : MaskableGraphic
 	{
-		string _text = "";
+		string _text = "", _shown = "";
 		public virtual string text
 		{
 			get { return _text; }
@@ -60,8 +60,14 @@ namespace UnityEngine.UI
 				value = value ?? "";
 				if (value == _text) return;
 				_text = value;
-				if (go.live) Engine.Out.WriteLine("TEXT " + name + ": " + value.Replace("\r\n", "\n").Replace("\n", "\\n"));
+				Engine.redraw.Add(Draw);
 			}
+		}
+		// the screen shows the text as it is when the frame is drawn
+		void Draw()
+		{
+			if (go.live && _text != _shown) Engine.Out.WriteLine("TEXT " + name + ": " + _text.Replace("\r\n", "\n").Replace("\n", "\\n"));
+			_shown = _text;
 		}
 	}
 

@@ -298,6 +298,8 @@ public partial class js5Think : MonoBehaviour
 			_ReservedFood = true;
 		}
 		_root._Anim.MakeTransition ( "rig|OsuwariCatch" , 0 , null );
+		while ( _root._Anim.GetCurrentStateName () != "rig|OsuwariCatch" ) yield return null;
+		while ( _root._Anim.GetCurrentStateName () == "rig|OsuwariCatch" ) yield return null;
 		yield break;
 	}
 

@@ -100,6 +100,9 @@ public class JSBOXScript : MonoBehaviour
         yield return null;
 
         _NewJSRoot._Live.SetLiveStatFreeze(true);
+        //生まれて最初のフレームで始めた行動はここで止める
+        _NewJSRoot.StopCurrentCo();
+        _NewJSRoot._Think.Mode = js5Think.ThinkMode.stop;
         _NewJSRoot._Live.CreateRandomJS();
 
         yield return null;

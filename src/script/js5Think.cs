@@ -197,6 +197,7 @@ public partial class js5Think : MonoBehaviour {
 			_MyBenkiStep=Benki.BenkiStep.none;
 
 			_root.StartCo(cDoBenkiAction(),DoBenkiActionRollback);
+			_DoBenkiAction=true;
 
 			_BenkiFallPos=GameObject.Find("BENKI_FALL_POS").transform.position;
 
@@ -535,6 +536,7 @@ public partial class js5Think : MonoBehaviour {
 			// タイマーで呼ばれルのでペキペキのいる場所へ歩いてイク(4F=のぼれない)
 			// そこにペキペキがいたら親のほうに寄ってく
 			// 近づいたら
+			_Calling=true;
 
 			while(Look(_root._World.GetPlayerEye(), 1.5f));
 			_root._AIC.AgentStop();
@@ -556,7 +558,7 @@ public partial class js5Think : MonoBehaviour {
 				}
 
 				{
-					GameObject[]	obs=GameObject.FindGameObjectsWithTag("Food");
+					GameObject[]	obs=GameObject.FindGameObjectsWithTag("FOOD");
 
 					for(int c1=0;c1<obs.Length;c1++){
 						t=Vector3.SqrMagnitude(_root._transform.position-obs[c1].transform.position);
@@ -573,7 +575,7 @@ public partial class js5Think : MonoBehaviour {
 				}
 
 				if(HaveTarget==false){
-					GameObject[]	obs=GameObject.FindGameObjectsWithTag("Konpeito");
+					GameObject[]	obs=GameObject.FindGameObjectsWithTag("KONPEITO");
 
 						for(int c1=0;c1<obs.Length;c1++){
 						t=Vector3.SqrMagnitude(_root._transform.position-obs[c1].transform.position);
@@ -592,7 +594,7 @@ public partial class js5Think : MonoBehaviour {
 				if(HaveTarget){
 					_root.AddLine(line, _root._transform.position, TargetObject.transform.position);
 					_AppealForFood=true;
-					while(SetMoveTarget(TargetObject.transform.position,1.5f,true,true,0.5f)==false);
+					while(SetMoveTarget(TargetObject.transform.position,1.5f,true,true,0.5f)==false)	yield return null;
 					line.Clear();
 					TargetObject=null;
 					HaveTarget=false;
@@ -924,7 +926,7 @@ public partial class js5Think : MonoBehaviour {
 			_LockTargetPositioner.AttachObject(goLH,goRH);
 			_CatchObject=true;
 			_root.ContinueOfCo();
-			_root.StartCo(cTakeFood2(),TakeFood2Rollback);
+			_root.StartCo(EatCafe(),TakeFood2Rollback);
 		}else{
 			_root._Anim.MakeTransition("rig|Moving");
 		}
@@ -948,7 +950,7 @@ public partial class js5Think : MonoBehaviour {
   			  return	false;
 			}
 		}
-		_root.StartCo(cTakeFood(NoReservedOnly),TakeFoodRollback);
+		_root.StartCo(GetTarget(),TakeFoodRollback);
 	  return	true;
 	}
 	private void TakeFoodRollback(){
@@ -1374,10 +1376,6 @@ public partial class js5Think : MonoBehaviour {
 		//ちょっとその場に正面うむく
 		while(Look(_root._World.GetPlayerEye(),1.5f));
 
-		if(type==js5Think.AppealType.媚び){
-			_root._Anim.MakeTransition("Techu001b");
-		}
-
 		do{
 			if(CheckDanger())	yield break;
 			//ペキペキに近づいた時の顔
@@ -1420,6 +1418,7 @@ public partial class js5Think : MonoBehaviour {
 				break;
 			  case	js5Think.AppealType.媚び:
 				_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,trans.gameObject);
+				_root._Anim.MakeTransition("Techu001b");
 				break;
 			  case	js5Think.AppealType.ごあいさつ:
 				_root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform,trans.gameObject);
@@ -1448,10 +1447,10 @@ public partial class js5Think : MonoBehaviour {
 	      			}
 				break;
 			  case	js5Think.AppealType.媚び:
-				while(_root._Anim.GetCurrentStateName()!="Techu001b"){
+				while(_root._Anim.GetCurrentStateName()!="rig|Techu001b"){
 					yield return null;
 	      			}
-				while(_root._Anim.GetCurrentStateName()=="Techu001b"){
+				while(_root._Anim.GetCurrentStateName()=="rig|Techu001b"){
 					yield return null;
 	      			}
 				break;
@@ -1487,6 +1486,8 @@ public partial class js5Think : MonoBehaviour {
 	}
 	private void SleepActionRollback(){
 		_CapColl.radius=0.13f;
+		_root._Anim.ResetSpeed();
+		_root._Events._NeikiTes=false;
 		if(!_StartSayonaraAction){
 			_root._Emotion.EarAngle(0);
 			_root._Live.LiveStatValue=js5LiveMgr.LiveStat.awake;
@@ -1539,6 +1540,7 @@ public partial class js5Think : MonoBehaviour {
 
 		while(true){
 			if(CheckDanger())	yield break;
+			_root._Live.Tired-=15.0f*Time.deltaTime;
 
 			if(Mode==js5Think.ThinkMode.pick_up){
 				_root._MoveTarget=null;
@@ -1623,6 +1625,8 @@ public partial class js5Think : MonoBehaviour {
 				float		DoResult;
 				float		dot;
 				Vector3	v;
+				_root._Live.LiveStatValue=js5LiveMgr.LiveStat.sleep;
+				_root._Events._NeikiTes=true;
 				do{
 					if(fields.Count==0){
 						for(int c1=0;c1<_root._World.FieldEntiry.Length;c1++){
@@ -1710,6 +1714,7 @@ public partial class js5Think : MonoBehaviour {
 				while(CheckFluffyField(0.89f)==false){
 					if(_root._Live.LiveStatValue!=js5LiveMgr.LiveStat.sleep)
 						break;
+					_root._Live.Tired-=15.0f*Time.deltaTime;
 
 					yield return null;
 				}
@@ -1734,7 +1739,7 @@ public partial class js5Think : MonoBehaviour {
 		_KeepToy=false;
 		_PlayToyMode=js5Think.PlayToyMode.none;
 		
-		_root.StartCo(cTakeToy(NoReservedOnly),TakeToyRollback);
+		_root.StartCo(ToyCatching(),TakeToyRollback);
 		return	true;
 	}
 	private void TakeToyRollback(){
@@ -1848,7 +1853,7 @@ public partial class js5Think : MonoBehaviour {
 				if(diff){
 					_root._HLC.SetTarget(_LockTargetObject,0.4f,0.1f);
 				}else{
-					if(_LockTargetObject.CompareTag("Konpeito") || _LockTargetObject.CompareTag("Unko")){
+					if(_LockTargetObject.CompareTag("KONPEITO") || _LockTargetObject.CompareTag("UNKO")){
 						if(TouchObjectCheck()==TouchType.miss){
 							_root._HLC.SetTarget(_LockTargetObject,0.4f,0.1f);
 							try{

@@ -445,6 +445,8 @@ public class js5HUDPanel : MonoBehaviour {
 		{
 			_PrintFps = value;
 			_FPSText.gameObject.SetActive(_PrintFps);
+			frameCount = 0;
+			nextTime = Time.time + 1;
 		}
 	}
 

@@ -93,7 +93,7 @@ public partial class js5Think : MonoBehaviour {
                     }
                 }
                 _root.ContinueOfCo();
-                _root.StartCo(cTakeToy(false), TakeToyRollback);
+                _root.StartCo(ToyCatching(), TakeToyRollback);
                 yield break;
             }
         }

@@ -125,7 +125,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         if (_PluckHairFront)
                         {
                             root._Hair.EnableFrontHairSpring(false);
-                            _PluckAnimation = czPluckHair(HairType.Front, root);
+                            _PluckAnimation = PluckTask(root, HairType.Front);
                             yield return StartCoroutine(_PluckAnimation);
                             _PluckAnimation = null;
                             root._Hair.EnableFrontHairSpring(true);
@@ -133,7 +133,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         if (_PluckHairBack)
                         {
                             root._Hair.EnableBackHairSpring(false);
-                            _PluckAnimation = czPluckHair(HairType.Back, root);
+                            _PluckAnimation = PluckTask(root, HairType.Back);
                             yield return StartCoroutine(_PluckAnimation);
                             _PluckAnimation = null;
                             root._Hair.EnableBackHairSpring(true);
@@ -144,12 +144,12 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
                     if (_NaderiHead)
                     {
-                        yield return StartCoroutine(czNaderiHead(root));
+                        yield return StartCoroutine(NaderiDameMode(root, baseSpan));
                     }
 
                     if (_SpinHead)
                     {
-                        yield return StartCoroutine(czSpinHead(root));
+                        yield return StartCoroutine(NeckHang(root));
                     }
 
                     if (lastName != root._Live.MyName)
@@ -252,7 +252,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         if (_PluckHairFront)
                         {
                             root._Hair.EnableFrontHairSpring(false);
-                            _PluckAnimation = czPluckHair(HairType.Front, root);
+                            _PluckAnimation = PluckTask(root, HairType.Front);
                             yield return StartCoroutine(_PluckAnimation);
                             _PluckAnimation = null;
                             root._Hair.EnableFrontHairSpring(true);
@@ -260,7 +260,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         if (_PluckHairBack)
                         {
                             root._Hair.EnableBackHairSpring(false);
-                            _PluckAnimation = czPluckHair(HairType.Back, root);
+                            _PluckAnimation = PluckTask(root, HairType.Back);
                             yield return StartCoroutine(_PluckAnimation);
                             _PluckAnimation = null;
                             root._Hair.EnableBackHairSpring(true);
@@ -269,12 +269,12 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
                     if (_NaderiHead)
                     {
-                        yield return StartCoroutine(czNaderiHead(root));
+                        yield return StartCoroutine(NaderiDameMode(root, baseSpan));
                     }
 
                     if (_SpinHead)
                     {
-                        yield return StartCoroutine(czSpinHead(root));
+                        yield return StartCoroutine(NeckHang(root));
                     }
 
                     if (lastName != root._Live.MyName)

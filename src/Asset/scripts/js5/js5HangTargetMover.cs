@@ -307,7 +307,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		var limitHelper = new SoftJointLimit {limit = 0f};
 		_Joint.swing2Limit = _Joint.swing1Limit = _Joint.highTwistLimit = _Joint.lowTwistLimit =limitHelper;
 
-		_LiftingAnimation = czLiftingAnimation(_TargetRoot);
+		_LiftingAnimation = czLift(_TargetRoot);
 		StartCoroutine(_LiftingAnimation);
 
 		_World.HandedJS = _TargetRoot;
@@ -377,7 +377,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 
 		JoinJS(_TargetRoot._Ghostbone.GetBone(_parts[_partNo]).rigidbody);
 
-		_HangingAnimation = czHanginAnimation(_TargetRoot);
+		_HangingAnimation = NadeNadeRoutine(_TargetRoot);
 		StartCoroutine(_HangingAnimation);
 
 		return true;
@@ -427,7 +427,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 			_Sound.PlayEffect(0, js5SndMap.EffectMap.SE01_eat1,0.0f, 0.0f);
 			_DekopinTargetRoot._Ghost.AttackJS("head", _Hands.GetForward()+Vector3.up, 5f, js5SndMap.VoiceMap.HY17_テスッe_弱);
 
-			StartCoroutine(cxDekopinEnd());
+			StartCoroutine(cxDekopinEnd(_DekopinTargetRoot));
 
 			_World.GR_DekopinCnt ++;
 
@@ -437,18 +437,18 @@ public partial class js5HangTargetMover : MonoBehaviour
 	}
 
 
-	IEnumerator cxDekopinEnd()
+	IEnumerator cxDekopinEnd(js5Root root)
 	{
 		yield return new WaitForSeconds(_Keiren.pulseTime+0.1f);
 
-		while (!_DekopinTargetRoot._Ghost.IsRagdoll() && _DekopinTargetRoot._Ghost.IsDekopin())
+		while (!root._Ghost.IsRagdoll() && root._Ghost.IsDekopin())
 		{
 			yield return null;
 		}
 
-		if(!_DekopinTargetRoot._Ghost.IsRagdoll())
+		if(!root._Ghost.IsRagdoll())
 		{
-			_DekopinTargetRoot._HLC.SetTarget(null, 0.5f, 0.5f + UnityEngine.Random.Range(0.0f,0.5f));
+			root._HLC.SetTarget(null, 0.5f, 0.5f + UnityEngine.Random.Range(0.0f,0.5f));
 		}
 
 
@@ -653,6 +653,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		this._Input.AddKeyDownMap(KeyCode.J,this.CommandBranch);
 		this._Input.AddKeyDownMap(KeyCode.L,this.CommandBranch);
 		this._Input.AddKeyDownMap(KeyCode.P,this.CommandBranch);
+		this._Input.AddKeyDownMap(KeyCode.F9,this.CommandBranch);
 
 		this._Input.AddKeyDownMap(KeyCode.RightShift, this.CommandBranch);
 

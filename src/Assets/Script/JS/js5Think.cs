@@ -671,5 +671,7 @@ TAGReaction:
 		_CatchToy = true;
 		_root._Anim.MakeTransition("rig|PlayGetAndHold");
 		_root._Anim.SetInt("UdeType", 1);
+		while (_root._Anim.GetCurrentStateName() != "rig|PlayGetAndHold") yield return null;
+		while (_root._Anim.GetCurrentStateName() == "rig|PlayGetAndHold") yield return null;
 	}
 }

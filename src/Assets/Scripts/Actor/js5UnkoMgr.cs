@@ -71,7 +71,7 @@ public class js5UnkoMgr : MonoBehaviour
 
             float timer = Time.time;
 
-            if (this._root._Think.SetMoveTarget(this._root._World.GetJSToilet(), 2.0f, false, true, 0.1f))
+            while (!this._root._Think.SetMoveTarget(this._root._World.GetJSToilet(), 2.0f, false, true, 0.1f)) yield return null;
             {
                 yield return new WaitForSeconds(0.1f);
                 while (!this._root._AIC.IsArrived())

@@ -268,7 +268,7 @@ public partial class js5Think : MonoBehaviour {
 		_root._Anim.SetLayerWeight(2, 1f);
 		_KeepToy = true;
 		_root.ContinueOfCo();
-		_root.StartCo(cPlayingToy(), PlayingToyRollback);
+		_root.StartCo(cDemoToy(), PlayingToyRollback);
 		_CatchToy = false;
 	}
 
@@ -301,6 +301,7 @@ public partial class js5Think : MonoBehaviour {
 		_root._Sound.PlayEffect(0, js5SndMap.EffectMap.SE32_HipStep, 1f);
 
 		StartCoroutine(cxEndToyShot());
+		StartCoroutine(cReleaseEnd());
 	}
 
 

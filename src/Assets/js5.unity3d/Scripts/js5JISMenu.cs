@@ -57,7 +57,7 @@ public class js5JISMenu : MonoBehaviour {
 		GetToggle("ToggleZukin"+_SelectedJSRoot._Live.Zukin.ToString()).isOn = true;
 		GetToggle("ToggleFuku"+_SelectedJSRoot._Live.Fuku.ToString()).isOn = true;
 		GetToggle("ToggleKutu"+_SelectedJSRoot._Live.Kutsu.ToString()).isOn = true;
-		GetToggle("TogglePants"+_SelectedJSRoot._Live.Pants.ToString()).isOn = true;
+		GetToggle("TogglePants"+(_SelectedJSRoot._Live.Pancon ? _SelectedJSRoot._Live.Pants*2 : _SelectedJSRoot._Live.Pants).ToString()).isOn = true;
 		GetToggle("ToggleBag"+_SelectedJSRoot._Live.Bag.ToString()).isOn = true;
 		GetToggle("ToggleRibbon"+_SelectedJSRoot._Live.Ribbon.ToString()).isOn = true;
 		GetToggle("ToggleHair_F"+_SelectedJSRoot._Live.HairFront.ToString()).isOn = true;

@@ -113,7 +113,7 @@ public partial class js5HangTargetMover: MonoBehaviour
           _TargetRoot._Face.SetFaceType(js5Face.JsFacePreset.笑顔大);
           _TargetRoot._Live.UnkoTankValue = 200f;
           _TargetRoot._Live.Daruma = true;
-          this.StartCoroutine("customEarMove");
+          this.StartCoroutine("EarPaPaPa");
           _TargetRoot._Emotion.EarAngle(0.0f);
         }
       }

@@ -213,7 +213,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         cnt++;
                     }
                     //2回目の巻き取りだったら実行
-                    if (root._Live.HairPluckCnt == 1) {
+                    if (root._Live.HairPluckCnt >= 1) {
                         cnt = 8;
                     }
 
@@ -334,8 +334,6 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 }
             }
         }
-        if (plucker == false)
-            yield break;
         while (plucker == true) {
             yield return null;
             if ((_PluckHairFront && type == HairType.Back) || (_PluckHairBack && type == HairType.Front)) {
