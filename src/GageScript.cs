@@ -12,8 +12,6 @@ public class GageScript : MonoBehaviour
 	Color _LowColor = Color.green;
 	[SerializeField]
 	Color _HighColor = Color.red;
-	[SerializeField]
-	float _Value;
 
 	public bool GageEnabled
 	{
@@ -29,7 +27,6 @@ public class GageScript : MonoBehaviour
 	// value (0..1) をバーの長さに、value * colorScale を色 (_LowColor → _HighColor) にする
 	public void SetColorGage(float value, float colorScale)
 	{
-		_Value = value;
 		_Bar.rectTransform.localScale = new Vector3(value, 1f, 1f);
 		_Bar.color = Color.Lerp(_LowColor, _HighColor, value * colorScale);
 	}

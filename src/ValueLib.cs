@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public static class ValueLib
 {
 	// value に add を足し、min..max (両端含む) を越えたら反対の端に回す
@@ -9,11 +7,5 @@ public static class ValueLib
 		if (value > max) value = min;
 		if (value < min) value = max;
 		return value;
-	}
-
-	// min..max (両端含む) の乱数
-	public static int rnd(int min, int max)
-	{
-		return Random.Range(min, max + 1);
 	}
 }

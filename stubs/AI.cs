@@ -24,10 +24,7 @@ namespace UnityEngine.AI
 			_hasPath = true;
 			return true;
 		}
-		public bool hasPath { get { return _hasPath; } }
-		public bool pathPending { get { return false; } }
 		public bool isOnNavMesh { get { return isActiveAndEnabled; } }
-		public float remainingDistance { get { return _hasPath ? Flat(_destination - transform.position).magnitude : 0f; } }
 		public void ResetPath() { _hasPath = false; velocity = Vector3.zero; }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 
@@ -52,8 +49,6 @@ namespace UnityEngine.AI
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; set; }
-		public float distance { get; set; }
-		public bool hit { get; set; }
 	}
 
 	public static class NavMesh
@@ -62,7 +57,7 @@ namespace UnityEngine.AI
 		// every point is on the mesh
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, hit = true };
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 	}

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		Hips = 0, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
 		LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
-		LeftToes, RightToes, LeftEye, RightEye, Jaw, UpperChest = 54, LastBone = 55,
+		LeftToes, RightToes, LastBone = 55,
 	}
 
 	public sealed class AnimationEvent
@@ -28,13 +28,12 @@ namespace UnityEngine
 		bool _loop;
 		List<AnimationEvent> _events = new List<AnimationEvent>();
 
-		public AnimationClip() { name = ""; }
 		// the host's placeholder clip
 		public AnimationClip(string name, float length, bool loop = false) { this.name = name; _length = length; _loop = loop; }
 
 		public float length { get { return _length; } }
 		public bool isLooping { get { return _loop; } }
-		public AnimationEvent[] events { get { return _events.ToArray(); } set { _events = new List<AnimationEvent>(value); } }
+		public AnimationEvent[] events { get { return _events.ToArray(); } }
 		public void AddEvent(AnimationEvent evt) { _events.Add(evt); }
 	}
 
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public int shortNameHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
-		public bool loop { get; internal set; }
 		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == fullPathHash || h == shortNameHash; }
 	}
 
@@ -102,7 +100,6 @@ namespace UnityEngine
 		[NonSerialized] float[] fade, faded, weights;
 		[NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		[NonSerialized] readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-		[NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
 		public float speed { get; set; } = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController { get { return _controller; } set { _controller = value; current = null; } }
@@ -180,14 +177,11 @@ namespace UnityEngine
 				shortNameHash = StringToHash(s.name),
 				normalizedTime = s.time / s.length,
 				length = s.length,
-				loop = s.loop,
 			};
 		}
 
 		public void SetLayerWeight(int layerIndex, float weight) { if (Ready()) weights[layerIndex] = weight; }
-		public float GetLayerWeight(int layerIndex) { return Ready() ? weights[layerIndex] : 0f; }
 
-		public void SetFloat(string name, float value) { floats[name] = value; }
 		// damped toward the value as Unity's SetFloat with dampTime does
 		public void SetFloat(string name, float value, float dampTime, float deltaTime)
 		{
@@ -197,9 +191,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 		public void SetInteger(string name, int value) { ints[name] = value; }
 		public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-		public void SetTrigger(string name) { bools[name] = true; }
 
 		// states run, transitions end, clip events passed over fire
 		internal void Advance(float dt)

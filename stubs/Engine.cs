@@ -240,14 +240,14 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (!mb.go.activeInHierarchy)
 			{
 				Out.WriteLine("LOG Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = mb, routine = routine, method = method };
+			var co = new Coroutine { owner = mb, routine = routine };
 			co.stack.Add(routine);
 			coroutines.Add(co);
 			Step(co);

@@ -7,11 +7,6 @@ namespace UR
 {
 	public class LinePrimitive
 	{
-		public GameObject owner;
-		public int vertexCount;
-		public float startWidth;
-		public float endWidth;
-		public Color color;
 		public readonly List<Vector3> points = new List<Vector3>();
 
 		public void AddPoint(Vector3 point) { points.Add(point); }
@@ -25,7 +20,7 @@ namespace UR
 
 		public LinePrimitive SetLine(GameObject owner, Vector3 from, Vector3 to, int vertexCount, float startWidth, float endWidth, Color color)
 		{
-			LinePrimitive line = new LinePrimitive { owner = owner, vertexCount = vertexCount, startWidth = startWidth, endWidth = endWidth, color = color };
+			LinePrimitive line = new LinePrimitive();
 			line.AddPoint(from);
 			line.AddPoint(to);
 			lines.Add(line);

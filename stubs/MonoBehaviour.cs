@@ -10,20 +10,18 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken, started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName)
 		{
 			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				var m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (m != null) return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+				if (m != null) return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
 			}
 			Engine.Out.WriteLine("LOG Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.method == methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 	}
 
 	public class YieldInstruction { }
@@ -39,7 +37,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal List<IEnumerator> stack = new List<IEnumerator>();
 		internal double wakeAt;
 		internal Coroutine waitFor;

@@ -28,13 +28,7 @@ namespace UnityEngine
 		// takes effect at the end of the frame
 		public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.pendingDestroy.Add(obj); }
 
-		public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, false, Vector3.zero, Quaternion.identity); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Clone(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Clone(original, parent, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-
-		static T Clone<T>(T original, Transform parent, bool posed, Vector3 position, Quaternion rotation) where T : Object
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			GameObject src = original as GameObject ?? ((Component)(Object)original).gameObject;
 			var map = new Dictionary<Object, Object>();
@@ -42,10 +36,8 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			foreach (var pair in map)
 				if (pair.Key is Component c) CopyFields(c, pair.Value, c.GetType(), typeof(Component), map);
-			Transform t = copy.transform;
-			if (parent != null) t.SetParent(parent, false);
-			if (posed) { t.position = position; t.rotation = rotation; }
-			else if (parent == null) { t.position = src.transform.position; t.rotation = src.transform.rotation; }
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			if (copy.inScene && copy.activeInHierarchy) Engine.ActivationChanged(copy, true);
 			return (T)map[original];
 		}

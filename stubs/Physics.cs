@@ -119,7 +119,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -160,7 +159,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		const float gravity = -9.81f;
 		static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
 		static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
@@ -343,16 +342,6 @@ namespace UnityEngine
 				if (comp is MonoBehaviour mb) Engine.Message(mb, message, arg, true);
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			var hits = RaycastAll(ray, maxDistance, layerMask);
-			hitInfo = hits.Length > 0 ? hits.OrderBy(h => h.distance).First() : default(RaycastHit);
-			return hits.Length > 0;
-		}
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			var hits = new List<RaycastHit>();
@@ -361,17 +350,9 @@ namespace UnityEngine
 				if (!c.enabled || (layerMask & (1 << c.go.layer)) == 0) continue;
 				Bounds b = c.bounds;
 				if (!b.IntersectRay(ray, out float d) || d < 0f || d > maxDistance) continue;
-				Vector3 p = ray.GetPoint(d), n = Vector3.zero, q = p - b.center;
-				int axis = 0;
-				for (int k = 1; k < 3; k++) if (Math.Abs(q[k]) * b.extents[axis] > Math.Abs(q[axis]) * b.extents[k]) axis = k;
-				n[axis] = q[axis] < 0f ? -1f : 1f;
-				hits.Add(new RaycastHit { point = p, normal = n, distance = d, collider = c });
+				hits.Add(new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c });
 			}
 			return hits.ToArray();
-		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-		{
-			return Engine.Live<Collider>().FindAll(c => c.enabled && (layerMask & (1 << c.go.layer)) != 0 && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
 		}
 	}
 }

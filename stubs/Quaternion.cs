@@ -74,7 +74,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Positive(ex), Positive(ey), Positive(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Positive(double rad)

@@ -38,7 +38,7 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material[] sharedMaterials { get { return (Material[])_materials.Clone(); } set { _materials = (Material[])value.Clone(); instanced = false; } }
-		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { sharedMaterials = new[] { value }; } }
+		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } }
 		// this renderer's own copies, made on first use as Unity does ("<name> (Instance)")
 		public Material[] materials
 		{
@@ -50,7 +50,6 @@ namespace UnityEngine
 			}
 			set { _materials = (Material[])value.Clone(); instanced = true; }
 		}
-		public Material material { get { var m = materials; return m.Length > 0 ? m[0] : null; } set { materials = new[] { value }; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -70,28 +69,31 @@ namespace UnityEngine
 		public void SetBlendShapeWeight(int index, float value) { Weights()[index] = value; }
 	}
 
+	// the text of a TextMesh or a UI Text: a change prints "TEXT <object>: <text>" as the text is when the frame is drawn,
+	// if its object is shown then and the screen showed another text before
+	internal sealed class ScreenText
+	{
+		internal string text = "", shown = "";
+
+		internal void Set(Component owner, string value)
+		{
+			value = value ?? "";
+			if (value == text) return;
+			text = value;
+			Engine.redraw.Add(() =>
+			{
+				if (owner.go.live && text != shown) Engine.Out.WriteLine("TEXT " + owner.name + ": " + text.Replace("\r\n", "\n").Replace("\n", "\\n"));
+				shown = text;
+			});
+		}
+	}
+
 	public class TextMesh : Component
 	{
-		string _text = "", _shown = "";
+		ScreenText _text = new ScreenText();
 		[SerializeField] Color m_Color = Color.white;
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public string text
-		{
-			get { return _text; }
-			set
-			{
-				value = value ?? "";
-				if (value == _text) return;
-				_text = value;
-				Engine.redraw.Add(Draw);
-			}
-		}
-		// the screen shows the text as it is when the frame is drawn
-		void Draw()
-		{
-			if (go.live && _text != _shown) Engine.Out.WriteLine("TEXT " + name + ": " + _text.Replace("\r\n", "\n").Replace("\n", "\\n"));
-			_shown = _text;
-		}
+		public string text { get { return _text.text; } set { _text.Set(this, value); } }
 	}
 
 	public class Camera : Behaviour
@@ -101,7 +103,7 @@ namespace UnityEngine
 		public static Camera main { get { return Engine.Live<Camera>().Find(c => c.enabled && c.CompareTag("MainCamera")); } }
 	}
 
-	public enum ParticleSystemStopAction { None = 0, Disable = 1 }
+	public enum ParticleSystemStopAction { Disable = 1 }
 
 	// the main module's settings (Unity's defaults); a placeholder emits no particle that outlives the duration
 	public class ParticleSystem : Component
@@ -123,10 +125,8 @@ namespace UnityEngine
 		}
 
 		public MainModule main { get { return new MainModule(this); } }
-		public bool isPlaying { get { return playing; } }
 		// with its child systems, as Unity's default
 		public void Play() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.Begin(); }
-		public void Stop() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = false; }
 
 		void Begin()
 		{
@@ -152,7 +152,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ShadowResolution { Low = 0, Medium = 1, High = 2, VeryHigh = 3 }
+	public enum ShadowResolution { Low = 0, Medium = 1, High = 2 }
 
 	public static class QualitySettings
 	{

@@ -52,19 +52,11 @@ namespace RootMotion.FinalIK
 		public float IKPositionWeight = 1f;
 	}
 
-	[Serializable]
-	public class IKSolverCCD : IKSolver { }
-
-	public abstract class IK : MonoBehaviour
+	public class CCDIK : MonoBehaviour
 	{
 		public bool fixTransforms = true;
-		public abstract IKSolver GetIKSolver();
-	}
-
-	public class CCDIK : IK
-	{
-		public IKSolverCCD solver = new IKSolverCCD();
-		public override IKSolver GetIKSolver() { return solver; }
+		public IKSolver solver = new IKSolver();
+		public IKSolver GetIKSolver() { return solver; }
 	}
 }
 
@@ -87,19 +79,16 @@ public class BoneFixer : MonoBehaviour
 	public bool _Enabled = true;
 }
 
-// tweens a GameObject: each tween is a component on its target that runs `time` seconds after `delay`, eased,
-// then sends `oncomplete` to `oncompletetarget` (default: the target)
+// rotates a GameObject to the angles "x", "y", "z" (local with "islocal"): each tween is a component on its target that
+// runs `time` seconds after `delay`, eased, then sends `oncomplete` to `oncompletetarget` (default: the target)
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { easeInQuad, easeOutQuad, easeOutExpo, easeOutCirc, linear, easeOutBack }
-	public enum LoopType { none, loop, pingPong }
+	public enum EaseType { easeOutExpo, easeOutCirc, easeOutBack }
 
-	string kind;
 	Hashtable args;
 	float delay, duration, elapsed;
-	bool local, begun, reverse;
+	bool local, begun;
 	EaseType ease;
-	LoopType loopType;
 	Vector3 from, to;
 
 	public static Hashtable Hash(params object[] args)
@@ -109,65 +98,27 @@ public class iTween : MonoBehaviour
 		return h;
 	}
 
-	public static void MoveTo(GameObject target, Vector3 position, float time) { MoveTo(target, Hash("position", position, "time", time)); }
-	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, "move", args); }
-	public static void RotateTo(GameObject target, Vector3 rotation, float time) { RotateTo(target, Hash("rotation", rotation, "time", time)); }
-	public static void RotateTo(GameObject target, Hashtable args) { Launch(target, "rotate", args); }
-	// plays "audioclip" on the target's AudioSource
-	public static void Stab(GameObject target, Hashtable args) { Launch(target, "stab", args); }
-	// the game's modified iTween adds a flag its calls always pass as false; it is a plain Stab
-	public static void Stab(GameObject target, Hashtable args, bool flag) { Launch(target, "stab", args); }
-
 	static float F(Hashtable a, string key, float def) { return a.Contains(key) ? Convert.ToSingle(a[key]) : def; }
 
-	// a new tween of the same kind replaces the running one, as iTween's conflict check does
-	static void Launch(GameObject target, string kind, Hashtable args)
+	// a new rotation replaces the running one, as iTween's conflict check does
+	public static void RotateTo(GameObject target, Hashtable args)
 	{
-		foreach (var old in target.GetComponents<iTween>()) if (old.kind == kind) Destroy(old);
+		foreach (var old in target.GetComponents<iTween>()) Destroy(old);
 		var t = target.AddComponent<iTween>();
-		t.kind = kind;
 		t.args = args;
 		t.delay = F(args, "delay", 0f);
-		t.duration = F(args, "time", kind == "stab" && args["audioclip"] is AudioClip c ? c.length / F(args, "pitch", 1f) : 1f);
-		t.ease = args["easetype"] is EaseType e ? e : args["easetype"] is string s ? (EaseType)Enum.Parse(typeof(EaseType), s) : EaseType.easeOutExpo;
-		t.loopType = args["looptype"] is LoopType l ? l : LoopType.none;
-		t.local = args["islocal"] is bool b ? b : false;
-	}
-
-	void Begin()
-	{
-		if (kind == "move")
-		{
-			from = local ? transform.localPosition : transform.position;
-			to = args["position"] is Transform pt ? pt.position : args["position"] is Vector3 p ? p : from;
-		}
-		else if (kind == "rotate")
-		{
-			from = local ? transform.localEulerAngles : transform.eulerAngles;
-			to = args["rotation"] is Transform rt ? rt.eulerAngles : args["rotation"] is Vector3 r ? r : from;
-		}
-		to = new Vector3(F(args, "x", to.x), F(args, "y", to.y), F(args, "z", to.z));
-	}
-
-	void Sound()
-	{
-		if (!(args["audioclip"] is AudioClip clip)) return;
-		var source = args["audiosource"] as AudioSource ?? GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
-		source.clip = clip;
-		source.pitch = F(args, "pitch", 1f);
-		source.PlayOneShot(clip, F(args, "volume", 1f));
+		t.duration = F(args, "time", 1f);
+		t.ease = args["easetype"] is EaseType e ? e : EaseType.easeOutExpo;
+		t.local = args["islocal"] is bool b && b;
 	}
 
 	static float Ease(EaseType e, float t)
 	{
 		switch (e)
 		{
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return -t * (t - 2f);
-			case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
 			case EaseType.easeOutCirc: t -= 1f; return Mathf.Sqrt(1f - t * t);
 			case EaseType.easeOutBack: t -= 1f; return t * t * (2.70158f * t + 1.70158f) + 1f;
-			default: return t;
+			default: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
 		}
 	}
 
@@ -178,25 +129,15 @@ public class iTween : MonoBehaviour
 		if (!begun)
 		{
 			begun = true;
-			Begin();
-			if (kind == "stab") Sound();
+			from = local ? transform.localEulerAngles : transform.eulerAngles;
+			to = new Vector3(F(args, "x", from.x), F(args, "y", from.y), F(args, "z", from.z));
 		}
 		float t = duration <= 0f ? 1f : Mathf.Clamp01((elapsed - delay) / duration);
-		float e = Ease(ease, reverse ? 1f - t : t);
-		Vector3 v = kind == "rotate"
-			? new Vector3(from.x + Mathf.DeltaAngle(from.x, to.x) * e, from.y + Mathf.DeltaAngle(from.y, to.y) * e, from.z + Mathf.DeltaAngle(from.z, to.z) * e)
-			: Vector3.LerpUnclamped(from, to, e);
-		if (kind == "move") { if (local) transform.localPosition = v; else transform.position = v; }
-		if (kind == "rotate") { if (local) transform.localEulerAngles = v; else transform.eulerAngles = v; }
+		float e = Ease(ease, t);
+		var v = new Vector3(from.x + Mathf.DeltaAngle(from.x, to.x) * e, from.y + Mathf.DeltaAngle(from.y, to.y) * e, from.z + Mathf.DeltaAngle(from.z, to.z) * e);
+		if (local) transform.localEulerAngles = v; else transform.eulerAngles = v;
 		if (t < 1f) return;
-		if (loopType == LoopType.none) Destroy(this);
-		else
-		{
-			elapsed = delay;
-			reverse = loopType == LoopType.pingPong && !reverse;
-			if (kind == "stab") Sound();
-		}
-		if (args["oncomplete"] is string method)
-			(args["oncompletetarget"] as GameObject ?? gameObject).SendMessage(method, args["oncompleteparams"]);
+		Destroy(this);
+		if (args["oncomplete"] is string method) (args["oncompletetarget"] as GameObject ?? gameObject).SendMessage(method);
 	}
 }

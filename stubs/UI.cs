@@ -9,15 +9,12 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	public class UnityEvent
 	{
 		[NonSerialized] readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
 	}
 
@@ -25,8 +22,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
 	}
 }
@@ -51,24 +46,8 @@ namespace UnityEngine.UI
 
 	public class Text : MaskableGraphic
 	{
-		string _text = "", _shown = "";
-		public virtual string text
-		{
-			get { return _text; }
-			set
-			{
-				value = value ?? "";
-				if (value == _text) return;
-				_text = value;
-				Engine.redraw.Add(Draw);
-			}
-		}
-		// the screen shows the text as it is when the frame is drawn
-		void Draw()
-		{
-			if (go.live && _text != _shown) Engine.Out.WriteLine("TEXT " + name + ": " + _text.Replace("\r\n", "\n").Replace("\n", "\\n"));
-			_shown = _text;
-		}
+		ScreenText _text = new ScreenText();
+		public virtual string text { get { return _text.text; } set { _text.Set(this, value); } }
 	}
 
 	public class Image : MaskableGraphic

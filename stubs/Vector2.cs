@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Vector2 (engine not rebuilt; plain, see README)
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -14,9 +13,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
@@ -31,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
 		{
@@ -42,24 +37,14 @@ namespace UnityEngine
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-		public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
 		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < kEpsilon * kEpsilon; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
 		public bool Equals(Vector2 other) { return x == other.x && y == other.y; }
 		public override bool Equals(object other) { return other is Vector2 v && Equals(v); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-		}
 	}
 }

@@ -23,11 +23,23 @@ public class BoxTests
 		return output;
 	}
 
+	// a child's greetings by personality
+	static readonly Dictionary<js5LiveMgr.JSBehavType, string> Lines = new Dictionary<js5LiveMgr.JSBehavType, string>
+	{
+		[js5LiveMgr.JSBehavType.糞蟲] = "[생각보다 허름한 집인 테치]|[남편상인 테츄??]|[쓸만한 똥노예를 얻은 테치]|[세레브한 와타시를 모시라는 테치]|[텟테레~♥]",
+		[js5LiveMgr.JSBehavType.弱弱] = "[제발 용서해주시는.. 테에?]|[여긴 어디인 테치?]|[이제 슬픈 일은 없는 테치?]|[렛데레♡]",
+		[js5LiveMgr.JSBehavType.優良] = "[안녕하신테치]|[주인사마인 테치?]|[잘 부탁드리는 테치]|[뎃데레~]",
+	};
+
 	[Fact]
 	public void J28_WalkToBoxOpenItWakeTheChildWhoSitsAndGreets()
 	{
-		string output = Game.Run("wait 3.5\naxis Horizontal -1\nwait 0.8\naxis Horizontal 0\naxis Vertical 1\nwait 0.3\naxis Vertical 0\nwait 0.5\n"
-			+ "press 1\nwait 2\npress 1\nwait 13", 6);
+		var writer = Game.Start();
+		Engine.Run(new StringReader("wait 3.5\naxis Horizontal -1\nwait 0.8\naxis Horizontal 0\naxis Vertical 1\nwait 0.3\naxis Vertical 0\nwait 0.5\n"
+			+ "press 1\nwait 2"));
+		Child()._Live.JSBEhav = js5LiveMgr.JSBehavType.糞蟲;	// a bad one (its personality is drawn at random)
+		Engine.Run(new StringReader("press 1\nwait 13"));
+		string output = writer.ToString();
 		Assert.DoesNotContain("EXCEPTION", output);
 		Assert.Contains("TEXT SpecialMenuText: [1] 상자 열기", output);
 		Assert.Contains("TEXT SpecialMenuText: [1] 자실장 깨우기", output);
@@ -41,9 +53,8 @@ public class BoxTests
 		// sat up with a yawn, looked left and right, then greeted the player by name tag, the bad one pooping
 		Assert.Contains("SOUND JS(Clone): TE05_テー", output);
 		Assert.Contains("SOUND JS(Clone): TE06_てーq", output);
-		Assert.Equal(js5LiveMgr.JSBehavType.糞蟲, child._Live.JSBEhav);
-		Assert.Equal("TEXT NameTag: [텟테레~♥]", Greeting(output));
-		Assert.Contains("SOUND JS(Clone): SE27_Short_onara_006", output);
+		Assert.Contains(Greeting(output).Substring("TEXT NameTag: ".Length), Lines[js5LiveMgr.JSBehavType.糞蟲].Split('|'));
+		Assert.Matches("SOUND JS\\(Clone\\): SE2[567]_Short_onara", output);
 	}
 
 	[Fact]
@@ -94,13 +105,8 @@ public class BoxTests
 	[Fact]
 	public void Greeting_ChosenByPersonality_OnlyWhenThePlayerIsNear()
 	{
-		var lines = new Dictionary<js5LiveMgr.JSBehavType, string>
-		{
-			[js5LiveMgr.JSBehavType.糞蟲] = "[생각보다 허름한 집인 테치]|[남편상인 테츄??]|[쓸만한 똥노예를 얻은 테치]|[세레브한 와타시를 모시라는 테치]|[텟테레~♥]",
-			[js5LiveMgr.JSBehavType.弱弱] = "[제발 용서해주시는.. 테에?]|[여긴 어디인 테치?]|[이제 슬픈 일은 없는 테치?]|[렛데레♡]",
-			[js5LiveMgr.JSBehavType.優良] = "[안녕하신테치]|[주인사마인 테치?]|[잘 부탁드리는 테치]|[뎃데레~]",
-		};
-		foreach (var kv in lines)
+		// the bad one's greeting is J28's
+		foreach (var kv in Lines.Where(l => l.Key != js5LiveMgr.JSBehavType.糞蟲))
 		{
 			var output = AtBox();
 			Engine.Execute("press 1");
@@ -110,7 +116,7 @@ public class BoxTests
 			Engine.Execute("wait 13");
 			string text = output.ToString();
 			Assert.Contains(Greeting(text).Substring("TEXT NameTag: ".Length), kv.Value.Split('|'));
-			Assert.Equal(kv.Key == js5LiveMgr.JSBehavType.糞蟲, text.Contains("Short_onara"));
+			Assert.DoesNotContain("Short_onara", text);
 		}
 		// the player has gone: no greeting, the child still wakes and idles
 		var away = AtBox();
@@ -118,7 +124,7 @@ public class BoxTests
 		Engine.Execute("wait 1.5");
 		Engine.Execute("press 1");
 		Place(0f, -2f);
-		Engine.Execute("wait 16");
+		Engine.Execute("wait 12");
 		Assert.Null(Greeting(away.ToString()));
 		Assert.Contains("SOUND JS(Clone): TSN04_テッスンq", away.ToString());
 		Assert.Equal(js5LiveMgr.LiveStat.awake, Child()._Live.LiveStatValue);
@@ -128,13 +134,14 @@ public class BoxTests
 	public void KickOrTip_ThrowsTheSleepingChildOut_SmallTiltDoesNot()
 	{
 		var output = AtBox();
+		var child = Child();
+		float hp = child._Live.HitPoints;
 		Engine.Execute("press K");
 		Engine.Execute("wait 0.5");
-		var child = Child();
 		Assert.Equal(js5LiveMgr.LiveStat.awake, child._Live.LiveStatValue);
 		Assert.Equal(1, child._Live.JSID);
 		Assert.True(child._Ghost.IsRagdoll());
-		Assert.True(child._Live.HitPoints < 100f);
+		Assert.True(child._Live.HitPoints < hp);
 		// the kicked box flies off with its lid open, the key gone
 		Assert.True((Box().transform.position - new Vector3(-5f, 0.15f, 0f)).magnitude > 0.1f);
 		Assert.True(Box().GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("OpenBox2"));

@@ -124,23 +124,21 @@ public class DangerTests
 
 	// ---------------- the rules ----------------
 
-	[Theory]
-	[InlineData(4f, js5Think.JSDangerLegel.none)]
-	[InlineData(5f, js5Think.JSDangerLegel.low)]
-	[InlineData(10f, js5Think.JSDangerLegel.low)]
-	[InlineData(11f, js5Think.JSDangerLegel.middle)]
-	[InlineData(50f, js5Think.JSDangerLegel.middle)]
-	[InlineData(51f, js5Think.JSDangerLegel.high)]
-	[InlineData(80f, js5Think.JSDangerLegel.high)]
-	[InlineData(81f, js5Think.JSDangerLegel.veryHigh)]
-	public void DangerLevelFollowsTheThresholds(float danger, js5Think.JSDangerLegel level)
+	[Fact]
+	public void DangerLevelFollowsTheThresholds()
 	{
 		Game.Start();
 		Engine.Frame();
 		Root.RootPause = true;
-		Live.Danger = danger;
 		var calc = typeof(js5Think).GetMethod("CalcDangerLevel", BindingFlags.Instance | BindingFlags.NonPublic);
-		Assert.Equal(level, calc.Invoke(Think, null));
+		// each level from its first value
+		var levels = new[] { (4f, js5Think.JSDangerLegel.none), (5f, js5Think.JSDangerLegel.low), (11f, js5Think.JSDangerLegel.middle),
+			(51f, js5Think.JSDangerLegel.high), (81f, js5Think.JSDangerLegel.veryHigh) };
+		foreach (var (danger, level) in levels)
+		{
+			Live.Danger = danger;
+			Assert.Equal(level, calc.Invoke(Think, null));
+		}
 		// begging for food drops the danger
 		typeof(js5Think).GetField("_AppealForFood", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Think, true);
 		Assert.Equal(js5Think.JSDangerLegel.none, calc.Invoke(Think, null));

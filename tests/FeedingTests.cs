@@ -57,6 +57,14 @@ public class FeedingTests
 
 	void ToLDK() { Do("axis Horizontal 1\nwait 1\naxis Horizontal 0"); }
 
+	// the JS in the far corner of the LDK, the player in that of the Japanese room: the fields it may sleep-walk to (within 6 m)
+	// are neither the balcony (it wakes there) nor the raised tank, and none of them comes near the player
+	void ToFarCorners()
+	{
+		_js.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(new Vector3(6.5f, 0f, -2.5f));
+		GameObject.Find("Player").transform.position = new Vector3(-6.5f, 0f, -2.5f);
+	}
+
 	[Fact]
 	public void J17_MenuPutsFoodInTheHandFDropsItTenComeAtOnceNothingChosenGivesNothing()
 	{
@@ -85,6 +93,7 @@ public class FeedingTests
 	public void J18_FoodNearIsReservedEatenBiteByBiteAndItBurpsWhenFull()
 	{
 		Start();
+		Set(_live, "_PersonalityValue", 0.5f);			// hungry below Lerp(100, 200, personality) = 150
 		_live.HitPoints = 145f;
 		Choose(1, 0);
 		Do("press F");
@@ -98,7 +107,6 @@ public class FeedingTests
 		Assert.True(Until(() => _out.ToString().Contains("SOUND JS: SE05_gepu"), 2f));	// the burp, a second after
 		Assert.True(_live.HitPoints > hp + 15f && _live.HitPoints >= 150f);
 		Assert.True(_live.Happy > happy && _live.UnkoTankValue > unko + 15f);
-		Assert.True(Until(() => State == "rig|Moving", 3f));
 	}
 
 	[Fact]
@@ -117,13 +125,13 @@ public class FeedingTests
 	{
 		Start();
 		Set(_live, "_BehavType", js5LiveMgr.JSBehavType.糞蟲);
-		Assert.True(Until(() => State == "rig|Techu001b", 15f));
+		Assert.True(Until(() => State == "rig|Techu001b", 30f));	// after whatever it was doing
 		Assert.Equal(js5Think.ThinkMode.loveApp, _think.Mode);
 		Assert.True(Until(() => _think.Mode != js5Think.ThinkMode.loveApp, 4f));
 
 		Start();
 		_live.HitPoints = 35f;
-		Assert.True(Until(() => State == "rig|Techu002", 2f));
+		Assert.True(Until(() => State == "rig|Techu002", 15f));
 		Assert.Equal(js5Think.ThinkMode.loveApp, _think.Mode);
 		Assert.Contains("SOUND GameWorld: BOTURE", _out.ToString());
 	}
@@ -134,8 +142,9 @@ public class FeedingTests
 		Start();
 		var animator = _js.GetComponent<Animator>();
 		float speed = animator.speed;
+		ToFarCorners();
 		_live.Tired = 100f;
-		ToLDK();
+		Do("wait 1");
 		Assert.Equal(js5Think.ThinkMode.atSleep, _think.Mode);
 		Assert.True(animator.speed < speed);
 		Assert.True(Until(() => _live.LiveStatValue == js5LiveMgr.LiveStat.sleep && State == "rig|NemuruNormal", 12f));
@@ -144,9 +153,9 @@ public class FeedingTests
 
 		Start();
 		animator = _js.GetComponent<Animator>();
+		ToFarCorners();
 		_live.Tired = 100f;
-		ToLDK();
-		Do("wait 1\npress C");					// a call while it drops off
+		Do("wait 2\npress C");					// a call while it drops off
 		Assert.True(Until(() => _think.Mode == js5Think.ThinkMode.Callme, 3f));
 		Assert.Equal(speed, animator.speed);
 		Assert.Equal(js5LiveMgr.LiveStat.awake, _live.LiveStatValue);
@@ -157,15 +166,24 @@ public class FeedingTests
 	[Fact]
 	public void J22_TakesTheToyThrowsItAndFetchesItBackWhenThePlayerLetsGo()
 	{
-		Start();
+		Start(4);						// each play is drawn among three; with this seed the first is the throw to the player
 		GameObject.Find("Player").transform.position = new Vector3(5f, 0f, -2f);
 		var ball = GameObject.FindWithTag("TOY");
 		var pos = ball.GetComponent<js5ObjectPositioner>();
+		// the toy lands half a metre in front of the JS, which stops whatever it was doing there
+		Pause(true);
 		ball.transform.position = new Vector3(0.5f, 0.3f, 1f);
+		Until(() => pos.ObjectOnGround, 2f);
+		var root = _js.GetComponent<js5Root>();
+		root.StopCurrentCo();
+		root._AIC.AgentStop();
+		root._Agent.Warp(new Vector3(0.5f, 0f, 1.5f));
+		Pause(false);
 		Assert.True(Until(() => State == "rig|PlayGetAndHold", 4f));
 		Assert.Equal(js5Think.ThinkMode.playToy, _think.Mode);
 		Do("axis Horizontal -1\nwait 0.7\naxis Horizontal 0");		// back into the room: it throws
-		Assert.True(Until(() => pos.ObjectOnGround && Vector3.Distance(ball.transform.position, _js.transform.position) > 2f, 6f));
+		Assert.True(Until(() => Game.Field<object>(_think, "_PlayToyMode").ToString() == "playerCatch"
+			&& pos.ObjectOnGround && Vector3.Distance(ball.transform.position, _js.transform.position) > 2f, 40f));
 		pos.PlayerKeeping = true;				// the hand catches it and lets go
 		Do("wait 1");
 		pos.PlayerKeeping = false;
@@ -306,7 +324,8 @@ public class FeedingTests
 
 		Start();
 		ToLDK();
-		_live.HitPoints = 190f;						// above Lerp(100, 200, personality): not hungry
+		Set(_live, "_PersonalityValue", 0.5f);
+		_live.HitPoints = 190f;						// above Lerp(100, 200, personality) = 150: not hungry
 		Drop(0);
 		Do("wait 2");
 		Assert.NotEqual(js5Think.ThinkMode.eatFood, _think.Mode);

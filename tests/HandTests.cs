@@ -8,7 +8,8 @@ using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
 // J03-J09, J16: the player's kick, call, lock-on and zoom, the pie menu, and the hand (pick up, punch, flick, objects),
-// then the rules under them: the input's key map and primary keys, the mover's state machine, the pie choice to a part
+// then the rules under them: the special punches, the flick let go early, the input's key map and primary keys, the mover's
+// state machine, the pie choice to a part
 public class HandTests
 {
 	static js5HangTargetMover Mover { get { return GameObject.Find("HangTargetMover").GetComponent<js5HangTargetMover>(); } }
@@ -175,22 +176,6 @@ public class HandTests
 		Assert.Equal(1, World.GR_PunchCnt);
 	}
 
-	[Theory]
-	[InlineData("LeftControl")]
-	[InlineData("LeftAlt")]
-	public void J08_SpecialPunchesTwistTheHeadAndKnockOutWithoutAScream(string key)
-	{
-		var output = Start();
-		Place("JS", 0.2f, 0f, 0f);
-		var live = Game.JS<js5LiveMgr>();
-		float hp = live.HitPoints;
-		Run("frames 2\nhold " + key + "\npress R\nwait 1\nrelease " + key);
-		Assert.True(Game.JS<js5Ghost>().IsRagdoll());
-		Assert.Equal(1, World.GR_PunchCnt);
-		Assert.DoesNotContain("SOUND JS: HY24", output.ToString());
-		Assert.True(live.HitPoints > hp - 1f && live.Danger < 1f);
-	}
-
 	[Fact]
 	public void J09_FlickWindsUpTheJsLooksAtTheHandThenItHitsTheForehead()
 	{
@@ -207,19 +192,6 @@ public class HandTests
 		Assert.DoesNotContain("EXCEPTION", text);
 		Assert.True(Game.JS<js5Ghost>().IsRagdoll());
 		Assert.Equal(1, World.GR_DekopinCnt);
-	}
-
-	[Fact]
-	public void J09_FlickReleasedBeforeTheWindUpIsCancelled()
-	{
-		var output = Start();
-		Place("JS", 0.2f, 0f, 0f);
-		Run("frames 2\nhold G\nframes 10\nrelease G\nwait 1.5");
-		Assert.Equal(0, World.GR_DekopinCnt);
-		Assert.DoesNotContain("HY17", output.ToString());
-		Assert.False(Game.JS<js5Ghost>().IsRagdoll());
-		Assert.Empty(Game.Field<List<KeyCode>>(GameObject.Find("GameWorld").GetComponent<js5PlayerInput>(), "_PrimaryKeyCode"));
-		Assert.Equal(js5HangTargetMover.MoverStat.home, Game.Field<js5HangTargetMover.MoverStat>(Mover, "_MoveStat"));
 	}
 
 	[Fact]
@@ -248,6 +220,35 @@ public class HandTests
 	}
 
 	// ---------------- the rules under them ----------------
+
+	[Theory]
+	[InlineData("LeftControl")]
+	[InlineData("LeftAlt")]
+	public void SpecialPunchesTwistTheHeadAndKnockOutWithoutAScream(string key)
+	{
+		var output = Start();
+		Place("JS", 0.2f, 0f, 0f);
+		var live = Game.JS<js5LiveMgr>();
+		float hp = live.HitPoints;
+		Run("frames 2\nhold " + key + "\npress R\nwait 1\nrelease " + key);
+		Assert.True(Game.JS<js5Ghost>().IsRagdoll());
+		Assert.Equal(1, World.GR_PunchCnt);
+		Assert.DoesNotContain("SOUND JS: HY24", output.ToString());
+		Assert.True(live.HitPoints > hp - 1f && live.Danger < 1f);
+	}
+
+	[Fact]
+	public void FlickReleasedBeforeTheWindUpIsCancelled()
+	{
+		var output = Start();
+		Place("JS", 0.2f, 0f, 0f);
+		Run("frames 2\nhold G\nframes 10\nrelease G\nwait 1.5");
+		Assert.Equal(0, World.GR_DekopinCnt);
+		Assert.DoesNotContain("HY17", output.ToString());
+		Assert.False(Game.JS<js5Ghost>().IsRagdoll());
+		Assert.Empty(Game.Field<List<KeyCode>>(GameObject.Find("GameWorld").GetComponent<js5PlayerInput>(), "_PrimaryKeyCode"));
+		Assert.Equal(js5HangTargetMover.MoverStat.home, Game.Field<js5HangTargetMover.MoverStat>(Mover, "_MoveStat"));
+	}
 
 	[Fact]
 	public void InputKeyMapTakesOneActionPerKeyPrimaryKeysBlockTheOthersButFreeKeys()

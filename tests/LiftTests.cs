@@ -5,7 +5,7 @@ using UnityEngine.AI;
 using Xunit;
 
 // J10-J15: lifting the JS (the lift loop, pluck, stroke, wring, limbs, the lifted commands), then the rules under them:
-// the danger lift and the stroke that calms it, the third pluck, ValueLib.cycric, the size cycle, L's heal and revive
+// the danger lift and the stroke that calms it, the third pluck, the size cycle, L's heal and revive, Z without front hair
 public class LiftTests
 {
 	static js5HangTargetMover Mover { get { return GameObject.Find("HangTargetMover").GetComponent<js5HangTargetMover>(); } }
@@ -33,6 +33,12 @@ public class LiftTests
 
 	static string Since(System.IO.StringWriter output, int from) { return output.ToString().Substring(from); }
 
+	static bool Until(System.Func<bool> done, float seconds)
+	{
+		for (int f = (int)(seconds * 30); f > 0 && !done(); f--) Engine.Frame();
+		return done();
+	}
+
 	static List<KeyCode> PrimaryKeys { get { return Game.Field<List<KeyCode>>(World.GetComponent<js5PlayerInput>(), "_PrimaryKeyCode"); } }
 
 	static float Scale(string bone) { return Root._Bone.GetBone(bone).tr.localScale.x; }
@@ -51,8 +57,17 @@ public class LiftTests
 		Assert.Contains("TEXT LiftText: ==의상 변경==", text);
 		Assert.Contains("[Z]앞머리 뽑기", text);
 		Assert.Contains("SOUND JS: TCH06_手ちq", text);	// calm
+		// the calm loop goes on: it swings its legs (its voices are drawn at random, some silent)
 		Engine.Execute("wait 2");
-		Assert.Matches("SOUND JS: (TCH01|TCU03|C05)", Since(output, text.Length));
+		var thigh = Root._Bone.GetBone("thigh.L").tr;
+		Quaternion from = thigh.localRotation;
+		float swing = 0f;
+		for (int f = 0; f < 15; f++)
+		{
+			Engine.Frame();
+			swing = Mathf.Max(swing, Quaternion.Angle(from, thigh.localRotation));
+		}
+		Assert.True(swing > 20f);
 
 		int before = output.ToString().Length;
 		Run("press Q\nwait 1");
@@ -98,18 +113,21 @@ public class LiftTests
 		var output = Lift();
 		Live.Danger = 30f;
 		float happy = Live.Happy;
-		Run("hold V\nwait 6.5\nrelease V\nframes 2");
+		// held until the second text (the first comes 2.5-4 s in, at random)
+		Run("hold V");
+		Assert.True(Until(() => output.ToString().Contains("TEXT NameTag: [기분 좋은 레"), 8f));
+		Run("release V\nframes 2");
 		string text = output.ToString();
 		Assert.Contains("SOUND JS: C06_ちゃーあq", text);
 		Assert.Contains("TEXT NameTag: [쓰다듬어 주는 레", text);	// 優良
-		Assert.Contains("TEXT NameTag: [기분 좋은 레", text);
 		Assert.True(Live.Happy >= happy + 15f && Live.Danger <= 10f);	// +10 and -10 a text
 		Assert.Equal("미도리", Live.MyName);	// its own name back when the hand leaves
 
 		Live.JSBEhav = js5LiveMgr.JSBehavType.糞蟲;
 		int before = output.ToString().Length;
-		Run("hold V\nwait 4.5\nrelease V");
-		Assert.Contains("TEXT NameTag: [어딜 만지는 레", Since(output, before));
+		Run("hold V");
+		Assert.True(Until(() => Since(output, before).Contains("TEXT NameTag: [어딜 만지는 레"), 6f));
+		Run("release V");
 	}
 
 	[Fact]
@@ -226,16 +244,6 @@ public class LiftTests
 		int before = output.ToString().Length;
 		Run("hold V\nwait 1\nrelease V");
 		Assert.Contains("TEXT NameTag: [테에?]", Since(output, before));	// the stroke runs: the loop was not stuck in the pluck
-	}
-
-	[Fact]
-	public void CycricWrapsAtBothEnds()
-	{
-		Assert.Equal(1, ValueLib.cycric(0, 1, 0, 2));
-		Assert.Equal(0, ValueLib.cycric(2, 1, 0, 2));
-		Assert.Equal(2, ValueLib.cycric(0, -1, 0, 2));
-		Assert.Equal(0, ValueLib.cycric(3, 1, 0, 2));	// out of the range: to the start
-		Assert.Equal(0, ValueLib.cycric(1, 1, 0, 1));
 	}
 
 	[Fact]

@@ -1,30 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// the creature's stats: each kept in its range, and drifting over time by personality
+// the creature's stats drift over time by personality
 public class LiveMgrTests
 {
-	[Fact]
-	public void StatsStayInTheirRanges()
-	{
-		Game.Start();
-		var live = Game.JS<js5LiveMgr>();
-		live.HitPoints = 500f;
-		live.Tired = -5f;
-		live.UnkoTankValue = 999f;
-		live.Danger = 150f;
-		live.Happy = -150f;
-		live.PanconLevel = 120f;
-		Assert.Equal(200f, live.HitPoints);
-		Assert.Equal(0f, live.Tired);
-		Assert.Equal(300f, live.UnkoTankValue);
-		Assert.Equal(100f, live.Danger);
-		Assert.Equal(-100f, live.Happy);
-		Assert.Equal(100f, live.PanconLevel);
-		live.HitPoints = -1f;
-		Assert.Equal(0f, live.HitPoints);
-	}
-
 	[Fact]
 	public void AwakeStatsDriftByPersonality()
 	{

@@ -56,14 +56,16 @@ public class MenuTests
 		var output = Game.Start();
 		var live = Game.JS<js5LiveMgr>();
 		var center = GameObject.Find("JSCameraCenter").transform;
-		// no JS in view (the player turned away): the menu does not open
-		Run("wait 4\naxis Mouse X 90\nframes 1\naxis Mouse X 0\nframes 2\npress Escape\nclick DressButton");
+		// the JS a metre and a half in front of the player; no JS in view (the player turned away): the menu does not open
+		Run("wait 4");
+		live.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(new Vector3(0f, 0f, -0.5f));
+		Run("axis Mouse X 90\nframes 1\naxis Mouse X 0\nframes 2\npress Escape\nclick DressButton");
 		Assert.False(MenuOn);
 		Assert.Equal(new Vector3(100f, 0f, 100f), center.position);
 
-		// a step back brings the JS into view; it wears a soiled brief
+		// turning back brings the JS into view; it wears a soiled brief
 		live.AddPanconLevel(10f);
-		Run("axis Mouse X 90\nframes 1\naxis Mouse X 0\naxis Vertical -1\nframes 3\naxis Vertical 0\nframes 2\npress Escape\nclick DressButton");
+		Run("axis Mouse X 90\nframes 1\naxis Mouse X 0\nframes 2\npress Escape\nclick DressButton");
 		Assert.True(MenuOn);
 		Assert.True(Vector3.Distance(live.transform.position + Vector3.up * 0.3f, center.position) < 0.05f);
 		Assert.True(UI<Toggle>("ToggleZukin3").isOn);

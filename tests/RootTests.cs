@@ -42,13 +42,14 @@ public class RootTests
 		int first = Start();
 		Frames(3);
 		int steps = _steps;
-		int second = _root.StartCo(Once(), null);
+		int second = _root.StartCo(Once(), () => _rollbacks++);
 		Assert.NotEqual(first, second);
 		Assert.Equal(1, _rollbacks);
 		Assert.Equal(second, _root.IsRunningCoID());
 		Frames(3);
 		Assert.Equal(steps + 1, _steps);		// only the new one stepped, once
-		Assert.Equal(-1, _root.IsRunningCoID());	// ran to its end
+		Assert.Equal(-1, _root.IsRunningCoID());	// ran to its end, which rolls it back too
+		Assert.Equal(2, _rollbacks);
 	}
 
 	[Fact]
@@ -75,15 +76,6 @@ public class RootTests
 		Assert.Equal(id, _root.IsRunningCoID());
 		_root.StopCo(id);
 		Assert.Equal(2, _rollbacks);
-		Assert.Equal(-1, _root.IsRunningCoID());
-	}
-
-	[Fact]
-	public void RunningToTheEndRollsBack()
-	{
-		_root.StartCo(Once(), () => _rollbacks++);
-		Frames(2);
-		Assert.Equal(1, _rollbacks);
 		Assert.Equal(-1, _root.IsRunningCoID());
 	}
 

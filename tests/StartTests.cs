@@ -42,17 +42,22 @@ public class StartTests
 		var think = Game.JS<js5Think>();
 		float hp = live.HitPoints, tired = live.Tired, unko = live.UnkoTankValue, bruise = Game.Field<float>(live, "_EyeDamageL");
 		var modes = new HashSet<js5Think.ThinkMode>();
-		for (int s = 0; s < 60; s++)
+		var voices = System.Enum.GetNames(typeof(js5SndMap.VoiceMap));
+		string text = "";
+		int chatter = 0;
+		// up to a minute, until it has walked, posed, chattered and its bruise has healed
+		for (int s = 0; s < 60 && !(modes.Contains(js5Think.ThinkMode.Walking) && modes.Contains(js5Think.ThinkMode.Posing) && chatter >= 3
+			&& Game.Field<float>(live, "_EyeDamageL") < bruise - 10f); s++)
 		{
 			Engine.Execute("wait 1");
 			modes.Add(think.Mode);
+			text = output.ToString();
+			chatter = text.Split('\n').Count(l => l.StartsWith("SOUND JS: ") && voices.Contains(l.Substring(10).Split(' ')[0]));
 		}
-		string text = output.ToString();
 		Assert.DoesNotContain("EXCEPTION", text);
 		Assert.Contains(js5Think.ThinkMode.Walking, modes);
 		Assert.Contains(js5Think.ThinkMode.Posing, modes);
-		var voices = System.Enum.GetNames(typeof(js5SndMap.VoiceMap));
-		Assert.True(text.Split('\n').Count(l => l.StartsWith("SOUND JS: ") && voices.Contains(l.Substring(10).Split(' ')[0])) >= 3);
+		Assert.True(chatter >= 3);
 		Assert.Contains("SOUND JS: SE33_PokoStep", text);
 		Assert.True(live.HitPoints < hp && live.Tired > tired && live.UnkoTankValue > unko);
 		Assert.True(Game.Field<float>(live, "_EyeDamageL") < bruise - 10f);

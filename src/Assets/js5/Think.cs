@@ -28,12 +28,6 @@ public partial class js5Think : MonoBehaviour
 		private int bhz;
 
 		[System.Diagnostics.DebuggerHidden]
-		public es(int state)
-		{
-			this.bhq = state;
-		}
-
-		[System.Diagnostics.DebuggerHidden]
 		void System.IDisposable.Dispose()
 		{
 			this.bhq = -1;

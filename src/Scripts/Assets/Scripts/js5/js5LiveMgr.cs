@@ -7,7 +7,7 @@ public class js5LiveMgr : MonoBehaviour {
 	public enum JSBehavType { 弱弱, 優良, 糞蟲,
 		// 弱弱の別名
 		普通 = 弱弱, 無垢 = 弱弱, 無し = 弱弱, 野生 = 弱弱, 暴力 = 弱弱, 幼生 = 弱弱, 嫌い = 弱弱, never = 弱弱,
-		し = 弱弱, 基本 = 弱弱, 寮長 = 弱弱, 平常 = 弱弱, 怠慢 = 弱弱, 愚逆 = 弱弱, 泣いてる = 弱弱, 甘えたがり = 弱弱,
+		し = 弱弱, 寮長 = 弱弱, 平常 = 弱弱, 怠慢 = 弱弱, 愚逆 = 弱弱, 泣いてる = 弱弱, 甘えたがり = 弱弱,
 		知能 = 弱弱, 通常 = 弱弱, Normal = 弱弱, Okay = 弱弱, One = 弱弱 };
 	public enum LiveStat { awake, sleep, down, dead, freeze, alive = awake, stand = awake };
 	public static class TargetSize { public const int L = 2; public const int XL = 3; }
