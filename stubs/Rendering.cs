@@ -98,7 +98,8 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView { get; set; } = 60f;
+		[SerializeField] float m_FieldOfView = 60f;	// shown by inspect, as the Inspector shows it
+		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		// the enabled camera tagged MainCamera
 		public static Camera main { get { return Engine.Live<Camera>().Find(c => c.enabled && c.CompareTag("MainCamera")); } }
 	}

@@ -52,7 +52,8 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public Sprite sprite { get; set; }
+		[SerializeField] Sprite m_Sprite;	// shown by inspect
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 	}
 
 	public class Selectable : UIBehaviour
