@@ -82,6 +82,8 @@ public class DangerTests
 		Assert.EndsWith("WearID=" + wear + " Happy=-100", upload.TrimEnd());
 		Assert.True(world._GameOver2);
 		Assert.Equal(Mathf.FloorToInt(Live.UnkoTankValue), world._GameOverResultUnkotank);
+		Assert.True(Until(() => output.ToString().Contains("TEXT InfoText: 미도리 쨩이 [파킨]했습니다.\\n사육기간："), 3f));
+		Assert.Equal(js5LiveMgr.LiveStat.dead, Live.LiveStatValue);
 		Assert.Equal(1, world.GR_PakinJS);
 		Assert.True(world.GR_MinLivingJSTime > 3f && world.GR_MinLivingJSTime <= Live.LifeTime);
 	}

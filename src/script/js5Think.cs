@@ -864,7 +864,7 @@ public partial class js5Think : MonoBehaviour {
 
 		_root._world._GameOverResultBodyNumber=id;
 		_root._world._GameOverResultUnkotank=Mathf.FloorToInt(_root._Live.UnkoTankValue);
-
+		StartCoroutine(cPakinKo2());
 	}
 	IEnumerator	cSayonaraAction(){
 		ParticleSystem			p=null;
