@@ -137,7 +137,7 @@ public class FeedingTests
 	}
 
 	[Fact]
-	public void J21_FallsAsleepWhenTiredSleepTalksAndACallWakesItToNormalSpeed()
+	public void J21_FallsAsleepWhenTiredSleepTalksThePlayerNearWakesItACallOnlyWhileDroppingOff()
 	{
 		Start();
 		var animator = _js.GetComponent<Animator>();
@@ -150,6 +150,11 @@ public class FeedingTests
 		Assert.True(Until(() => _live.LiveStatValue == js5LiveMgr.LiveStat.sleep && State == "rig|NemuruNormal", 12f));
 		Assert.True(_live.Tired < 50f);
 		Assert.True(Until(() => _out.ToString().Contains("SOUND JS: TES11_テス寝息"), 20f));
+		// asleep, the player within 2.5 m wakes it when its sleep turns light
+		GameObject.Find("Player").transform.position = _js.transform.position + new Vector3(-2f, 0f, 0f);
+		int said = _out.ToString().Length;
+		Assert.True(Until(() => _out.ToString().Substring(said).Contains("SOUND JS: C02_茶q"), 40f));
+		Assert.Equal(js5LiveMgr.LiveStat.awake, _live.LiveStatValue);
 
 		Start();
 		animator = _js.GetComponent<Animator>();

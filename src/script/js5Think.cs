@@ -1938,9 +1938,9 @@ public partial class js5Think : MonoBehaviour {
 	private	bool	IsOneWayStair(Vector3 pos){
 		return	Mathf.Abs(pos.y-_root._World.GetField(pos).height)>0.1f;
 	}
-	//	ふわふわ(自分の部屋の床からh以上浮いている＝持ち上げられている)ならtrue
+	//	ふわふわ(眠りが浅くなった)ならtrue：眠りは1秒あたり(1-h)の割合で浅くなる
 	private	bool	CheckFluffyField(float h){
-		return	_root._transform.position.y-_root._Live.GetMyField(true).height>h;
+		return	Random.value<(1.0f-h)*Time.deltaTime;
 	}
 	private	float	PlayerDistance(){
 		return	Vector3.Distance(_root._transform.position,_root._World.GetPlayer().transform.position);
