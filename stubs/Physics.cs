@@ -263,7 +263,7 @@ namespace UnityEngine
 		}
 
 		// the part of a step's move before a body's collider would enter a static one (no rigidbody, no trigger), a contact
-		// offset short of it: the body stops there as on the ground; one that starts inside is let out
+		// offset short of it: the body stops there as on the ground; one that starts inside is let out, not further in
 		static float Sweep(List<Collider> mine, Vector3 move, List<Bounds> statics)
 		{
 			float len = move.magnitude, t = 1f;
@@ -275,10 +275,18 @@ namespace UnityEngine
 				foreach (var s in statics)
 				{
 					var e = new Bounds(s.center, s.size + b.size);
-					if (!e.Contains(ray.origin) && e.IntersectRay(ray, out float d) && d < len) t = Mathf.Min(t, Mathf.Max(0f, d - 0.001f) / len);
+					if (e.Contains(ray.origin)) { if (Depth(e, b.center) > Depth(e, ray.origin)) t = 0f; }
+					else if (e.IntersectRay(ray, out float d) && d < len) t = Mathf.Min(t, Mathf.Max(0f, d - 0.001f) / len);
 				}
 			}
 			return t;
+		}
+
+		// how far a point inside a box is from its nearest face
+		static float Depth(Bounds e, Vector3 p)
+		{
+			Vector3 lo = p - e.min, hi = e.max - p;
+			return Mathf.Min(Mathf.Min(Mathf.Min(lo.x, hi.x), Mathf.Min(lo.y, hi.y)), Mathf.Min(lo.z, hi.z));
 		}
 
 		// pairs with a rigidbody on at least one side (a moving one for collisions), not on the same body, not ignored

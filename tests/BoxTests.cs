@@ -168,7 +168,7 @@ public class BoxTests
 			var js = Game.JS<js5LiveMgr>();
 			js.transform.position = new Vector3(-4.65f, 0f, 0f);
 			float hp = js.HitPoints;
-			Box().GetComponent<Rigidbody>().velocity = new Vector3(speed, 0f, 0f);
+			Box().GetComponent<Rigidbody>().velocity = new Vector3(speed, 1f, 0f);	// kicked off the floor toward the JS
 			Engine.Execute("frames 2");
 			Assert.Equal(speed > 4f, output.ToString().Contains("SOUND JS: HY24_デホッ"));
 			Assert.Equal(speed > 4f, js.HitPoints < hp - 1f);

@@ -109,19 +109,21 @@ public class DangerTests
 
 	// nothing in the game sends the toilet steps (SendBenkiActionMsg has no caller): a step is sent here as the toilet would
 	[Fact]
-	public void J27_ToiletWaterPutsTheJSInBenkiModeAndASentStepStartsItsReaction()
+	public void J27_DroppedIntoTheBowlItStaysInTheWaterInBenkiModeASentStepStartsItsReactionLiftedOutItLeaves()
 	{
 		var output = Game.Start();
-		Do("wait 1");
-		Root._Agent.Warp(new Vector3(6.5f, 0.25f, 2.5f));
-		Assert.True(Until(() => output.ToString().Contains("SOUND JS: SE35_mizuHane02"), 1f));
-		Assert.True(Live.InBenki);
-		Assert.Equal(js5Think.ThinkMode.inBenki, Think.Mode);
+		// lifted, carried over the bowl and put down: it falls into the water, gets up there and stays
+		Do("wait 2\npress Q\nwait 1.5\naxis Horizontal 1\nframes 38\naxis Horizontal 0\naxis Vertical 1\nframes 24\naxis Vertical 0\nwait 0.5\npress Q");
+		Assert.True(Until(() => Think.Mode == js5Think.ThinkMode.inBenki, 10f));
+		Assert.Contains("SOUND JS: SE35_mizuHane02", output.ToString());
+		Assert.True(Live.InBenki && Root.transform.position.y < 0.3f);
 		Think.SendBenkiActionMsg(Benki.BenkiStep.eye_watch, 1f, 2f);
 		Assert.True(Until(() => LookTarget() == (object)Player.transform, 2f));
 		// the waiting reaction is not restarted while it sits in the water
 		Assert.Single(output.ToString().Split('\n'), l => l == "LOG JS Cyouka Benki 開始");
 		Assert.True(Live.Namida);
+		Do("press Q\nwait 1");					// lifted out of the water
+		Assert.False(Live.InBenki);
 	}
 
 	// ---------------- the rules ----------------
