@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.Characters.FirstPerson;
@@ -73,7 +74,7 @@ public static partial class Scene
 		fps.isOn = false;
 		fps.onValueChanged.AddListener(on => sys.SetFPSPrint(fps));
 		UI<Button>("SysDefault", sysPanel).onClick.AddListener(sys.ResetDefault);
-		UI<Button>("SysClose", sysPanel).onClick.AddListener(sys.CloseMenu);
+		UI<Button>("SysClose", sysPanel).onClick.AddListener(() => { sys.CloseMenu(); sysPanel.SetActive(false); });
 
 		// the dress-up menu: toggle groups (one on at a time), the name, its preview camera
 		var jisPanel = Obj("JISMenu", _HUD, default(Vector3), true);
@@ -99,12 +100,20 @@ public static partial class Scene
 				});
 			}
 		}
-		UI<Button>("JISClose", jisPanel).onClick.AddListener(jis.CloseMenu);
+		UI<Button>("JISClose", jisPanel).onClick.AddListener(() => { jis.CloseMenu(); jisPanel.SetActive(false); });
 
-		// the end dialog: back to the game, the system menu, the dress-up menu of the JS in view
+		// the end dialog: back to the game, the system menu, the dress-up menu of the JS in view (shown if it opened)
 		UI<Button>("EndNo", end).onClick.AddListener(() => hud.PrintEndDialog = false);
-		UI<Button>("OptionButton", end).onClick.AddListener(() => { hud.PrintEndDialog = false; sys.OpenMenu(); });
-		UI<Button>("DressButton", end).onClick.AddListener(() => { hud.PrintEndDialog = false; jis.OpenMenu(); });
+		UI<Button>("OptionButton", end).onClick.AddListener(() => { hud.PrintEndDialog = false; sysPanel.SetActive(true); sys.OpenMenu(); });
+		UI<Button>("DressButton", end).onClick.AddListener(() => { hud.PrintEndDialog = false; jis.OpenMenu(); jisPanel.SetActive(fpsc.MenuOn); });
 		foreach (var hidden in new[] { "EndDialog", "NameDialog", "SavingDialog", "FPSText", "Lockon" }) Off(GameObject.Find(hidden));
+		// the menus are hidden once the first frame's Start calls have fetched their controls and found SysPanel
+		world.StartCoroutine(HideMenus(sysPanel, jisPanel));
+	}
+
+	static IEnumerator HideMenus(params GameObject[] panels)
+	{
+		yield return null;
+		foreach (var p in panels) Off(p);
 	}
 }

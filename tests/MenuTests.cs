@@ -16,7 +16,7 @@ public class MenuTests
 	static void Run(string script) { foreach (var line in script.Split('\n')) Engine.Execute(line); }
 
 	[Fact]
-	public void J29_SystemMenuSetsQualityVolumesFpsAndResetsDefault()
+	public void J29_SystemMenuOpensFromTheEndDialogSetsQualityVolumesFpsResetsDefaultAndClosesHidden()
 	{
 		var output = Game.Start();
 		// opened from the end dialog; Escape is ignored while it is open
@@ -34,8 +34,7 @@ public class MenuTests
 		Run("wait 1.5");
 		Assert.Contains("SOUND HUD: SE02_eat_konpeito (vol 0.25)", Lines(output));
 
-		Run("click SysDefault\nclick SysClose");
-		Assert.False(MenuOn);
+		Run("click SysDefault");
 		Assert.Equal(2, QualitySettings.antiAliasing);
 		Assert.Equal(0, QualitySettings.masterTextureLimit);
 		Assert.Equal(ShadowResolution.Medium, QualitySettings.shadowResolution);
@@ -45,6 +44,11 @@ public class MenuTests
 		Assert.Equal(1f, UI<Slider>("VolumeSE").value);
 		Assert.False(UI<Toggle>("FPSToggle").isOn);
 		Assert.Contains("HIDE FPSText", Lines(output));
+		// closed, it is hidden and its controls cannot be used
+		Run("click SysClose\nslide VolumeSE 0.5");
+		Assert.False(MenuOn);
+		Assert.Equal(new[] { "SHOW SysPanel", "HIDE SysPanel", "ERROR no object: VolumeSE" }, Lines(output).Where(l => l.Contains("SysPanel") || l.StartsWith("ERROR")));
+		Assert.Equal(1f, World.SEVolume);
 		Run("press Escape");
 		Assert.Equal(2, Lines(output).Count(l => l == "SHOW EndDialog"));
 		Assert.DoesNotContain("EXCEPTION", output.ToString());
@@ -59,9 +63,11 @@ public class MenuTests
 		// the JS a metre and a half in front of the player; no JS in view (the player turned away): the menu does not open
 		Run("wait 4");
 		live.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(new Vector3(0f, 0f, -0.5f));
-		Run("axis Mouse X 90\nframes 1\naxis Mouse X 0\nframes 2\npress Escape\nclick DressButton");
+		Run("axis Mouse X 90\nframes 1\naxis Mouse X 0\nframes 2\npress Escape\nclick DressButton\ntoggle ToggleZukin1");
 		Assert.False(MenuOn);
 		Assert.Equal(new Vector3(100f, 0f, 100f), center.position);
+		Assert.Contains("ERROR no object: ToggleZukin1", Lines(output));
+		Assert.DoesNotContain("SHOW JISMenu", Lines(output));
 
 		// turning back brings the JS into view; it wears a soiled brief
 		live.AddPanconLevel(10f);
@@ -87,6 +93,7 @@ public class MenuTests
 
 		Run("click JISClose");
 		Assert.False(MenuOn);
+		Assert.Equal("HIDE JISMenu", Lines(output).Last(l => l.Contains("JISMenu")));
 		Assert.Equal(new Vector3(100f, 0f, 100f), center.position);
 		Assert.False(GameObject.Find("JSCamera"));
 		Assert.DoesNotContain("EXCEPTION", output.ToString());
@@ -169,7 +176,7 @@ public class MenuTests
 	public void SystemMenuMapsSliderStepsToSettingsAndVolumesToEverySound()
 	{
 		Game.Start();
-		Engine.Frame();
+		Run("wait 3.5\npress Escape\nclick OptionButton");
 		var sys = GameObject.Find("SysPanel").GetComponent<js5SystemMenu>();
 		var objCnt = new[] { js5World.JSFieldObjectMaxCnt.Low, js5World.JSFieldObjectMaxCnt.Mid, js5World.JSFieldObjectMaxCnt.High };
 		for (int v = 0; v <= 2; v++)
