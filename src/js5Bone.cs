@@ -93,6 +93,7 @@ public class js5Bone : MonoBehaviour {
         	llPart.const_Max		= llPart.const_Min		= Vector3.zero ;
 			llPart.rigidbody		= llPart.go.GetComponent<Rigidbody>() ;
 			llPart.coll				= llPart.go.GetComponent(typeof(Collider)) as Collider;
+			llPart.parent			= -1 ;
 			_JSBonePart.Add( _AddBones[i].name, llPart );
 		}
 

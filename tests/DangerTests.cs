@@ -50,9 +50,13 @@ public class DangerTests
 		Assert.True(Until(() => Think.Mode == js5Think.ThinkMode.danger, 4f));
 		Do("wait 2");
 		Assert.Equal(js5Think.JSDangerLegel.high, Think.DLevel);
-		Assert.Contains(Root._Anim.GetCurrentStateName(), new[] { "rig|KamePP", "rig|AomukeKamePP", "rig|NakiSuwari" });
+		string pose = Root._Anim.GetCurrentStateName();
+		Assert.Contains(pose, new[] { "rig|KamePP", "rig|AomukeKamePP", "rig|NakiSuwari" });
 		var k = Konpeito(Root.SelfTrans.position + Root.SelfTrans.forward * 0.3f);
 		Assert.True(Until(() => Live.Danger == 0f, 8f));
+		// calmed, it gets up one stance at a time: from the shell pose onto its knees, then to its feet
+		Assert.True(Until(() => Root._Anim.GetCurrentStateName() != pose, 4f));
+		Assert.Equal("rig|Hizadachi", Root._Anim.GetCurrentStateName());
 		Assert.Equal(js5Think.JSDangerLegel.none, Think.DLevel);
 		Assert.Same(k.transform, LookTarget());
 	}

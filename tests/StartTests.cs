@@ -63,3 +63,53 @@ public class StartTests
 		Assert.True(Game.Field<float>(live, "_EyeDamageL") < bruise - 10f);
 	}
 }
+
+// the body's rules under J02: stance changes, the bone controller
+public class BodyTests
+{
+	static js5Root Root { get { return Game.JS<js5Root>(); } }
+
+	static int[] Stances() { return Game.Field<List<js5Anim.ClipStack>>(Root._Anim, "_ClipStack").Select(c => c.StanceIdx).ToArray(); }
+
+	[Fact]
+	public void StanceChangesStepThroughEveryStanceBetweenAndARepeatedRequestKeepsItsCallback()
+	{
+		Game.Start();
+		Engine.Frame();
+		var anim = Root._Anim;
+		anim.DirectPlay("idle001");					// STAND (3)
+		anim.MakeTransition("KamePP", 0, () => { });	// KAME (1): down through HIZA (2)
+		Assert.Equal(new[] { 2, 1 }, Stances());
+		anim.MakeTransition("KamePP");				// the same again while under way: the queue and its callback stay
+		Assert.NotNull(Game.Field<UnityEngine.Events.UnityAction>(anim, "_Callback"));
+		anim.DirectPlay("DownFace");					// DOWN (0) up to HIZA (2): DOWN's skip clip goes past it, so through KAME (1)
+		anim.MakeTransition("Hizadachi");
+		Assert.Equal(new[] { 1, 2 }, Stances());
+	}
+
+	[Fact]
+	public void BoneControllerRestartsADequeuedBoneAndEndsAScaleWithItsCallback()
+	{
+		Game.Start();
+		Engine.Frame();
+		var bc = Root._BC;
+		var arm = Root._Bone.GetBone("upper_arm.L").tr;
+		bc.DequeRotate("upper_arm.L");
+		bc.RotateBoneLocal("upper_arm.L", new Vector3(0f, 0f, 40f), 0.1f, "chest");
+		Engine.Execute("frames 6");
+		bc.DequeRotate("upper_arm.L");				// dequeued and asked again in one frame: the new rotation runs
+		bc.RotateBoneLocal("upper_arm.L", new Vector3(0f, 0f, -40f), 0.1f, "chest");
+		Engine.Execute("frames 6");
+		Assert.True(Quaternion.Angle(arm.localRotation, Quaternion.Euler(0f, 0f, -40f)) < 1f);
+
+		int done = 0;
+		bc.ScaleBone("upper_arm.L", Vector3.one * 2f, 0.1f, n => done++);
+		Engine.Execute("frames 6");
+		Assert.Equal(1, done);
+		bc.ReturnToScale("upper_arm.L", 0.1f);
+		Engine.Execute("frames 6");
+		arm.localScale = Vector3.one * 1.5f;			// the return has ended: nothing holds the bone at 1 any more
+		Engine.Execute("frames 2");
+		Assert.Equal(1.5f, arm.localScale.x);
+	}
+}

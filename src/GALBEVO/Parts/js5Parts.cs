@@ -51,7 +51,7 @@ public class js5Parts : MonoBehaviour
                 info.tr = go.transform;
                 info.smr = go.transform.GetComponent<SkinnedMeshRenderer>();      //それなければゴミ
                 info.morphs = null;
-                if(info.smr.sharedMesh.blendShapeCount > 0)
+                if(info.smr != null && info.smr.sharedMesh.blendShapeCount > 0)
                 {
                     info.morphs = new string[info.smr.sharedMesh.blendShapeCount];
                     for (int i = 0; i < info.smr.sharedMesh.blendShapeCount; ++i)
@@ -59,7 +59,7 @@ public class js5Parts : MonoBehaviour
                         info.morphs[i] = info.smr.sharedMesh.GetBlendShapeName(i);
                     }
                 }
-                _ModelObject.Add(go.name, info);
+                _ModelObject[go.name] = info;
             }
         }
         _ModelObjectKeys = new List<string>(_ModelObject.Keys);

@@ -11,6 +11,7 @@ public class js5HairControl : MonoBehaviour
     [SerializeField] SpringBone[] _FrontHairSpring = null;
     [SerializeField] GameObject _TargetGO0 = null;
     [SerializeField] GameObject _TargetGO1 = null;
+    [SerializeField] GameObject _TargetGO2 = null;
     bool _IsBackHairIK = false;
     bool _IsFrontHairIK = false;
 
@@ -71,7 +72,7 @@ public class js5HairControl : MonoBehaviour
         EnableFrontHairSpring(!sw);
         _FrontHairIK.fixTransforms = fixTransform;
         _FrontHairIK.GetIKSolver().IKPositionWeight = (sw == false) ? 0.0f : 1.0f;
-        _TargetGO0 = target;
+        _TargetGO2 = target;
         _IsFrontHairIK = sw;
     }
 
@@ -97,7 +98,7 @@ public class js5HairControl : MonoBehaviour
 
         if (_IsFrontHairIK)
         {
-            _FrontHairIK.GetIKSolver().IKPosition = _TargetGO0.transform.position; 
+            _FrontHairIK.GetIKSolver().IKPosition = _TargetGO2.transform.position; 
         }
     }
 }

@@ -143,6 +143,7 @@ public class js5Anim : MonoBehaviour {
         clip_data.fullName = "rig|Moving_STAND_C";
         clip_data.name = "rig|Moving";
         clip_data.route = false;
+        clip_data.skip = false;
         clip_data.myEndStance =
             clip_data.myStartStance = 3; //STAND
         clip_data.beforeStance = 2;
@@ -187,6 +188,7 @@ public class js5Anim : MonoBehaviour {
     /// </summary>
     private ClipListData GetRouteClip(int stanceIdx, int side) {
         ClipListData current = new ClipListData();
+        current.fullName = string.Empty;
         for (int clip_idx = 0; clip_idx < _ClipList[stanceIdx].Count; clip_idx++) {
             ClipListData cd = _ClipList[stanceIdx][clip_idx];
             if (cd.route) {
@@ -269,6 +271,7 @@ public class js5Anim : MonoBehaviour {
     }
     public void Stop() {
         _ClipStack.Clear();
+        _TargetStateName = string.Empty;
     }
     public void DirectPlay(string targetShortName,int side = 0) {
         _ClipStack.Clear();
@@ -280,6 +283,7 @@ public class js5Anim : MonoBehaviour {
     }
     public void Play(string targetShortName,int side = 0) {
         _ClipStack.Clear();
+        _TargetStateName = string.Empty;
         ClipListData current = GetClipData(targetShortName,side);
         AddClipStack(current.stanceIdx,current.clipIdx,PlayType.Play);
     }
@@ -297,6 +301,7 @@ public class js5Anim : MonoBehaviour {
     List<ClipStack> _ClipStack = new List<ClipStack>();
     public void MakeTransition(string[] targetShortName, int[] side, UnityAction callback = null) {
         _ClipStack.Clear();
+        _TargetStateName = string.Empty;
         for (int no = 0; no < targetShortName.Length; no++) {
             ClipListData cd = GetClipData(targetShortName[no], side[no]);
             AddClipStack(cd.stanceIdx, cd.clipIdx);
@@ -317,7 +322,7 @@ public class js5Anim : MonoBehaviour {
             return;
         }
         _ClipStack.Clear();
-        _TargetStateName = targetShortName;
+        _TargetStateName = ltype + targetShortName;
         cd = GetClipData(targetShortName,side);
 
         bool do_turn = false;
@@ -329,7 +334,7 @@ public class js5Anim : MonoBehaviour {
         ClipListData ccd = new ClipListData();
         if (_CurrentClip.myEndStance < cd.myStartStance) {
             //上方へのスタンスチェンジ
-            int least_number = _CurrentClip.myEndStance + 1;
+            int least_number = _CurrentClip.myEndStance;
             ccd = GetSkipClip(_CurrentClip.myEndStance,cd.myStartStance);
 			if(ccd.fullName != string.Empty){
 				AddClipStack(ccd.stanceIdx,ccd.clipIdx);
@@ -344,7 +349,7 @@ public class js5Anim : MonoBehaviour {
         }
         if (_CurrentClip.myEndStance > cd.myStartStance) {
             //下方へのスタンスチェンジ
-            int most_number = _CurrentClip.myEndStance - 1;
+            int most_number = _CurrentClip.myEndStance;
             ccd = GetSkipClip(_CurrentClip.myEndStance,cd.myStartStance);
 			if(ccd.fullName != string.Empty){
 				AddClipStack(ccd.stanceIdx,ccd.clipIdx);
@@ -519,7 +524,9 @@ public class js5Anim : MonoBehaviour {
             Destroy(_Markers[no].gameObject);
         }
         _Markers[no] = null;
-        _MarkerRequest.Add(no);
+        if (_MarkerRequest.IndexOf(no) < 0) {
+            _MarkerRequest.Add(no);
+        }
     }
     public AnimMarker GetCurrentMarker(int no) {
         AnimMarker marker = new AnimMarker();

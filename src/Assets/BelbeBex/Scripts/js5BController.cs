@@ -58,20 +58,20 @@ public class js5BController : MonoBehaviour {
                     bb.current = Quaternion.Lerp(bb.current,bb.target,0.5f );
                         if(Quaternion.Angle(bb.current,bb.target)<1){
                             bb.current = bb.target;
+                            bb.curTickValue = 1;
                         }
                 } else {
                         bb.curTickValue += bb.tickValue * Time.deltaTime;
                         bb.curTickValue = Mathf.Clamp(bb.curTickValue, 0, 1);
                         bb.current = Quaternion.Lerp(bb.start, bb.target, bb.curTickValue);
-
+                }
                     if (bb.curTickValue == 1 && bb.callback != null) {
-                        _BCQRotate[index] = bb;
-                        bb.callback(bb.name);
+                        System.Action<string> callback = bb.callback;
                         bb.callback = null;
+                        _BCQRotate[index] = bb;
+                        callback(bb.name);
                         bb = _BCQRotate[index];
                     }
-
-                }
                 _root._Bone.RotateLocal(bb.name, bb.current);
                 _BCQRotate[index] = bb;
             }
@@ -89,6 +89,12 @@ public class js5BController : MonoBehaviour {
                 bb.currentVector = Vector3.Lerp(bb.startVector,bb.targetVector,bb.curTickValue);
                 bb.go.transform.localScale = bb.currentVector;
                 _BCQScale[index] = bb;
+                if (bb.curTickValue == 1 && bb.callback != null) {
+                    System.Action<string> callback = bb.callback;
+                    bb.callback = null;
+                    _BCQScale[index] = bb;
+                    callback(bb.name);
+                }
             }
             for(int index = _BCQScale.Count - 1;index >= 0;index--){
                 BCQ bb = _BCQScale[index];
@@ -112,6 +118,7 @@ public class js5BController : MonoBehaviour {
             bb = new BCQ();
         }
         bb.aim = aim;
+        bb.delete = false;
         bb.targetSec = targetSec;
         bb.name = name;
         bb.go = bone_part.go;
@@ -201,6 +208,7 @@ public class js5BController : MonoBehaviour {
         } else {
             bb = new BCQ();
         }
+        bb.delete = false;
         bb.targetSec = targetSec;
         bb.name = name;
         bb.go = bone_part.go;

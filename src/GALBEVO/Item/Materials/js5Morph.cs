@@ -100,11 +100,11 @@ public class js5Morph : MonoBehaviour
                 _MorphTarget[i] = mtar;
                 if (mtar.currentTickValue == 1f)
                 {
+                    _MorphTarget.RemoveAt(i);
                     if (mtar.callback != null)
                     {
                         mtar.callback(mtar.morphName);
                     }
-                    _MorphTarget.RemoveAt(i);
                 }
             }
         }
