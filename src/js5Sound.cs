@@ -120,13 +120,13 @@ public class js5Sound : MonoBehaviour {
     public void PauseEffect()
     {
         _EffectSource_0.Pause();
-        _PauseEffect = false;
+        _PauseEffect = true;
     }
 
     public void ResumeEffect()
     {
         _EffectSource_0.UnPause();
-        _PauseEffect = true;
+        _PauseEffect = false;
     }
 
     public void CanvelEffect()
@@ -274,7 +274,7 @@ public class js5Sound : MonoBehaviour {
         _PlayVoice = czPlayVoice((int)idx , vol , delay);
         StartCoroutine(_PlayVoice);            //コルーチンスタート！
 
-        if(idx < 0)                                     //IDがマイナスだったら何も鳴らさないので
+        if(idx < 0 || (int)idx >= _VoiceClips.Count)    //IDがマイナスだったら何も鳴らさないので
             return 0.1f;                                //かわりにちょっと待って返す
 
         return _VoiceClips[(int)idx].clip.length;        //クリップの長さを返す。
@@ -347,7 +347,8 @@ public class js5Sound : MonoBehaviour {
                         yield return StartCoroutine(czPlayVoice((int)idxs[i] , _DefaultVoiceVol , delay[i] ));
                     else
                         yield return StartCoroutine(czPlayVoice((int)idxs[i] , vols[i] , delay[i] ));
-                    yield return new WaitForSeconds(_VoiceClips[(int)idxs[i]].clip.length);
+                    if( (int)idxs[i] >= 0 && (int)idxs[i] < _VoiceClips.Count )
+                        yield return new WaitForSeconds(_VoiceClips[(int)idxs[i]].clip.length);
                 }
                 yield return null;
                 loop--;
@@ -385,7 +386,7 @@ public class js5Sound : MonoBehaviour {
 			if(layer == 0)
         		_EffectSource_0.PlayOneShot(_EffectClips[idx].clip , vol);
 			else
-        		_EffectSource_0.PlayOneShot(_EffectClips[idx].clip , vol);
+        		_EffectSource_1.PlayOneShot(_EffectClips[idx].clip , vol);
         	yield break;
         }
     }
@@ -405,6 +406,8 @@ public class js5Sound : MonoBehaviour {
     //SeMapの音をレイヤー0で鳴らす。loopならStopEffect(0)まで鳴り続ける
     public float PlayEffect(js5SndMap.SeMap idx , float vol , float delay , bool loop)
     {
+        if((int)idx >= _SeClips.Count)
+            return 0f;
         StartCoroutine(czPlaySe((int)idx , vol , delay , loop));
         return _SeClips[(int)idx].clip.length;
     }
@@ -492,6 +495,7 @@ public class js5Sound : MonoBehaviour {
         for(int i = _ActiveEnvClips.Count-1 ; i >= 0 ; i--)
 		{
 			_ActiveEnvClips[i].audio.Stop();
+			Destroy(_ActiveEnvClips[i].audio);
 			_ActiveEnvClips.RemoveAt(i);
 		}
     }

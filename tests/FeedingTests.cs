@@ -209,6 +209,14 @@ public class FeedingTests
 		Assert.True(d.magnitude < 0.3f);
 		Assert.True(Until(() => GameObject.FindGameObjectsWithTag("UNKO").Length > 0, 5f));
 		Assert.True(_live.UnkoTankValue < 30f);
+		// the next time it again waits until it squats (the pose's ready event at 1 s, then 1 s) before it lets go
+		Assert.True(Until(() => _think.Mode != js5Think.ThinkMode.doUnko, 20f));
+		int from = _out.ToString().Length;
+		_live.UnkoTankValue = 85f;
+		Assert.True(Until(() => State == "rig|UnkoPose", 40f));
+		Engine.Execute("wait 1");
+		Assert.DoesNotContain("onara", _out.ToString().Substring(from));
+		Assert.True(Until(() => _out.ToString().Substring(from).Contains("onara"), 3f));
 
 		Start();
 		Set(_live, "_BehavType", js5LiveMgr.JSBehavType.糞蟲);
@@ -255,7 +263,7 @@ public class FeedingTests
 		while (food.EatFood(ref heal, ref happy, ref timer)) { healed += heal; joy += happy; bites++; }
 		Assert.Equal(6, bites);						// 70 of heal in bites of 10: the seventh finds it used up
 		Assert.Equal(20f, healed, 3);
-		Assert.Equal(7.5f, joy, 3);
+		Assert.Equal(12.5f, joy, 3);				// 25 of joy: bites of 10, 10 and 5
 		Assert.Equal(0f, timer);
 		Engine.Frame();
 		Assert.True(food == null);					// eaten up: gone

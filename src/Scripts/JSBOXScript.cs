@@ -502,7 +502,7 @@ public class JSBOXScript : MonoBehaviour
             return;
         }
 
-        if(_Mode == JSBoxMode.open)
+        if(_Mode == JSBoxMode.open && _AttachJS)
         {
             _Mode = JSBoxMode.helloJS;
 

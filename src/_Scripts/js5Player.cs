@@ -144,7 +144,7 @@ public class js5Player : MonoBehaviour
 
     void KickOn(js5PlayerInput.KeyType type, KeyCode key, js5PlayerInput input)
     {
-        if (type == js5PlayerInput.KeyType.down)
+        if (type == js5PlayerInput.KeyType.down && !_Kick)
         {
             input.SetPrimaryKeyCode(key);
             StartCoroutine(cxDoKick(key, input));

@@ -111,7 +111,7 @@ public class js5HUDPanel : MonoBehaviour {
 	// スペシャルメニュー用.
 	Dictionary<KeyCode, string> _SpecialMenu = new Dictionary<KeyCode, string>();
 
-	List<KeyCode>	_SpecialMenuKeyList = null;
+	List<KeyCode>	_SpecialMenuKeyList = new List<KeyCode>();
 
     // ピーメニュー用
     public struct PieCircle {
@@ -184,10 +184,10 @@ public class js5HUDPanel : MonoBehaviour {
             _OpenNameDialog = false;
 			if(_jsRoot != null)
 			{
-				if(_NameField.textComponent.text != _jsRoot._Live.MyName)
+				if(_NameField.text != _jsRoot._Live.MyName)
 				{
-					_jsRoot._Live.MyName = _NameField.textComponent.text;
-					_jsRoot._Live.OrigName = _NameField.textComponent.text;
+					_jsRoot._Live.MyName = _NameField.text;
+					_jsRoot._Live.OrigName = _NameField.text;
 				}
 				_jsRoot = null;
 			}

@@ -33,6 +33,7 @@ public class js5UnkoMgr : MonoBehaviour
     {
         this._root._ItemAnim.SkirtReset();
         this._root._Hair.SetBackHairIKTarget(null, null, false, true);
+        this._root._Live.Pants = 1;
 
         if (!this._IsExecFireUnkoCoroutine)
         {
@@ -63,6 +64,7 @@ public class js5UnkoMgr : MonoBehaviour
     {
         // なんかで起動された時の処理
         this._IsExecFireUnkoCoroutine = false;
+        this._PosingDone = false;
 
         if (this._root._World.GetField(this._root._transform.position).name.StartsWith("FLOOR_")
             && this._root._Live.JSBEhav != js5LiveMgr.JSBehavType.糞蟲)

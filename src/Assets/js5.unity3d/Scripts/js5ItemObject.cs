@@ -26,9 +26,9 @@ public class js5ItemObject : MonoBehaviour {
 		return _ItemType;
 	}
 	public bool EatFood(ref float heal, ref float happy,ref float fireDDNP){
-		heal = Mathf.Clamp(_HealPower-10f, 0f, 10f)/3f;
+		heal = Mathf.Clamp(_HealPower, 0f, 10f)/3f;
 		_HealPower -= 10f;
-		happy = Mathf.Clamp(_HappyPower-10f, 0f, 10f)/2f;
+		happy = Mathf.Clamp(_HappyPower, 0f, 10f)/2f;
 		_HappyPower -= 10f;
 		fireDDNP = _DDNPTimer;
 		_DDNPTimer = 0f;
