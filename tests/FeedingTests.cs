@@ -195,6 +195,13 @@ public class FeedingTests
 		Assert.True(Until(() => State == "rig|PlayGetAndHold", 10f));
 		Assert.True(Until(() => Vector3.Distance(ball.transform.position, _js.transform.position) < 0.3f, 2f));
 		Assert.DoesNotContain("EXCEPTION", _out.ToString());
+
+		// the player fetches the ball from the kitchen and drops it in the room: the JS walks up to it and takes it,
+		// though it stops with the ball's centre (above the floor) just out of its reach
+		Start(1);
+		Do("wait 1\naxis Horizontal 1\nwait 1\naxis Horizontal 0\naxis Vertical 1\nframes 14\naxis Vertical 0\nframes 2\npress E\nwait 1");
+		Do("axis Vertical -1\nframes 14\naxis Vertical 0\naxis Horizontal -1\nwait 1\naxis Horizontal 0\nframes 2\npress E");
+		Assert.True(Until(() => State == "rig|PlayGetAndHold", 60f));
 	}
 
 	[Fact]

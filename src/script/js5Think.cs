@@ -284,6 +284,8 @@ public partial class js5Think : MonoBehaviour {
 				}
 				break;
 
+			  case	Benki.BenkiStep.eye_watch_to_hand:
+			  case	Benki.BenkiStep.eye_watch_toys:
 			  case	Benki.BenkiStep.eye_watch_end:
 				_root._HLC.SetTarget(null, 0, 0);
 				_DoBenkiAction=false;
@@ -353,6 +355,7 @@ public partial class js5Think : MonoBehaviour {
 					_MyBenkiStep=Benki.BenkiStep.approach_end;
 					_BenkiActionTime=0.0f;
 				}else	if(_root._AIC.IsArrived()){
+					BStep=Benki.BenkiStep.approach_dash;
 					_MyBenkiStep=Benki.BenkiStep.approach_dash;
 					_BenkiActionTime=Time.time+Random.Range(2.5f,7.2f);
 				}
@@ -628,13 +631,13 @@ public partial class js5Think : MonoBehaviour {
 		if(_root._Live.Danger>=5.0f && _root._Live.Danger<=10.0f){
 			_DLevel=js5Think.JSDangerLegel.low;
 		}
-		if(_root._Live.Danger>=11.0f && _root._Live.Danger<=50.0f){
+		if(_root._Live.Danger>10.0f && _root._Live.Danger<=50.0f){
 			_DLevel=js5Think.JSDangerLegel.middle;
 		}
-		if(_root._Live.Danger>=51.0f && _root._Live.Danger<=80.0f){
+		if(_root._Live.Danger>50.0f && _root._Live.Danger<=80.0f){
 			_DLevel=js5Think.JSDangerLegel.high;
 		}
-		if(_root._Live.Danger>=81.0f){
+		if(_root._Live.Danger>80.0f){
 			_DLevel=js5Think.JSDangerLegel.veryHigh;
 		}
 		if(IsRunningLoveAppeal()){
@@ -883,13 +886,14 @@ public partial class js5Think : MonoBehaviour {
 				_SayonaraStep=SayonaraStep.fade;
 				_JustAlpha=1.0f;
 				_eSkinmesh.enabled=true;
+				Scene	prevScene=SceneManager.GetActiveScene();
 				UnityEngine.SceneManagement.SceneManager.SetActiveScene(_root._HideChara.scene);
 				p=_root._HideChara.transform.GetComponentsInChildren<ParticleSystem>(true)[0];
 				if(p!=null){
 					p.transform.parent.rotation=Quaternion.Euler(0,UnityEngine.Random.Range(0,359),0);
 					p.gameObject.SetActive(true);
 				}
-				SceneManager.SetActiveScene(SceneManager.GetActiveScene());
+				SceneManager.SetActiveScene(prevScene);
 				break;
 			  case	SayonaraStep.fade:
 				_JustAlpha-=Time.deltaTime;
@@ -986,6 +990,7 @@ public partial class js5Think : MonoBehaviour {
 				if(CheckDanger()){
 					yield break;
 				}
+				yield return null;
 			}
 			timeout=Time.time+2.0f;
 			do{
@@ -1088,6 +1093,7 @@ public partial class js5Think : MonoBehaviour {
 				if(NoReservedOnly){
 					io=_Konpeito[c1].GetComponent<js5ItemObject>();
 					if(io.GetPositioner().CheckOwner()){
+						io=null;
 						continue;
 					}
 				}
@@ -1135,6 +1141,7 @@ public partial class js5Think : MonoBehaviour {
 				if(NoReservedOnly){
 					io=_Food[c1].GetComponent<js5ItemObject>();
 					if(io.GetPositioner().CheckOwner()){
+						io=null;
 						continue;
 					}
 				}
@@ -1602,13 +1609,16 @@ public partial class js5Think : MonoBehaviour {
 			}
 
 			//同じ部屋にご馳走を持ってくる奴がいたら起きて見に行く・・MISSIONEND
+			bool	woke=false;
 			for(int c1=0;c1<fields.Count;c1++){
 				if(fields[c1].CheckVisible0Cnt(_root._World.GetPlayer().transform.position,0.2f)<0.0f){
 					_root._Anim.MakeTransition("rig|Moving");
 					_root._Sound.PlayVoiceMust(js5SndMap.VoiceMap.C02_茶q);
+					woke=true;
 					break;
 				}
 			}
+			if(woke)	break;
 
 			//おこされた！
 			if(TextMgr.MissionName.IndexOf("GO_TO_THE_ROOM")!=-1){
@@ -1771,6 +1781,7 @@ public partial class js5Think : MonoBehaviour {
 				if(CheckDanger()){
 					yield break;
 				}
+				yield return null;
 			}
 			timeout=Time.time+2.0f;
 			do{
@@ -1810,6 +1821,7 @@ public partial class js5Think : MonoBehaviour {
 				if(CheckDanger()){
 					yield break;
 				}
+				yield return null;
 			}
 
 			_root._HLC.SetTarget(_LockTargetObject,0.4f,0.1f);
@@ -1889,7 +1901,7 @@ public partial class js5Think : MonoBehaviour {
 
 						//キープしてない
 						if(_LockTargetPositioner==null || _KeepToy==false){
-							if(_CatchObject){
+							if(_CatchObject && _LockTargetPositioner!=null){
 								_LockTargetPositioner.DeleteObject(true);
 							}
 						}else{

@@ -86,6 +86,10 @@ public partial class js5Think : MonoBehaviour {
                 cc = Time.time + 5f;
                 while (_LockTargetPositioner.PlayerKeeping) {
                     yield return null;
+                    if (_LockTargetPositioner == null) {
+                        _root.EndOfCo();
+                        yield break;
+                    }
                     if (cc < Time.time) {
                         _root._HLC.SetTarget(null, 0.0f, 0.1f);
                         _root.EndOfCo();

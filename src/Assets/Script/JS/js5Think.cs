@@ -25,6 +25,11 @@ public partial class js5Think : MonoBehaviour
 		float moverange = 0.0f;
 		while (done == false)
 		{
+			if (_LockTargetObject == null)
+			{
+				_root.AbotOfCo("");
+				yield break;
+			}
 			if (_LockTargetPositioner.PlayerKeeping == true)
 			{
 				moverange = 0.0f;
@@ -580,7 +585,7 @@ TAGReaction:
 			while (_root._AIC.IsArrived() == false)
 			{
 				yield return new WaitForSeconds(0.1f);
-				retrytime += Time.deltaTime;
+				retrytime += 0.1f;
 				if (retrytime > 1.0f)
 				{
 					if (_LockTargetObject == null)
@@ -599,7 +604,9 @@ TAGReaction:
 				_root.AbotOfCo("");
 				yield break;
 			}
-			if ((_root._transform.position - _LockTargetObject.transform.position).sqrMagnitude <= range * range) break;
+			Vector3 tv = _LockTargetObject.transform.position;
+			tv.y = _root._transform.position.y;
+			if ((_root._transform.position - tv).sqrMagnitude <= range * range) break;
 			SetMoveTarget(_LockTargetObject.transform.position, 1, false, false, range);
 			yield return null;
 		}
@@ -635,7 +642,7 @@ TAGReaction:
 			while (_root._AIC.IsArrived() == false)
 			{
 				yield return new WaitForSeconds(0.1f);
-				approachtime += Time.deltaTime;
+				approachtime += 0.1f;
 				if (approachtime > 1.0f)
 				{
 					if (_LockTargetObject == null)
@@ -655,7 +662,9 @@ TAGReaction:
 				yield break;
 			}
 			_root._HLC.SetTarget(_LockTargetObject, 0.0f, 0.1f);
-			if ((_root._transform.position - _LockTargetObject.transform.position).sqrMagnitude <= range * range)
+			Vector3 tv = _LockTargetObject.transform.position;
+			tv.y = _root._transform.position.y;
+			if ((_root._transform.position - tv).sqrMagnitude <= range * range)
 			{
 				_root._SoptTurn.SetTurnLookAt(_LockTargetObject.transform, null);
 				while (_root._SoptTurn.IsTurnEnd() == false)

@@ -585,7 +585,7 @@ public partial class js5Think : MonoBehaviour
             _root._Live.Namida = true;
         }
 
-        if (_root._Live.JSBEhav == js5LiveMgr.JSBehavType.優良)
+        if (_root._Live.JSBEhav == js5LiveMgr.JSBehavType.普通)
         {
             _root._Face.SetFaceType(js5Face.JsFacePreset.泣き);
             _root._Anim.MakeTransition("rig|NakiStand", 0);
@@ -670,6 +670,7 @@ public partial class js5Think : MonoBehaviour
                     _DoBenkiAction = false;
                     _root._Ghost.AutoRecover = true;
                     _root.EndOfCo();
+                    yield break;
                 }
             }
 

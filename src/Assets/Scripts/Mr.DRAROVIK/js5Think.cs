@@ -641,7 +641,7 @@ public partial class js5Think : MonoBehaviour
                 bool checkOB = false;
                 for (int i = 0; i < HowlLab.Length; ++i)
                 {
-                    if (HowlLab[i].Equals(_root._Live.MyName))
+                    if (_root._Live.MyName.StartsWith(HowlLab[i]))
                     {
                         checkOB = true;
                         break;

@@ -6,7 +6,6 @@ public partial class js5Think : MonoBehaviour {
 
 	public void PlayingToyRollback() {
 		_CatchToy = false;
-		_ReleaseType = ToyReleaseType.none;
 		_PlayToyMode = PlayToyMode.none;
 		_KeepTarget = null;
 
@@ -24,6 +23,7 @@ public partial class js5Think : MonoBehaviour {
 		if( _ReleaseType == ToyReleaseType.solo ) {
 			ClearLockTarget();
 		}
+		_ReleaseType = ToyReleaseType.none;
 
 		_root._Anim.MakeTransition(new string[] { "rig|Moving" }, new int[] { 0 });
 		_root._Anim.SetLayerWeight(2, 1f);
@@ -112,6 +112,7 @@ public partial class js5Think : MonoBehaviour {
 					_root.EndOfCo();
 					break;
 				}
+				yield return null;
 				continue;
 			}
 
@@ -316,6 +317,9 @@ public partial class js5Think : MonoBehaviour {
 		}
 
 		foreach( var _Toy in _Toys ) {
+			if( _Toy == null ) {
+				continue;
+			}
 			float _dist = (_Toy.transform.position - _root._transform.position).sqrMagnitude;
 			if( _dist <= SoloPlayDistance * SoloPlayDistance ) {
 				// ターゲットを捨ててないか

@@ -699,7 +699,7 @@ public partial class js5Think : MonoBehaviour {
 			status += 5;
 
 		//	[HP][180-200(MAX)]完璧凄い快適	にっこにこ
-		if(_root._Live.HitPoints >= 180.0f && _root._Live.HitPoints < 200.0f)
+		if(_root._Live.HitPoints >= 180.0f && _root._Live.HitPoints <= 200.0f)
 			status += 6;
 
 
@@ -721,7 +721,7 @@ public partial class js5Think : MonoBehaviour {
 			status += 2;
 		
 		//	[HAPPY][60-100(MAX)]快適	笑顔
-		if(_root._Live.Happy >= 60.0f && _root._Live.Happy < 100.0f)
+		if(_root._Live.Happy >= 60.0f && _root._Live.Happy <= 100.0f)
 			status += 3;
 
 		// 加算後の状態に応じて状態を見直し

@@ -177,7 +177,7 @@ public partial class js5Think : MonoBehaviour
             bool alreadyBegging = false;
             for (int i = 0; i < begNames.Length; i++)
             {
-                if (begNames[i].Equals(_root._Live.MyName))
+                if (_root._Live.MyName.StartsWith(begNames[i]))
                 {
                     alreadyBegging = true;
                     break;

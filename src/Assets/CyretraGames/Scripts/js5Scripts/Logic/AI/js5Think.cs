@@ -61,7 +61,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -94,7 +94,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -124,7 +124,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -208,7 +208,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -240,7 +240,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -270,7 +270,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -356,7 +356,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -395,7 +395,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -430,7 +430,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -517,7 +517,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -548,7 +548,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
@@ -578,7 +578,7 @@ public partial class js5Think : MonoBehaviour
 			if(_root._Live.OrigName.Equals("") && !_root._Live.MyName.Equals("")) {
 				bool flag = false;
 				for(int cc = 0; cc < saying.Length; ++cc) {
-					if(saying[cc].Equals(_root._Live.MyName)) {
+					if(_root._Live.MyName.StartsWith(saying[cc])) {
 						flag = true;
 						break;
 					}
