@@ -248,12 +248,12 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						rotateAngleRArm *= -1;
 					}
 
-					pastTimeHead += Time.deltaTime + pastTime - 0.2f;
-					pastTimeChest += (Time.deltaTime + pastTime - 0.2f)/2f;
-					pastTimeLLeg += Time.deltaTime + pastTime - 0.2f;
-					pastTimeRLeg += Time.deltaTime + pastTime - 0.2f;
-					pastTimeLArm += Time.deltaTime + pastTime - 0.2f;
-					pastTimeRArm += Time.deltaTime + pastTime - 0.2f;
+					pastTimeHead += Time.deltaTime + pastTime - 0.02f;
+					pastTimeChest += (Time.deltaTime + pastTime - 0.02f)/2f;
+					pastTimeLLeg += Time.deltaTime + pastTime - 0.02f;
+					pastTimeRLeg += Time.deltaTime + pastTime - 0.02f;
+					pastTimeLArm += Time.deltaTime + pastTime - 0.02f;
+					pastTimeRArm += Time.deltaTime + pastTime - 0.02f;
 
 					if( voiceTime < Time.time ) {
 						root._Face.SetFaceType( js5Face.JsFacePreset.苦痛大 );

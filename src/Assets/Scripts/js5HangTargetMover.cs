@@ -244,7 +244,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 				{
 					root._BC.RotateBoneLocal( "head", new Vector3( 0, headSwing, 0 ), 1, "neck" );
 					root._Face.SetFaceType( js5Face.JsFacePreset.none );
-					if( cryStep == 3 )
+					if( cryStep == 2 )
 					{
 						root._Sound.PlayVoice( js5SndMap.VoiceMap.TE03_テq, 0.5f );
 						cryStep++;

@@ -636,7 +636,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 {
                     root._BC.RotateBoneLocal("head", new Vector3(0f, ry, 0f), 1.0f, "neck");
                     root._Face.SetFaceType(js5Face.JsFacePreset.none);
-                    if (subseq == 3)
+                    if (subseq == 2)
                     {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f);
                         subseq++;

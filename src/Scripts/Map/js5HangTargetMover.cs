@@ -483,7 +483,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 					root._BC.RotateBoneLocal("head", new Vector3(0f, zRot, 0f), 1f, "neck", null);
 					root._Face.SetFaceType(js5Face.JsFacePreset.none);
 
-					if (voiceStep == 3)
+					if (voiceStep == 2)
 					{
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f, 0f, false);
 						voiceStep++;

@@ -359,6 +359,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		_Hands.SetRightHandState(HandScript.HandState.home, 0.1f);
 		root._Emotion.HohoAka(false);
 
+		root._BC.ReturnToRotation("head", 0.1f, "neck");
+
+		root._BC.ReturnToRotation("chest", 0.1f, "hips");
+
 		root._BC.ReturnToRotation("upper_arm.L", 0.1f, "chest");
 		
 		root._BC.ReturnToRotation("upper_arm.R", 0.1f, "chest");
@@ -366,6 +370,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		root._BC.ReturnToRotation("forearm.L", 0.1f, "upper_arm.L");
 		
 		root._BC.ReturnToRotation("forearm.R", 0.1f, "upper_arm.R");
+		
+		root._BC.ReturnToRotation("thigh.R", 0.1f, "hips");
+		
+		root._BC.ReturnToRotation("thigh.L", 0.1f, "hips");
 		
 	}
 
@@ -696,6 +704,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		_Hands.SetRightHandState(HandScript.HandState.home, 0.1f);
 		root._Emotion.HohoAka(false);
 
+		root._BC.ReturnToRotation("head", 0.1f, "neck");
+
+		root._BC.ReturnToRotation("chest", 0.1f, "hips");
+
 		root._BC.ReturnToRotation("upper_arm.L", 0.1f, "chest");
 
 		root._BC.ReturnToRotation("upper_arm.R", 0.1f, "chest");
@@ -703,6 +715,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		root._BC.ReturnToRotation("forearm.L", 0.1f, "upper_arm.L");
 
 		root._BC.ReturnToRotation("forearm.R", 0.1f, "upper_arm.R");
+
+		root._BC.ReturnToRotation("thigh.R", 0.1f, "hips");
+
+		root._BC.ReturnToRotation("thigh.L", 0.1f, "hips");
 	}
 	
 	

@@ -323,7 +323,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 							{
 								root._BC.RotateBoneLocal("head", new Vector3(0f, headSwing, 0f), 1f, "neck", null);
 								root._Face.SetFaceType(js5Face.JsFacePreset.none);
-								if (cryStep == 3)
+								if (cryStep == 2)
 								{
 									root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f, 0f);
 									cryStep++;

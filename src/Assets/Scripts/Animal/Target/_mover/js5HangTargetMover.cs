@@ -694,5 +694,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 }
                 
                 _TargetRoot._Bone.GetBone(js5AnimalMgr.TargetBone.head).tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
+
+                _TargetRoot._AIC.WorkingAI(false);
+                _TargetRoot._Live.LiveStatValue = js5LiveMgr.LiveStat.dead;
+
+        _Hands.SetRightHandState(HandScript.HandState.home, 0.2f);
     }
 }

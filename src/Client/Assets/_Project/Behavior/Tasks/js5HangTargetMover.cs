@@ -375,7 +375,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					// 表情を普通に戻す
 					root._Face.SetFaceType(js5Face.JsFacePreset.none);
 					// 叫ぶ
-					if (voiceState == 3) {
+					if (voiceState == 2) {
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f);
 						voiceState++;
 					}

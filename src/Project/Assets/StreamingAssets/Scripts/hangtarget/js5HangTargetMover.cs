@@ -363,7 +363,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 else if (cnt == 6) {
                     root._BC.RotateBoneLocal("head", new Vector3(0f, headCnt, 0f), 1f, "neck");
                     root._Face.SetFaceType(js5Face.JsFacePreset.none);
-                    if (hit == 3) {
+                    if (hit == 2) {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f, 0f);
                         hit++;
                     }

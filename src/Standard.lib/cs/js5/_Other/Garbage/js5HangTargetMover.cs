@@ -127,7 +127,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		PlaySnap();
 		yield return new WaitForSeconds(0.25f);
 
-		_TargetRoot._Ghost.AttackJS("chest", PlayerTransform().right * 2f, 2f, js5SndMap.VoiceMap.HY15_テギャーーーq);
+		_TargetRoot._Ghost.AttackJS("shin.R", PlayerTransform().right * 2f, 2f, js5SndMap.VoiceMap.HY15_テギャーーーq);
 		_TargetRoot._Live.HairFrontSet = 0;
 		_TargetRoot._Live.HairBackSet = 0;
 		RemoveBones("thigh.R", "shin.R", "foot.R", "toe.R");
