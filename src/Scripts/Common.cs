@@ -375,13 +375,13 @@ public partial class js5Think : MonoBehaviour
 			}
 			_SayonaraStep = js5Think.SayonaraStep.hizadachi;
 			_root._Anim.MakeTransition ( "rig|Hizadachi" , 0 , null );
-			_SayonaraStep = js5Think.SayonaraStep.pakin;
 			yield return new WaitForSeconds ( 1.0f );
 			_root._BC.RotateBoneLocal ( "head" , new Vector3 ( -60 , 0 , 0 ) , 1 , "neck" , null );
 			_root._Face.SetFaceType ( js5Face.JsFacePreset.普通暗い );
 			_root._Sound.PlayVoice ( js5SndMap.VoiceMap.C05_ちゃーd , 0.0f , 0.0f , false );
 			_root._Ghost.AutoRecover = false;
 			yield return new WaitForSeconds ( 1.0f );
+			_SayonaraStep = js5Think.SayonaraStep.pakin;
 		} else {
 			_SayonaraStep = js5Think.SayonaraStep.pakin;
 			_root._Ghost.AutoRecover = false;

@@ -607,6 +607,7 @@ public partial class js5Think : MonoBehaviour
 			case 7:
 				this.state = -1;
 				this.walkTarget = default(UnityEngine.Vector3);
+				think._SayonaraStep = js5Think.SayonaraStep.pakin;
 				return this.Snap(think);
 			case 8:
 				this.state = -1;
@@ -649,7 +650,6 @@ public partial class js5Think : MonoBehaviour
 			}
 			think._SayonaraStep = js5Think.SayonaraStep.hizadachi;
 			think._root._Anim.MakeTransition("rig|Hizadachi", 0, null);
-			think._SayonaraStep = js5Think.SayonaraStep.pakin;
 			return this.Suspend(new UnityEngine.WaitForSeconds(1f), 6);
 		}
 

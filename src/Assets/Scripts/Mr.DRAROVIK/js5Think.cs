@@ -534,6 +534,25 @@ public partial class js5Think : MonoBehaviour
                     "데스]", "데스..]", "데스우]", "데슷!!]", "데샤!!]", "데샤아아]", "데스요]"
                 };
 
+        string size = "";
+
+        if (_root._Live.Size == 0)
+        {
+            size = sizeLab[Random.Range(0, sizeLab.Length)];
+        }
+        else if (_root._Live.Size == 1)
+        {
+            size = sizeLab2[Random.Range(0, sizeLab2.Length)];
+        }
+        else if (_root._Live.Size == 2)
+        {
+            size = sizeLab3[Random.Range(0, sizeLab3.Length)];
+        }
+        else if (_root._Live.Size == 3)
+        {
+            size = sizeLab4[Random.Range(0, sizeLab4.Length)];        
+        }
+
         if (_root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲)
         {
             AnimName = "rig|Kaechitee";
@@ -559,7 +578,7 @@ public partial class js5Think : MonoBehaviour
                 bool checkOB = false;
                 for (int i = 0; i < AngyaLab.Length; ++i)
                 {
-                    if (AngyaLab[i].Equals(_root._Live.MyName))
+                    if (_root._Live.MyName.StartsWith(AngyaLab[i]))
                     {
                         checkOB = true;
                         break;
@@ -571,7 +590,7 @@ public partial class js5Think : MonoBehaviour
                     _root._Live.OrigName = _root._Live.MyName;
                 }
             }
-            _root._Live.MyName = AngyaLab[Random.Range(0, AngyaLab.Length)];
+            _root._Live.MyName = AngyaLab[Random.Range(0, AngyaLab.Length)] + " " + size;
 
         }
         else if (_root._Live.JSBEhav == js5LiveMgr.JSBehavType.知能)
@@ -601,7 +620,7 @@ public partial class js5Think : MonoBehaviour
                 bool checkOB = false;
                 for (int i = 0; i < NakiLab.Length; ++i)
                 {
-                    if (NakiLab[i].Equals(_root._Live.MyName))
+                    if (_root._Live.MyName.StartsWith(NakiLab[i]))
                     {
                         checkOB = true;
                         break;
@@ -615,7 +634,7 @@ public partial class js5Think : MonoBehaviour
             }
 
 
-            _root._Live.MyName = NakiLab[Random.Range(0, NakiLab.Length)];
+            _root._Live.MyName = NakiLab[Random.Range(0, NakiLab.Length)] + " " + size;
         }
         else if (_root._Live.JSBEhav == js5LiveMgr.JSBehavType.優良)
         {
@@ -653,26 +672,6 @@ public partial class js5Think : MonoBehaviour
                     _root._Live.OrigName = _root._Live.MyName;
                 }
             }
-
-            string size = "";
-
-            if (_root._Live.Size == 0)
-            {
-                size = sizeLab[Random.Range(0, sizeLab.Length)];
-            }
-            else if (_root._Live.Size == 1)
-            {
-                size = sizeLab2[Random.Range(0, sizeLab2.Length)];
-            }
-            else if (_root._Live.Size == 2)
-            {
-                size = sizeLab3[Random.Range(0, sizeLab3.Length)];
-            }
-            else if (_root._Live.Size == 3)
-            {
-                size = sizeLab4[Random.Range(0, sizeLab4.Length)];        
-            }
-
 
             _root._Live.MyName = HowlLab[Random.Range(0, HowlLab.Length)] + " " + size;
 
