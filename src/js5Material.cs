@@ -59,25 +59,20 @@ public class js5Material : MonoBehaviour
             {
                 for (int j = 0; j < _MatList[m].matsData.Count; ++j)
                 {
-                    MaterialList mlist = _MatList[m];
                     MaterialData matdata;
-                    matdata = mlist.matsData[j];
+                    matdata = matlist.matsData[j];
                     if (matdata.name == matName)
                     {
-                        MaterialList mlist1 = _MatList[m];
-                        Material[] mats = mlist1.linkSmr.materials;
+                        Material[] mats = matlist.linkSmr.materials;
                         mats[matdata.matidx] = matdata.mat;
-                        MaterialList mlist2 = _MatList[m];
-                        mlist2.linkSmr.materials = mats;
+                        matlist.linkSmr.materials = mats;
                         matdata.active = true;
-                        MaterialList mlist3 = _MatList[m];
-                        mlist3.matsData[j] = matdata;
+                        matlist.matsData[j] = matdata;
                     }
                     else if (matdata.active == true)
                     {
                         matdata.active = false;
-                        MaterialList mlist4 = _MatList[m];
-                        mlist4.matsData[j] = matdata;
+                        matlist.matsData[j] = matdata;
                     }
                 }
             }
@@ -94,24 +89,19 @@ public class js5Material : MonoBehaviour
             {
                 for (int j = 0; j < _MatList[m].matsData.Count; ++j)
                 {
-                    MaterialList mlist = _MatList[m];
-                    MaterialData matdata = mlist.matsData[j];
+                    MaterialData matdata = matlist.matsData[j];
                     if (j == idx)
                     {
-                        MaterialList mlist1 = _MatList[m];
-                        Material[] mats = mlist1.linkSmr.materials;
+                        Material[] mats = matlist.linkSmr.materials;
                         mats[matdata.matidx] = matdata.mat;
-                        MaterialList mlist2 = _MatList[m];
-                        mlist2.linkSmr.materials = mats;
+                        matlist.linkSmr.materials = mats;
                         matdata.active = true;
-                        MaterialList mlist3 = _MatList[m];
-                        mlist3.matsData[j] = matdata;
+                        matlist.matsData[j] = matdata;
                     }
                     else if (matdata.active == true)
                     {
                         matdata.active = false;
-                        MaterialList mlist4 = _MatList[m];
-                        mlist4.matsData[j] = matdata;
+                        matlist.matsData[j] = matdata;
                     }
                 }
             }

@@ -27,14 +27,11 @@ public class js5Morph : MonoBehaviour
             MorphTarget mtar = _MorphTarget[i];
             if (mtar.objectName == objectName)
             {
-                MorphTarget mtar2 = _MorphTarget[i];
-                if (mtar2.morphName == morphName)
+                if (mtar.morphName == morphName)
                 {
-                    MorphTarget mtar3 = _MorphTarget[i];
-                    if (mtar3.callback != null)
+                    if (mtar.callback != null)
                     {
-                        MorphTarget mtar4 = _MorphTarget[i];
-                        mtar4.callback(_MorphTarget[i].morphName);
+                        mtar.callback(mtar.morphName);
                     }
                     _MorphTarget.RemoveAt(i);
                     return;
@@ -48,8 +45,7 @@ public class js5Morph : MonoBehaviour
         DeleteTarget(objectName, morphName);
         if (objectName == "*bone*")
         {
-            MorphTarget mtar_ = new MorphTarget();
-            _MorphTarget.Add(mtar_);
+            _MorphTarget.Add(new MorphTarget());
         }
         else
         {
