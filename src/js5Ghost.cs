@@ -68,7 +68,7 @@ public class js5Ghost:MonoBehaviour {
 		_RigidBody = GetComponent<Rigidbody>();
 		_CapCollider = GetComponent<CapsuleCollider>();
 		if( _GhostPrefab != null ){
-			_root._GhostInstance = GameObject.Instantiate( _GhostPrefab, _root._transform.position, _root._transform.rotation ) as GameObject;
+			_root._GhostInstance = GameObject.Instantiate( _GhostPrefab, _root._transform.position, _root._transform.rotation );
 			_root._Ghostbone = _root._GhostInstance.GetComponent<js5Bone>();
 			_root._GhostInstance.GetComponentInChildren<js5GhostSensor>()._PersonaSensor = _root._Sensor;
 		}
@@ -113,7 +113,7 @@ public class js5Ghost:MonoBehaviour {
 	}
 
 	public	bool	IsRagdollSwitch(){	return _ragdoll;	}
-	public	bool	IsRagdoll(){	return (int)_ragdollState > (int)RagdollState.animated;	}
+	public	bool	IsRagdoll(){	return _ragdollState > RagdollState.animated;	}
 	
 	public void Ragdoll( bool sw, bool standRecover=false ){
 		if( _root._Live.LiveStatValue == js5LiveMgr.LiveStat.freeze )	return;

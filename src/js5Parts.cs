@@ -29,7 +29,7 @@ public class js5Parts : MonoBehaviour
 
         foreach (Component obj in csts)
         {
-            GameObject go = (obj as Transform).gameObject;
+            GameObject go = obj.gameObject;
             if (go == _Transform.root.gameObject) { continue; }
             if (_ExceptGO.Length > 0)
             {
