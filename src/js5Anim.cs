@@ -78,11 +78,11 @@ public class js5Anim : MonoBehaviour {
                     continue;
                 }
                 check_list.Add(aclip.name);
-                string[] aarr = aclip.name.Split('_');
-                if(aarr.Length == 3){
+                string[] name_parts = aclip.name.Split('_');
+                if(name_parts.Length == 3){
                     clip_data.clip = aclip;
                     clip_data.fullName = aclip.name;
-                    clip_data.name = aarr[0];
+                    clip_data.name = name_parts[0];
                     //移動可能なクリップかどうか?
                     clip_data.route = false;
                     for (int no = 0; no < _RouteClip.Length; no++) {
@@ -95,16 +95,16 @@ public class js5Anim : MonoBehaviour {
                         clip_data.afterStance = 
                         clip_data.myEndStance = 
                         clip_data.myStartStance = -1;
-                    string[] bae = aarr[1].Split('-');
+                    string[] stance_parts = name_parts[1].Split('-');
                     for (int no = 0; no < _StanceTable.Length; no++) {
-                        if (_StanceTable[no].StartsWith(bae[0])) {
+                        if (_StanceTable[no].StartsWith(stance_parts[0])) {
                             clip_data.myStartStance = no;
                             break;
                         }
                     }
-                    if (bae.Length > 1) {
+                    if (stance_parts.Length > 1) {
                         for (int no = 0; no < _StanceTable.Length; no++) {
-                            if (_StanceTable[no].StartsWith(bae[1])) {
+                            if (_StanceTable[no].StartsWith(stance_parts[1])) {
                                 clip_data.myEndStance = no;
                                 break;
                             }
@@ -126,10 +126,10 @@ public class js5Anim : MonoBehaviour {
                             clip_data.afterStance = clip_data.myEndStance + 1;
                         }
                         clip_data.side = 0;
-                        if (aarr[2] == "L") {
+                        if (name_parts[2] == "L") {
                             clip_data.side = -1;
                         }
-                        if (aarr[2] == "R") {
+                        if (name_parts[2] == "R") {
                             clip_data.side = 1;
                         }
                         clip_data.hash = Animator.StringToHash(_hash_layer_name + clip_data.fullName);
@@ -162,16 +162,16 @@ public class js5Anim : MonoBehaviour {
         start_time = Time.realtimeSinceStartup - start_time;
     }
     private ClipListData GetClipData(string shortName,int side=0) {
-        string ltype = "rig|";
-        if (shortName.StartsWith(ltype)) {
-            ltype = string.Empty;
+        string front_name = "rig|";
+        if (shortName.StartsWith(front_name)) {
+            front_name = string.Empty;
         }
         ClipListData current;
         current = new ClipListData();
         for (int stance_idx = 0; stance_idx < _ClipList.Length; stance_idx++) {
             for (int clip_idx = 0; clip_idx < _ClipList[stance_idx].Count; clip_idx++) {
                 ClipListData cd = _ClipList[stance_idx][clip_idx];
-                if (cd.name == ltype + shortName) {
+                if (cd.name == front_name + shortName) {
                     if (_ClipList[stance_idx][clip_idx].side == side) {
                         current = _ClipList[stance_idx][clip_idx];
                         current.stanceIdx = stance_idx;
@@ -311,18 +311,18 @@ public class js5Anim : MonoBehaviour {
     public void MakeTransition(string targetShortName,int side = 0, UnityAction callback = null) {
         ClipListData cd;
         cd = GetClipData(targetShortName,side);
-        string ltype = "rig|";
-        if (targetShortName.StartsWith(ltype)) {
-            ltype = string.Empty;
+        string front_name = "rig|";
+        if (targetShortName.StartsWith(front_name)) {
+            front_name = string.Empty;
         }
-        if (_CurrentStateName == ltype + targetShortName && _CurrentClip.side == side) {
+        if (_CurrentStateName == front_name + targetShortName && _CurrentClip.side == side) {
             return;
         }
-        if (_TargetStateName == ltype + targetShortName && _CurrentClip.side == side) {
+        if (_TargetStateName == front_name + targetShortName && _CurrentClip.side == side) {
             return;
         }
         _ClipStack.Clear();
-        _TargetStateName = ltype + targetShortName;
+        _TargetStateName = front_name + targetShortName;
         cd = GetClipData(targetShortName,side);
 
         bool do_turn = false;

@@ -25,9 +25,9 @@ public class js5Parts : MonoBehaviour
 	void Start () 
     {
         _Transform = transform;
-        Component[] csts = _Transform.GetComponentsInChildren(typeof(Transform), true);
+        Component[] components = _Transform.GetComponentsInChildren(typeof(Transform), true);
 
-        foreach (Component obj in csts)
+        foreach (Component obj in components)
         {
             GameObject go = obj.gameObject;
             if (go == _Transform.root.gameObject) { continue; }
