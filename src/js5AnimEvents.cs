@@ -10,7 +10,7 @@ public class js5AnimEvents : MonoBehaviour {
     public void AVoiceNaki() {
         if (!_root._Anim.IsInTransition(0)) {
             float volume = Random.Range(0.0f, 0.2f);
-            if (_root._Live.Size == 2 || _root._Live.Size == 3) {
+            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL) {
                 _root._Sound.PlayVoiceRandom(
                     new js5SndMap.VoiceMap[] {
                         js5SndMap.VoiceMap.none,

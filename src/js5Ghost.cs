@@ -202,7 +202,7 @@ public class js5Ghost:MonoBehaviour {
 		SetFlying(true);
 		if( _root._Live.LiveStatValue != js5LiveMgr.LiveStat.dead ){
 			_root._Face.SetFaceType( js5Face.JsFacePreset.苦痛大 );
-			if( _root._Live.Size == 2 || _root._Live.Size == 3 ){
+			if( _root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL ){
 				if( voiceIdx == js5SndMap.VoiceMap.HY20_テチャァァァァァァq )	_root._Sound.PlayVoice( js5SndMap.VoiceMap.HY21_てちゃああああああああ,1f,0f,false );
 				else if( voiceIdx == js5SndMap.VoiceMap.HY19_テチャァq_驚 )	_root._Sound.PlayVoice( js5SndMap.VoiceMap.HY16_テギャああああああああ,1f,0f,false );
 				else if( voiceIdx == js5SndMap.VoiceMap.HY08_チャーーーq )	_root._Sound.PlayVoice( js5SndMap.VoiceMap.HY11_ちゃぼおおおおおおおお,1f,0f,false );
@@ -275,10 +275,10 @@ public class js5Ghost:MonoBehaviour {
 				if( _root._Live.Size == 1 ){
 					_root._Live.MyName = stupidPlayer[Random.Range(0,stupidPlayer.Length)];	
 				}
-				else if( _root._Live.Size == 2 ){
+				else if( _root._Live.Size == js5LiveMgr.TargetSize.L ){
 					_root._Live.MyName = preciousPlayer[Random.Range(0,preciousPlayer.Length)];
 				}
-				else if( _root._Live.Size == 3 ){
+				else if( _root._Live.Size == js5LiveMgr.TargetSize.XL ){
 					_root._Live.MyName = preciousJSPlayer[Random.Range(0,preciousJSPlayer.Length)];
 				}
 				else _root._Live.MyName = normalPlayer[Random.Range(0,normalPlayer.Length)];
