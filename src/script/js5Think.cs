@@ -1065,7 +1065,7 @@ public partial class js5Think : MonoBehaviour {
 		have=false;
 		do{
 			distTity=Vector3.SqrMagnitude(_LockTargetObject.transform.position-_root._transform.position);
-			if(L2Import.WasPressKey(KeyCode.M) && distTity<=dist){
+			if(Input.GetKeyDown(KeyCode.M) && distTity<=dist){
 				have=true;
 				CatchFood();
 				yield break;
