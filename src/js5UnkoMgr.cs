@@ -158,11 +158,11 @@ public class js5UnkoMgr : MonoBehaviour
                 && this._root._Live.PanconLevel > 0)
             {
                 Vector3 position = this._Anal.transform.position;
-                GameObject gameObject2 =
+                GameObject unko =
                     UnityEngine.Object.Instantiate(this._UnkoPrefab, position,
                         Quaternion.LookRotation(-this._Anal.transform.forward));
-                gameObject2.transform.parent = this._UNKOFolder.transform;
-                gameObject2.GetComponent<UnkoController>()._Enagy =
+                unko.transform.parent = this._UNKOFolder.transform;
+                unko.GetComponent<UnkoController>()._Enagy =
                     Mathf.Lerp(0.5f, 1.5f, this._root._Live.PanconLevel / 100.0f);
             }
             this._root._Live.Pants = 0;
@@ -342,18 +342,18 @@ public class js5UnkoMgr : MonoBehaviour
                         Vector3 position = this._Anal.transform.position;
                         position.x += randomPos.x;
                         position.z += randomPos.y;
-                        GameObject gameObject2 = UnityEngine.Object
+                        GameObject unko = UnityEngine.Object
                             .Instantiate(this._UnkoPrefab, position,
                                 Quaternion.LookRotation(-this._Anal.transform.forward));
-                        gameObject2.transform.parent = this._UNKOFolder.transform;
+                        unko.transform.parent = this._UNKOFolder.transform;
 
                         if (_IsExecFL)
                         {
-                            gameObject2.GetComponent<UnkoController>()._Enagy = 1;
+                            unko.GetComponent<UnkoController>()._Enagy = 1;
                         }
                         else
                         {
-                            gameObject2.GetComponent<UnkoController>()._Enagy = Random.Range(0.1f, 0.25f);
+                            unko.GetComponent<UnkoController>()._Enagy = Random.Range(0.1f, 0.25f);
                         }
                     }
                 }
@@ -396,16 +396,16 @@ public class js5UnkoMgr : MonoBehaviour
 
                 this._FireValue = Mathf.Clamp(this._FireValue - 20.0f, 0.0f, 120.0f);
                 var position = this._Anal.transform.position;
-                GameObject gameObject3 = UnityEngine.Object.Instantiate(this._UnkoPrefab, position,
+                GameObject unko = UnityEngine.Object.Instantiate(this._UnkoPrefab, position,
                     Quaternion.LookRotation(-this._Anal.transform.forward));
-                gameObject3.transform.parent = this._UNKOFolder.transform;
+                unko.transform.parent = this._UNKOFolder.transform;
                 if (_IsExecFL)
                 {
-                    gameObject3.GetComponent<UnkoController>()._Enagy = 1;
+                    unko.GetComponent<UnkoController>()._Enagy = 1;
                 }
 
                 var vec = Quaternion.AngleAxis(Random.Range(-35f, 35f), Vector3.up) * this._Anal.transform.forward;
-                gameObject3.GetComponent<Rigidbody>().AddForce(
+                unko.GetComponent<Rigidbody>().AddForce(
                     vec * UnityEngine.Random.Range(0.5f, 1.5f),
                     ForceMode.VelocityChange);
             }
