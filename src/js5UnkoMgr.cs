@@ -381,7 +381,7 @@ public class js5UnkoMgr : MonoBehaviour
 
                     this._root._Sound.PlayEffect(1, js5SndMap.EffectMap.SE19_BaBan);
                     this._Particle.Play();
-                    if (this._root._Live.Size == 2 || this._root._Live.Size == 3)
+                    if (this._root._Live.Size == js5LiveMgr.TargetSize.L || this._root._Live.Size == js5LiveMgr.TargetSize.XL)
                     {
                         this._root._Ghost.AttackJS("chest", (this._root._Bone.GetBone("chest").tr.up + this._root._Bone.GetBone("chest").tr.forward * 0.5f)
                             * this._DDNPower * 1.3f, 5, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
