@@ -156,7 +156,7 @@ public class js5SystemMenu : MonoBehaviour
 	private void GetParams(){
 		GetSlider ("Antialias").value = QualitySettings.antiAliasing / 2.0f;
 		
-		GetSlider ("TextureQuality").value = (float)(2 - QualitySettings.masterTextureLimit);
+		GetSlider ("TextureQuality").value = 2 - QualitySettings.masterTextureLimit;
 		
 		float shadowQuality = 0;
 		
