@@ -185,8 +185,7 @@ public class js5Sound : MonoBehaviour {
 			_EnvVolume = value;
 	        for(int i = 0 ; i < _ActiveEnvClips.Count ; i++)
 	        {
-	            ClipListInfo tmp = _ActiveEnvClips[i];
-	            tmp.audio.volume = Mathf.Lerp(0f , _ActiveEnvClips[i].maxVolume , _EnvVolume);
+	            _ActiveEnvClips[i].audio.volume = Mathf.Lerp(0f , _ActiveEnvClips[i].maxVolume , _EnvVolume);
 	        }
 		}
 	}
@@ -444,8 +443,7 @@ public class js5Sound : MonoBehaviour {
         //鳴らすつもりのクリップが既に鳴っているか確認
         for(int i = 0 ; i < _ActiveEnvClips.Count ; i++)
         {
-            ClipListInfo tmp = _ActiveEnvClips[i];
-            if(tmp.clip == _EnvClips[idx].clip)
+            if(_ActiveEnvClips[i].clip == _EnvClips[idx].clip)
             {
                 //そのまま何もせずに戻る 
                 return;
