@@ -55,15 +55,11 @@ public class js5PlayerInput : MonoBehaviour
         //
         // キー使用回数
         //
-        KeyCode n;
         int cnt;
-        JSKeyMap keymap;
         for(int i=0; i<_KeyMapList.Count; i++)
         {
-            n = _KeyMapList[i];
-            string name = n.ToString();
-            keymap = _KeyMap[_KeyMapList[i]];
-            cnt = keymap.useCount;
+            string name = _KeyMapList[i].ToString();
+            cnt = _KeyMap[_KeyMapList[i]].useCount;
 
             if (cnt > 0)
             {
