@@ -148,7 +148,7 @@ public partial class js5HangTargetMover: MonoBehaviour
     }
     if (key == KeyCode.P && type == js5PlayerInput.KeyType.up)
     {
-      float[] numArray = new float[4]{7f, 10f, 14f, 18f};
+      float[] sizeScales = new float[4]{7f, 10f, 14f, 18f};
       if (_TargetRoot._Bone.GetBone("head").tr.localScale.x > 0.0)
       {
         _TargetRoot._Ghost.AutoRecover = true;
@@ -156,8 +156,8 @@ public partial class js5HangTargetMover: MonoBehaviour
         _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.TSN01_テスンr, 100f, 0.0f, false);
       }
       _TargetRoot._Live.Size = (_TargetRoot._Live.Size + 1) % 4;
-      float num = numArray[_TargetRoot._Live.Size];
-      _TargetRoot._Live.transform.localScale = new Vector3(this.transform.localScale.x * num, this.transform.localScale.y * num, this.transform.localScale.z * num);
+      float scale = sizeScales[_TargetRoot._Live.Size];
+      _TargetRoot._Live.transform.localScale = new Vector3(this.transform.localScale.x * scale, this.transform.localScale.y * scale, this.transform.localScale.z * scale);
     }
     if (key == KeyCode.F9 && type == js5PlayerInput.KeyType.up)
     {
@@ -315,7 +315,7 @@ public partial class js5HangTargetMover: MonoBehaviour
       {
         _PowerGageStart = false;
         _PowerGage.GageEnabled = false;
-        if (MoveToTarget(_Home, Quaternion.identity, 0.7f, 0.0f, true, 0.0f, 0.7f, new System.Func<bool>(ThrowObject), new System.Action(ThrowAfterObject)))
+        if (MoveToTarget(_Home, Quaternion.identity, 0.7f, 0.0f, true, 0.0f, 0.7f, ThrowObject, ThrowAfterObject))
         {
           _Input.UnsetPrimaryKeyCode(KeyCode.E);
           _Input.UnsetPrimaryKeyCode(KeyCode.Space);
@@ -329,7 +329,7 @@ public partial class js5HangTargetMover: MonoBehaviour
     if (_HoldObjectPositioner == null)
     {
       SetMovingPoint();
-      if (MoveToTarget(_World.GetCurrentObjectGO(), Quaternion.identity, 0.3f, 0.0f, true, 0.1f, 0.1f, new System.Func<bool>(PickupObject)))
+      if (MoveToTarget(_World.GetCurrentObjectGO(), Quaternion.identity, 0.3f, 0.0f, true, 0.1f, 0.1f, PickupObject))
       {
         _Hands.SetRightHandMoveTarget(_transform.gameObject);
         _Hands.SetRightHandState(HandScript.HandState.movetarget, 0.0f);
@@ -363,7 +363,7 @@ public partial class js5HangTargetMover: MonoBehaviour
       js5Bone.JSBonePart bone = _World.GetCurrentJSRoot()._Ghostbone.GetBone(_LiftPartName);
       _InitRotation = bone.init_local_rot;
       SetMovingPoint();
-      if (MoveToTarget(bone.go, Quaternion.LookRotation(_World.GetCurrentJSGo().transform.forward), 0.3f, 0.0f, true, 0.1f, 0.1f, new System.Func<bool>(LiftUpJS)))
+      if (MoveToTarget(bone.go, Quaternion.LookRotation(_World.GetCurrentJSGo().transform.forward), 0.3f, 0.0f, true, 0.1f, 0.1f, LiftUpJS))
       {
         _Hands.SetLeftHandMoveTarget(_transform.gameObject);
         _Hands.SetLeftHandState(HandScript.HandState.movetarget, 0.0f);
@@ -397,14 +397,13 @@ public partial class js5HangTargetMover: MonoBehaviour
       if (_TargetJSRigidBody == null)
       {
         _DekopinFire = false;
-        js5Bone.JSBonePart bone1 = _World.GetCurrentJSRoot()._Bone.GetBone("Dekopin");
-        js5Bone.JSBonePart bone2 = _World.GetCurrentJSRoot()._Bone.GetBone("head");
-        Vector3 normalized = (_World.GetPlayerEye().transform.position - bone2.go.transform.position).normalized;
-        Vector3 vector3 = normalized * 0.25f + bone2.go.transform.position + bone2.go.transform.up * 0.15f + _World.GetPlayerEye().transform.right * 0.1f;
-        bone1.go.transform.position = vector3;
+        js5Bone.JSBonePart dekopinBone = _World.GetCurrentJSRoot()._Bone.GetBone("Dekopin");
+        js5Bone.JSBonePart headBone = _World.GetCurrentJSRoot()._Bone.GetBone("head");
+        Vector3 toEye = (_World.GetPlayerEye().transform.position - headBone.go.transform.position).normalized;
+        dekopinBone.go.transform.position = toEye * 0.25f + headBone.go.transform.position + headBone.go.transform.up * 0.15f + _World.GetPlayerEye().transform.right * 0.1f;
         _DekopinStep = 1;
         SetMovingPoint();
-        if (MoveToTarget(bone1.go, Quaternion.identity, 0.8f, 0.01f, false, 0.2f, 0.25f, new System.Func<bool>(DekopinJS)))
+        if (MoveToTarget(dekopinBone.go, Quaternion.identity, 0.8f, 0.01f, false, 0.2f, 0.25f, DekopinJS))
         {
           _Hands.SetRightHandMoveTarget(_transform.gameObject);
           _Hands.SetRightHandState(HandScript.HandState.movetarget, 0.0f);
@@ -417,7 +416,7 @@ public partial class js5HangTargetMover: MonoBehaviour
     {
       js5Bone.JSBonePart bone = _World.GetCurrentJSRoot()._Ghostbone.GetBone("head");
       SetMovingPoint();
-      if (MoveToTarget(bone.go, Quaternion.identity, 0.8f, 0.01f, false, 0.2f, 0.25f, new System.Func<bool>(PunchJS)))
+      if (MoveToTarget(bone.go, Quaternion.identity, 0.8f, 0.01f, false, 0.2f, 0.25f, PunchJS))
       {
         _Hands.SetRightHandMoveTarget(_transform.gameObject);
         _Hands.SetRightHandState(HandScript.HandState.movetarget, 0.0f);
@@ -434,16 +433,16 @@ public partial class js5HangTargetMover: MonoBehaviour
         js5Bone.JSBonePart bone = _World.GetCurrentJSRoot()._Ghostbone.GetBone(_parts[_partNo]);
         _InitRotation = bone.init_local_rot;
         SetMovingPoint();
-        if (MoveToTarget(bone.go, Quaternion.LookRotation(_World.GetCurrentJSGo().transform.forward), 0.3f, 0.0f, true, 0.1f, 0.1f, new System.Func<bool>(PickUpJS)))
+        if (MoveToTarget(bone.go, Quaternion.LookRotation(_World.GetCurrentJSGo().transform.forward), 0.3f, 0.0f, true, 0.1f, 0.1f, PickUpJS))
         {
           _Hands.SetRightHandMoveTarget(_transform.gameObject);
           _Hands.SetRightHandState(HandScript.HandState.movetarget, 0.0f);
           _Hands.SetRightHandPose(HandScript.RHandPose.none);
           _Sensor.CheckCollision = false;
           _NextSensorActiveTime = float.PositiveInfinity;
-          Quaternion quaternion = _World.GetCurrentJSRoot()._transform.rotation;
+          Quaternion jsRotation = _World.GetCurrentJSRoot()._transform.rotation;
           if (this._partNo == 6)
-            quaternion = Quaternion.Inverse(quaternion);
+            jsRotation = Quaternion.Inverse(jsRotation);
           ++_World.GR_PickupCnt;
         }
       }
@@ -462,14 +461,14 @@ public partial class js5HangTargetMover: MonoBehaviour
 
   private void FixedUpdate()
   {
-    if (!(_TargetJSRigidBody != null) || this._MoveStat != MoverStat.home && this._MoveStat != MoverStat.getback)
+    if (_TargetJSRigidBody == null || this._MoveStat != MoverStat.home && this._MoveStat != MoverStat.getback)
       return;
     _TargetJSRigidBody.MovePosition(this._transform.position);
-    Quaternion quaternion = Quaternion.LookRotation(_World.GetPlayerEye().transform.position - this._transform.position);
+    Quaternion faceEye = Quaternion.LookRotation(_World.GetPlayerEye().transform.position - this._transform.position);
     if (_Lift)
-      _TargetJSRigidBody.MoveRotation(quaternion);
+      _TargetJSRigidBody.MoveRotation(faceEye);
     else if (this._partNo >= 2)
-      _TargetJSRigidBody.MoveRotation(quaternion);
+      _TargetJSRigidBody.MoveRotation(faceEye);
     else
       _TargetJSRigidBody.MoveRotation(this._transform.rotation);
   }
@@ -492,10 +491,10 @@ public partial class js5HangTargetMover: MonoBehaviour
     if (moveStat == MoverStat.home)
     {
       js5World.GameField field = _World.GetField(_transform.position);
-      float num1 = field.height + (field.name != "TANK_BASE" ? 0.25f : 0.3f);
+      float minHeight = field.height + (field.name != "TANK_BASE" ? 0.25f : 0.3f);
       Vector3 position = this._HomeTransform.position;
-      if (position.y < (double) num1)
-        position.y = num1;
+      if (position.y < minHeight)
+        position.y = minHeight;
       _transform.position = Vector3.Lerp(_transform.position, position, _ChaseDelay);
       _transform.rotation = this._HomeTransform.rotation;
       return false;
@@ -512,7 +511,7 @@ public partial class js5HangTargetMover: MonoBehaviour
             {
               _transform.position = Vector3.Lerp(_transform.position, _EndTransform.position, _BackSpeed);
               _transform.rotation = Quaternion.Slerp(_transform.rotation, _EndTransform.rotation, _BackSpeed);
-              if ((_transform.position - _EndTransform.position).sqrMagnitude < 0.00999999977648258)
+              if ((_transform.position - _EndTransform.position).sqrMagnitude < 0.01f)
               {
                 this._MoveStat = MoverStat.home;
                 _transform.rotation = _EndTransform.rotation;
@@ -558,7 +557,7 @@ public partial class js5HangTargetMover: MonoBehaviour
     else
     {
       _transform.position = Vector3.Lerp(_transform.position, _TargetGO.transform.position, _ToSpeed);
-      if ((_transform.position - _TargetGO.transform.position).sqrMagnitude < 0.00999999977648258)
+      if ((_transform.position - _TargetGO.transform.position).sqrMagnitude < 0.01f)
       {
         this._MoveStat = MoverStat.beforewait;
         _MoveWaitTime = Time.time + _BeforeWait;
