@@ -6,15 +6,15 @@ public partial class js5HangTargetMover : MonoBehaviour
 {
 	private IEnumerator KubiOsi(js5Root root)
 	{
-		float neg_coef = 150f;
-		float pos_coef = -150f;
-		float mR_coef = 40f;
-		float mL_coef = 40f;
-		float armAngle = 2.5f;
+		float thighLAngle = 150f;
+		float thighRAngle = -150f;
+		float armRAngle = 40f;
+		float armLAngle = 40f;
+		float headSwing = 2.5f;
 		int kubishimeCount = 0;
-		float kubishimeCountInterbal = 0f;
+		float kubishimeNextTime = 0f;
 		float kubishimeHoldTime = 0.1f;
-		float iroiroHoldTime = 0f;
+		float stageStart = 0f;
 		root._Bone.GetBone("hips");
 		root._Bone.GetBone("spine");
 		root._Bone.GetBone("chest");
@@ -25,7 +25,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		while (this._SpinHead)
 		{
 			yield return null;
-			if (kubishimeCountInterbal < Time.time)
+			if (kubishimeNextTime < Time.time)
 			{
 				if (kubishimeCount == 0)
 				{
@@ -41,9 +41,8 @@ public partial class js5HangTargetMover : MonoBehaviour
 					root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, 0f), 0.45f, "chest", null);
 					root._BC.RotateBoneLocal("thigh.L", new Vector3(90f, 0f, 0f), 0.55f, "hips", null);
 					root._BC.RotateBoneLocal("thigh.R", new Vector3(90f, 0f, 0f), 0.6f, "hips", null);
-					kubishimeCountInterbal = Time.time + 1f;
-					int num = kubishimeCount;
-					kubishimeCount = num + 1;
+					kubishimeNextTime = Time.time + 1f;
+					kubishimeCount++;
 					first = false;
 				}
 				else if (kubishimeCount == 1)
@@ -54,32 +53,31 @@ public partial class js5HangTargetMover : MonoBehaviour
 						root._BC.RotateBoneLocal("head", new Vector3(0f, 80f, 0f), 1f, "neck", null);
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.HY19_テチャァq_驚, 1f, 0f, false);
 						this._Hands.SetAddSpin(40f, 80f, 1f);
-						iroiroHoldTime = Time.time;
+						stageStart = Time.time;
 						first = true;
 						kubishimeHoldTime = 0.2f;
 					}
-					if (iroiroHoldTime + 1f < Time.time)
+					if (stageStart + 1f < Time.time)
 					{
 						kubishimeHoldTime = 0.1f;
 					}
-					if (iroiroHoldTime + 2f < Time.time)
+					if (stageStart + 2f < Time.time)
 					{
-						int num = kubishimeCount;
-						kubishimeCount = num + 1;
+						kubishimeCount++;
 						first = false;
 					}
 					else
 					{
-						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, mL_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, mR_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("thigh.L", new Vector3(neg_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						root._BC.RotateBoneLocal("thigh.R", new Vector3(pos_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						armAngle *= -1f;
-						neg_coef *= -1f;
-						pos_coef *= -1f;
-						mL_coef *= -1f;
-						mR_coef *= -1f;
-						kubishimeCountInterbal = Time.time + kubishimeHoldTime;
+						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						headSwing *= -1f;
+						thighLAngle *= -1f;
+						thighRAngle *= -1f;
+						armLAngle *= -1f;
+						armRAngle *= -1f;
+						kubishimeNextTime = Time.time + kubishimeHoldTime;
 					}
 				}
 				else if (kubishimeCount == 2)
@@ -90,28 +88,27 @@ public partial class js5HangTargetMover : MonoBehaviour
 						root._BC.RotateBoneLocal("head", new Vector3(0f, 90f, 0f), 1f, "neck", null);
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.HY20_テチャァァァァァァq, 1f, 0f, false);
 						this._Hands.SetAddSpin(80f, 90f, 1f);
-						iroiroHoldTime = Time.time;
+						stageStart = Time.time;
 						first = true;
 						kubishimeHoldTime = 0.05f;
 					}
-					if (iroiroHoldTime + 1f < Time.time)
+					if (stageStart + 1f < Time.time)
 					{
-						int num = kubishimeCount;
-						kubishimeCount = num + 1;
+						kubishimeCount++;
 						first = false;
 					}
 					else
 					{
-						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, mL_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, mR_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("thigh.L", new Vector3(neg_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						root._BC.RotateBoneLocal("thigh.R", new Vector3(pos_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						armAngle *= -1f;
-						neg_coef *= -1f;
-						pos_coef *= -1f;
-						mL_coef *= -1f;
-						mR_coef *= -1f;
-						kubishimeCountInterbal = Time.time + kubishimeHoldTime;
+						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						headSwing *= -1f;
+						thighLAngle *= -1f;
+						thighRAngle *= -1f;
+						armLAngle *= -1f;
+						armRAngle *= -1f;
+						kubishimeNextTime = Time.time + kubishimeHoldTime;
 					}
 				}
 				else if (kubishimeCount == 3)
@@ -123,7 +120,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 						this._Hands.SetAddSpin(90f, 110f, 0.1f);
 						root._Sound.StopVoice();
 						root._Sound.PlayEffect(0, js5SndMap.EffectMap.SE37_首コキャ, 1f, 0f);
-						iroiroHoldTime = Time.time;
+						stageStart = Time.time;
 						first = true;
 						root._Emotion.Namida(true);
 						root._Anim.SetLayerWeight(1, 0f);
@@ -132,7 +129,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 						root._Live.Danger += 50f;
 						root._Live.UnkoTankValue = 200f;
 					}
-					if (iroiroHoldTime + 0.5f < Time.time)
+					if (stageStart + 0.5f < Time.time)
 					{
 						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(90f, 0f, 0f), 0.05f, "chest", null);
 						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(90f, 0f, 0f), 0.05f, "chest", null);
@@ -146,16 +143,16 @@ public partial class js5HangTargetMover : MonoBehaviour
 		}
 		if (notHitPoints)
 		{
-			CharacterJoint component = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
-			SoftJointLimit lowTwistLimit = component.lowTwistLimit;
+			CharacterJoint headJoint = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
+			SoftJointLimit lowTwistLimit = headJoint.lowTwistLimit;
 			lowTwistLimit.limit = -40f;
-			component.lowTwistLimit = lowTwistLimit;
-			SoftJointLimit highTwistLimit = component.highTwistLimit;
+			headJoint.lowTwistLimit = lowTwistLimit;
+			SoftJointLimit highTwistLimit = headJoint.highTwistLimit;
 			highTwistLimit.limit = 65f;
-			component.highTwistLimit = highTwistLimit;
-			SoftJointLimit swing1Limit = component.swing1Limit;
+			headJoint.highTwistLimit = highTwistLimit;
+			SoftJointLimit swing1Limit = headJoint.swing1Limit;
 			swing1Limit.limit = 45f;
-			component.swing1Limit = swing1Limit;
+			headJoint.swing1Limit = swing1Limit;
 		}
 		if (root._Live.HitPoints < 0f)
 		{
@@ -183,33 +180,33 @@ public partial class js5HangTargetMover : MonoBehaviour
 			{
 				root._World.GR_MinLivingJSTime = root._Live.LifeTime;
 			}
-			string status = root._Live.MyName;
-			if (status == string.Empty)
+			string message = root._Live.MyName;
+			if (message == string.Empty)
 			{
-				status = "이름없는 실장";
+				message = "이름없는 실장";
 			}
-			else if (status.Length > 7)
+			else if (message.Length > 7)
 			{
-				status = status.Substring(0, 7);
+				message = message.Substring(0, 7);
 			}
-			status = status + " 쨩을 [목꺾기] 했습니다.\n사육기간：" + root._Live.LifeTimePrint();
+			message = message + " 쨩을 [목꺾기] 했습니다.\n사육기간：" + root._Live.LifeTimePrint();
 			this._Hands.StopNaderi();
-			root._World.PrintInfo(status, null);
+			root._World.PrintInfo(message, null);
 		}
 		yield break;
 	}
 
 	private IEnumerator KubiOsiStrong(js5Root root)
 	{
-		float neg_coef = 150f;
-		float pos_coef = -150f;
-		float mR_coef = 40f;
-		float mL_coef = 40f;
-		float armAngle = 2.5f;
+		float thighLAngle = 150f;
+		float thighRAngle = -150f;
+		float armRAngle = 40f;
+		float armLAngle = 40f;
+		float headSwing = 2.5f;
 		int kubishimeCount = 0;
-		float kubishimeCountInterbal = 0f;
+		float kubishimeNextTime = 0f;
 		float kubishimeHoldTime = 0.1f;
-		float iroiroHoldTime = 0f;
+		float stageStart = 0f;
 		root._Bone.GetBone("hips");
 		root._Bone.GetBone("spine");
 		root._Bone.GetBone("chest");
@@ -220,7 +217,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		while (this._SpinHead)
 		{
 			yield return null;
-			if (kubishimeCountInterbal < Time.time)
+			if (kubishimeNextTime < Time.time)
 			{
 				if (kubishimeCount == 0)
 				{
@@ -236,9 +233,8 @@ public partial class js5HangTargetMover : MonoBehaviour
 					root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, 0f), 0.45f, "chest", null);
 					root._BC.RotateBoneLocal("thigh.L", new Vector3(90f, 0f, 0f), 0.55f, "hips", null);
 					root._BC.RotateBoneLocal("thigh.R", new Vector3(90f, 0f, 0f), 0.6f, "hips", null);
-					kubishimeCountInterbal = Time.time + 1f;
-					int num = kubishimeCount;
-					kubishimeCount = num + 1;
+					kubishimeNextTime = Time.time + 1f;
+					kubishimeCount++;
 					first = false;
 				}
 				else if (kubishimeCount == 1)
@@ -249,32 +245,31 @@ public partial class js5HangTargetMover : MonoBehaviour
 						root._BC.RotateBoneLocal("head", new Vector3(0f, 80f, 0f), 1f, "neck", null);
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.HY19_テチャァq_驚, 1f, 0f, false);
 						this._Hands.SetAddSpin(40f, 80f, 1f);
-						iroiroHoldTime = Time.time;
+						stageStart = Time.time;
 						first = true;
 						kubishimeHoldTime = 0.2f;
 					}
-					if (iroiroHoldTime + 1f < Time.time)
+					if (stageStart + 1f < Time.time)
 					{
 						kubishimeHoldTime = 0.1f;
 					}
-					if (iroiroHoldTime + 2f < Time.time)
+					if (stageStart + 2f < Time.time)
 					{
-						int num = kubishimeCount;
-						kubishimeCount = num + 1;
+						kubishimeCount++;
 						first = false;
 					}
 					else
 					{
-						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, mL_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, mR_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("thigh.L", new Vector3(neg_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						root._BC.RotateBoneLocal("thigh.R", new Vector3(pos_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						armAngle *= -1f;
-						neg_coef *= -1f;
-						pos_coef *= -1f;
-						mL_coef *= -1f;
-						mR_coef *= -1f;
-						kubishimeCountInterbal = Time.time + kubishimeHoldTime;
+						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						headSwing *= -1f;
+						thighLAngle *= -1f;
+						thighRAngle *= -1f;
+						armLAngle *= -1f;
+						armRAngle *= -1f;
+						kubishimeNextTime = Time.time + kubishimeHoldTime;
 					}
 				}
 				else if (kubishimeCount == 2)
@@ -285,28 +280,27 @@ public partial class js5HangTargetMover : MonoBehaviour
 						root._BC.RotateBoneLocal("head", new Vector3(0f, 90f, 0f), 1f, "neck", null);
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.HY20_テチャァァァァァァq, 1f, 0f, false);
 						this._Hands.SetAddSpin(80f, 90f, 1f);
-						iroiroHoldTime = Time.time;
+						stageStart = Time.time;
 						first = true;
 						kubishimeHoldTime = 0.05f;
 					}
-					if (iroiroHoldTime + 1f < Time.time)
+					if (stageStart + 1f < Time.time)
 					{
-						int num = kubishimeCount;
-						kubishimeCount = num + 1;
+						kubishimeCount++;
 						first = false;
 					}
 					else
 					{
-						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, mL_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, mR_coef), kubishimeHoldTime, "chest", null);
-						root._BC.RotateBoneLocal("thigh.L", new Vector3(neg_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						root._BC.RotateBoneLocal("thigh.R", new Vector3(pos_coef, 0f, 0f), kubishimeHoldTime, "hips", null);
-						armAngle *= -1f;
-						neg_coef *= -1f;
-						pos_coef *= -1f;
-						mL_coef *= -1f;
-						mR_coef *= -1f;
-						kubishimeCountInterbal = Time.time + kubishimeHoldTime;
+						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRAngle), kubishimeHoldTime, "chest", null);
+						root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRAngle, 0f, 0f), kubishimeHoldTime, "hips", null);
+						headSwing *= -1f;
+						thighLAngle *= -1f;
+						thighRAngle *= -1f;
+						armLAngle *= -1f;
+						armRAngle *= -1f;
+						kubishimeNextTime = Time.time + kubishimeHoldTime;
 					}
 				}
 				else if (kubishimeCount == 3)
@@ -318,7 +312,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 						this._Hands.SetAddSpin(90f, 110f, 0.1f);
 						root._Sound.StopVoice();
 						root._Sound.PlayEffect(0, js5SndMap.EffectMap.SE37_首コキャ, 1f, 0f);
-						iroiroHoldTime = Time.time;
+						stageStart = Time.time;
 						first = true;
 						root._Emotion.Namida(true);
 						root._Anim.SetLayerWeight(1, 0f);
@@ -327,7 +321,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 						root._Live.Danger += 50f;
 						root._Live.UnkoTankValue = 200f;
 					}
-					if (iroiroHoldTime + 0.5f < Time.time)
+					if (stageStart + 0.5f < Time.time)
 					{
 						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(90f, 0f, 0f), 0.05f, "chest", null);
 						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(90f, 0f, 0f), 0.05f, "chest", null);
@@ -341,16 +335,16 @@ public partial class js5HangTargetMover : MonoBehaviour
 		}
 		if (notHitPoints)
 		{
-			CharacterJoint component = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
-			SoftJointLimit lowTwistLimit = component.lowTwistLimit;
+			CharacterJoint headJoint = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
+			SoftJointLimit lowTwistLimit = headJoint.lowTwistLimit;
 			lowTwistLimit.limit = -40f;
-			component.lowTwistLimit = lowTwistLimit;
-			SoftJointLimit highTwistLimit = component.highTwistLimit;
+			headJoint.lowTwistLimit = lowTwistLimit;
+			SoftJointLimit highTwistLimit = headJoint.highTwistLimit;
 			highTwistLimit.limit = 65f;
-			component.highTwistLimit = highTwistLimit;
-			SoftJointLimit swing1Limit = component.swing1Limit;
+			headJoint.highTwistLimit = highTwistLimit;
+			SoftJointLimit swing1Limit = headJoint.swing1Limit;
 			swing1Limit.limit = 45f;
-			component.swing1Limit = swing1Limit;
+			headJoint.swing1Limit = swing1Limit;
 		}
 		if (root._Live.HitPoints < 0f)
 		{
@@ -378,18 +372,18 @@ public partial class js5HangTargetMover : MonoBehaviour
 			{
 				root._World.GR_MinLivingJSTime = root._Live.LifeTime;
 			}
-			string status = root._Live.MyName;
-			if (status == string.Empty)
+			string message = root._Live.MyName;
+			if (message == string.Empty)
 			{
-				status = "이름없는 실장";
+				message = "이름없는 실장";
 			}
-			else if (status.Length > 7)
+			else if (message.Length > 7)
 			{
-				status = status.Substring(0, 7);
+				message = message.Substring(0, 7);
 			}
-			status = status + " 쨩을 [목꺾기] 했습니다.\n사육기간：" + root._Live.LifeTimePrint();
+			message = message + " 쨩을 [목꺾기] 했습니다.\n사육기간：" + root._Live.LifeTimePrint();
 			this._Hands.StopNaderi();
-			root._World.PrintInfo(status, null);
+			root._World.PrintInfo(message, null);
 		}
 		yield break;
 	}
@@ -403,8 +397,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 			yield return new WaitForSeconds(0.1f);
 			this._TargetRoot._Emotion.EarAngle(90f);
 			yield return new WaitForSeconds(0.1f);
-			int num = cnt;
-			cnt = num + 1;
+			cnt++;
 		}
 		this._TargetRoot._Emotion.EarAngle(0f);
 		yield break;
