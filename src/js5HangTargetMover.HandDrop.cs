@@ -178,8 +178,8 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	IEnumerator HandDropPants() {
 		yield return new WaitForSeconds(0.2f);
 
-		bool small = _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3;
-		_TargetRoot._Sound.PlayVoice(small ? js5SndMap.VoiceMap.HY21_てちゃああああああああ : js5SndMap.VoiceMap.HY20_テチャァァァァァァq, 1.5f, 0);
+		bool large = _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3;
+		_TargetRoot._Sound.PlayVoice(large ? js5SndMap.VoiceMap.HY21_てちゃああああああああ : js5SndMap.VoiceMap.HY20_テチャァァァァァァq, 1.5f, 0);
 		_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.forward * 10, 3, js5SndMap.VoiceMap.HY24_デホッ);
 		yield return new WaitForSeconds(0.1f);
 
@@ -223,8 +223,8 @@ public partial class js5HangTargetMover : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 
-		small = _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3;
-		_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5, 3, small ? js5SndMap.VoiceMap.HY21_てちゃああああああああ : js5SndMap.VoiceMap.HY20_テチャァァァァァァq);
+		large = _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3;
+		_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5, 3, large ? js5SndMap.VoiceMap.HY21_てちゃああああああああ : js5SndMap.VoiceMap.HY20_テチャァァァァァァq);
 		_TargetRoot._Live.PantsSet = 0;
 		_TargetRoot._Bone.GetBone("head").tr.localScale = new Vector3(0,0,0);
 		yield return new WaitForSeconds(0.1f);

@@ -102,13 +102,13 @@ public partial class js5HangTargetMover : MonoBehaviour
 				}
 				else if( step == 1 )
 				{
-					float nu = root._Sound.PlayVoiceRandom( new js5SndMap.VoiceMap[]{ js5SndMap.VoiceMap.TE06_てーq,
+					float voiceLength = root._Sound.PlayVoiceRandom( new js5SndMap.VoiceMap[]{ js5SndMap.VoiceMap.TE06_てーq,
 																					  js5SndMap.VoiceMap.TCA09_手u茶q }, new float[]{ 0.5f, 0.5f } );
-					if( type == HairType.Front ) root._BC.RotateBoneLocal( "head", new Vector3( -40, 0, 0 ), 0.25f+nu, "neck" );
-					else root._BC.RotateBoneLocal( "head", new Vector3( 10, 0, 0 ), 0.5f+nu, "neck" );
+					if( type == HairType.Front ) root._BC.RotateBoneLocal( "head", new Vector3( -40, 0, 0 ), 0.25f+voiceLength, "neck" );
+					else root._BC.RotateBoneLocal( "head", new Vector3( 10, 0, 0 ), 0.5f+voiceLength, "neck" );
 
 					root._Face.SetFaceType( js5Face.JsFacePreset.オドロキ );
-					nextTime = Time.time + nu;
+					nextTime = Time.time + voiceLength;
 					step++;
 					struggleStart = nextTime;
 				}

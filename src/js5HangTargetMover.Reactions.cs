@@ -23,48 +23,47 @@ public partial class js5HangTargetMover : MonoBehaviour
         float Arm1Angle = 30f;                        //왼팔 각도의 힘
         float Arm2Angle = 30f;                        //오른팔
 
-        float HeadImer = 0, LLImer = 0, RLImer = 0, LAImer = 0, RAImer = 0;
-        float voiceCor = 0f;
+        float HeadTimer = 0, LLTimer = 0, RLTimer = 0, LATimer = 0, RATimer = 0;
+        float faceResetTime = 0f;
         float voiceCurTime = 0.0f;
 
         while (true) {
-            if (_partNo < 4 && HeadImer > HeadInterval) {  //0번 왼발 1번 오른발 2번 왼팔 3번 오른팔
+            if (_partNo < 4 && HeadTimer > HeadInterval) {  //0번 왼발 1번 오른발 2번 왼팔 3번 오른팔
                 root._BC.RotateBoneLocal("head", new Vector3(Random.Range(-20f, 20f), headangle, 0), HeadInterval, "neck");
-                HeadImer = 0; headangle *= -1; //회전방향교대
+                HeadTimer = 0; headangle *= -1; //회전방향교대
             }
-            if (_partNo != 0 && LLImer > LeftLegIntervalCap) {
+            if (_partNo != 0 && LLTimer > LeftLegIntervalCap) {
                 root._BC.RotateBoneLocal("thigh.L", new Vector3(leftangle, 0, Random.Range(-10f, 10f)), LeftLegIntervalCap, "hips");
-                LLImer = 0; leftangle *= -1;
+                LLTimer = 0; leftangle *= -1;
             }
-            if (_partNo != 1 && RLImer > RightLegIntervalCap) {
+            if (_partNo != 1 && RLTimer > RightLegIntervalCap) {
                 root._BC.RotateBoneLocal("thigh.R", new Vector3(rightangle, 0, Random.Range(-10f, 10f)), RightLegIntervalCap, "hips");
-                RLImer = 0; rightangle *= -1;
+                RLTimer = 0; rightangle *= -1;
             }
-            if (_partNo != 2 && LAImer > LeftArmInterval) {
+            if (_partNo != 2 && LATimer > LeftArmInterval) {
                 root._BC.RotateBoneLocal("upper_arm.L", new Vector3(Random.Range(-20f, 20f), 0, Arm1Angle), LeftArmInterval, "chest");
-                LAImer = 0; Arm1Angle *= -1;
+                LATimer = 0; Arm1Angle *= -1;
             }
-            if (_partNo !=3 && RAImer > RightArmInterval) {
+            if (_partNo !=3 && RATimer > RightArmInterval) {
                 root._BC.RotateBoneLocal("upper_arm.R", new Vector3(Random.Range(-20f, 20f), 0, Arm2Angle), RightArmInterval, "chest");
-                RAImer = 0; Arm2Angle *= -1;
+                RATimer = 0; Arm2Angle *= -1;
             }
 
-            HeadImer += Time.deltaTime + SpinInterval - 0.02f;
-            LLImer += Time.deltaTime + SpinInterval - 0.02f;
-            RLImer += Time.deltaTime + SpinInterval - 0.02f;
-            LAImer += Time.deltaTime + SpinInterval - 0.02f;
-            RAImer += Time.deltaTime + SpinInterval - 0.02f;
+            HeadTimer += Time.deltaTime + SpinInterval - 0.02f;
+            LLTimer += Time.deltaTime + SpinInterval - 0.02f;
+            RLTimer += Time.deltaTime + SpinInterval - 0.02f;
+            LATimer += Time.deltaTime + SpinInterval - 0.02f;
+            RATimer += Time.deltaTime + SpinInterval - 0.02f;
 
             if (voiceCurTime < Time.time){
                 root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
-                var i1 = js5SndMap.VoiceMap.HY14_テーーんq_泣; var i2 = js5SndMap.VoiceMap.HY26_チュワーq; var i3 = js5SndMap.VoiceMap.HY27_テチャーーーq;
-                float VoiceLen = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] { i1,i2,i3 }, new float[] { 0.5f, 0.5f, 0.5f }, 0);
+                float VoiceLen = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] { js5SndMap.VoiceMap.HY14_テーーんq_泣, js5SndMap.VoiceMap.HY26_チュワーq, js5SndMap.VoiceMap.HY27_テチャーーーq }, new float[] { 0.5f, 0.5f, 0.5f }, 0);
                 voiceCurTime = Time.time + Random.Range(2.5f, 3.5f);
-                voiceCor = Time.time + VoiceLen + 0.1f;
+                faceResetTime = Time.time + VoiceLen + 0.1f;
             }
-            if (voiceCor < Time.time) {
+            if (faceResetTime < Time.time) {
                 root._Face.SetFaceType(js5Face.JsFacePreset.普通暗い);
-                voiceCor = float.PositiveInfinity;
+                faceResetTime = float.PositiveInfinity;
             }
             yield return new WaitForSeconds(SpinInterval - 0.02f);
             i++;
@@ -210,18 +209,18 @@ public partial class js5HangTargetMover : MonoBehaviour
         }
         if (finished)
         {
-            CharacterJoint torso = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
-            var llimit = torso.lowTwistLimit;
+            CharacterJoint headJoint = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
+            var llimit = headJoint.lowTwistLimit;
             llimit.limit = -40;
-            torso.lowTwistLimit = llimit;
+            headJoint.lowTwistLimit = llimit;
 
-            var hlimit = torso.highTwistLimit;                                            
+            var hlimit = headJoint.highTwistLimit;                                            
             hlimit.limit = 65;
-            torso.highTwistLimit = hlimit;
+            headJoint.highTwistLimit = hlimit;
 
-            var slimit = torso.swing1Limit;
+            var slimit = headJoint.swing1Limit;
             slimit.limit = 45;
-            torso.swing1Limit = slimit;
+            headJoint.swing1Limit = slimit;
         }
         root._BC.ReturnToRotation("head", 0.1f, "neck");  //헤드 축을 원래 축으로 복귀
         root._BC.ReturnToRotation("chest", 0.1f, "hips");

@@ -6,7 +6,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	IEnumerator NaderiDameMode ( js5Root root, float aSpeed ) {
 		float nextTime = 0f;
 		float nextTime2 = 0f;
-		float nextLiftDispTime = 1.5f;
+		float chestSwing = 1.5f;
 		float timeAtDispStart = 0f;
 		int callIndex = 0;
 		int hohiHohoTextIdx = 0;
@@ -160,13 +160,13 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						if ( hohiHohoTextIdx == 0 )	root._Face.SetFaceType( js5Face.JsFacePreset.笑顔中);
 						if ( hohiHohoTextIdx == 1 ) {
 							root._Face.SetFaceType( js5Face.JsFacePreset.笑顔大);	
-							root._BC.RotateBoneLocal( "chest", new Vector3(0f,nextLiftDispTime,0f), 0.1f, "hips" );
-							nextLiftDispTime *= -1f;					
+							root._BC.RotateBoneLocal( "chest", new Vector3(0f,chestSwing,0f), 0.1f, "hips" );
+							chestSwing *= -1f;					
 						}
 						if ( 2 <= hohiHohoTextIdx ) {
 							root._Face.SetFaceType( js5Face.JsFacePreset.恍惚);
-							root._BC.RotateBoneLocal( "chest", new Vector3(0f,nextLiftDispTime,0f), 0.05f, "hips" );
-							nextLiftDispTime *= -1f;					
+							root._BC.RotateBoneLocal( "chest", new Vector3(0f,chestSwing,0f), 0.05f, "hips" );
+							chestSwing *= -1f;					
 							if ( root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲 ) {
 								root._Live.UnkoTankValue = 200;
 							}
@@ -213,22 +213,22 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							root._World.GR_MinLivingJSTime = root._Live.LifeTime;
 						}
 						
-						string _msg = root._Live.MyName;
-						if ( _msg == string.Empty )
+						string msg = root._Live.MyName;
+						if ( msg == string.Empty )
 						{
-							_msg = "이름없는 실장";
+							msg = "이름없는 실장";
 						}
-						else if ( 7 < _msg.Length )
+						else if ( 7 < msg.Length )
 						{
-							_msg = _msg.Substring( 0, 7 );
+							msg = msg.Substring( 0, 7 );
 						}
 						
-						_msg = _msg
+						msg = msg
 							+ " 쨩이 [승천]했습니다."
 							+ "\n사육기간："+root._Live.LifeTimePrint();
 							
 						_Hands.StopNaderi();
-						root._World.PrintInfo( _msg,null );
+						root._World.PrintInfo( msg,null );
 						yield break;
 					}
 				}

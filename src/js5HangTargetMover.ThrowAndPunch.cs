@@ -35,8 +35,8 @@ public partial class js5HangTargetMover : MonoBehaviour
 	IEnumerator czHanginAnimation(js5Root root)
 	{
 		float etime = 0;
-		float weight = 0;
-		float addw = 1.5f;
+		float shakeTime = 0;
+		float chestSwing = 1.5f;
 		float voicetime = 0;
 		int	state = 0;
 		int cnt = 0;
@@ -152,14 +152,14 @@ public partial class js5HangTargetMover : MonoBehaviour
 					root._Live.Danger -= 10.0f;
 				}
 
-				if(weight < Time.time)
+				if(shakeTime < Time.time)
 				{
 					if(root._Live.JSBEhav != js5LiveMgr.JSBehavType.never ||
 					   cnt < 2)
 					{
 						root._BC.RotateBoneLocal("head", new Vector3(Random.Range(-15.0f,0.0f),10*_Hands.GetNaderiDir(),Random.Range(-5.0f,5.0f)),0.25f,"neck");
 					}
-					weight = Time.time + 0.3f;
+					shakeTime = Time.time + 0.3f;
 				}
 
 				if(cnt == 0)
@@ -170,14 +170,14 @@ public partial class js5HangTargetMover : MonoBehaviour
 				if(cnt == 1)
 				{
 					root._Face.SetFaceType(js5Face.JsFacePreset.笑顔大);
-					root._BC.RotateBoneLocal("chest", new Vector3(0,addw,0),0.1f,"hips");
-					addw *= -1.0f;
+					root._BC.RotateBoneLocal("chest", new Vector3(0,chestSwing,0),0.1f,"hips");
+					chestSwing *= -1.0f;
 				}
 				if(cnt >= 2)
 				{
 					root._Face.SetFaceType(js5Face.JsFacePreset.恍惚);
-					root._BC.RotateBoneLocal("chest", new Vector3(0,addw,0),0.05f,"hips");
-					addw *= -1.0f;
+					root._BC.RotateBoneLocal("chest", new Vector3(0,chestSwing,0),0.05f,"hips");
+					chestSwing *= -1.0f;
 				
 					if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲)
 					{

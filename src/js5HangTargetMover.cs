@@ -767,11 +767,11 @@ public partial class js5HangTargetMover : MonoBehaviour
 
 	int GetPartIdx ()
 	{
-		int val1 = this._World.GetCurrentJSRoot()._Live.HairBack;
+		int hairBack = this._World.GetCurrentJSRoot()._Live.HairBack;
 		switch (this._SelectedIdx)
 		{
 		case 1:
-			if(val1 > 0)
+			if(hairBack > 0)
 				return 6;
 			break;
 		case 2:
@@ -787,6 +787,6 @@ public partial class js5HangTargetMover : MonoBehaviour
 		case 8:
 			return 5;
 		}
-		return UnityEngine.Random.Range(0, val1 != 0 ? 7 : 6);
+		return UnityEngine.Random.Range(0, hairBack != 0 ? 7 : 6);
 	}
 }
