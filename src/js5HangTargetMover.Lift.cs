@@ -311,41 +311,41 @@ public partial class js5HangTargetMover : MonoBehaviour {
         Transform backHair01RTr, backHair02RTr, backHair03RTr, backHair04RTr;
         Transform spineTr;
 
-        GameObject cameraObj = null;
+        GameObject hairDummy = null;
 
-        Transform dumpHipsTr = null;
-        Transform dumpChestTr = null;
-        Transform dumpNeckTr = null;
-        Transform dumpHeadTr = null;
-        Transform dumpHair01Tr = null;
-        Transform dumpHair02Tr = null;
-        Transform dumpBackHair01LTr = null;
-        Transform dumpBackHair02LTr = null;
-        Transform dumpBackHair03LTr = null;
-        Transform dumpBackHair04LTr = null;
-        Transform dumpBackHair01RTr = null;
-        Transform dumpBackHair02RTr = null;
-        Transform dumpBackHair03RTr = null;
-        Transform dumpBackHair04RTr = null;
-        Transform dumpSpineTr = null;
+        Transform dummyHipsTr = null;
+        Transform dummyChestTr = null;
+        Transform dummyNeckTr = null;
+        Transform dummyHeadTr = null;
+        Transform dummyHair01Tr = null;
+        Transform dummyHair02Tr = null;
+        Transform dummyBackHair01LTr = null;
+        Transform dummyBackHair02LTr = null;
+        Transform dummyBackHair03LTr = null;
+        Transform dummyBackHair04LTr = null;
+        Transform dummyBackHair01RTr = null;
+        Transform dummyBackHair02RTr = null;
+        Transform dummyBackHair03RTr = null;
+        Transform dummyBackHair04RTr = null;
+        Transform dummySpineTr = null;
 
-        js5Bone boneparam;
+        js5Bone dummyBones;
 
-        float cxA = 150f;
-        float cxB = -150f;
-        float arx = 40f;
-        float alx = 40f;
+        float thighLAngle = 150f;
+        float thighRAngle = -150f;
+        float armLAngle = 40f;
+        float armRAngle = 40f;
 
-        float ry = 2.5f;
+        float headSwing = 2.5f;
 
         int state = 0;
-        int subseq = 0;
+        int cryStep = 0;
 
-        float queue = 0.0f;
-        float ypsq = 0.2f;
-        float wait = 0.0f;
-        float freezone = 0.0F;
-        bool lagFrameOn = false;
+        float nextTime = 0.0f;
+        float swingTime = 0.2f;
+        float waitStart = 0.0f;
+        float struggleStart = 0.0F;
+        bool plucked = false;
 
         hipstr = root._Bone.GetBone("hips").tr;
         chesttr = root._Bone.GetBone("chest").tr;
@@ -365,79 +365,79 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
         while (_PluckHairFront || _PluckHairBack)
         {
-            if (cameraObj == null)
+            if (hairDummy == null)
             {
                 if (type == HairType.Front)
-                { cameraObj = _HairFrontDummy; }
+                { hairDummy = _HairFrontDummy; }
                 else
-                { cameraObj = _HairBackDummy; }
+                { hairDummy = _HairBackDummy; }
 
-                boneparam = cameraObj.GetComponent<js5Bone>();
-                dumpHipsTr = boneparam.GetBone("hips").tr;
-                dumpSpineTr = boneparam.GetBone("spine").tr;
-                dumpChestTr = boneparam.GetBone("chest").tr;
-                dumpNeckTr = boneparam.GetBone("neck").tr;
-                dumpHeadTr = boneparam.GetBone("head").tr;
-                dumpHair01Tr = boneparam.GetBone("front_hair01").tr;
-                dumpHair02Tr = boneparam.GetBone("front_hair02").tr;
-                dumpBackHair01LTr = boneparam.GetBone("back_hair01.L").tr;
-                dumpBackHair02LTr = boneparam.GetBone("back_hair02.L").tr;
-                dumpBackHair03LTr = boneparam.GetBone("back_hair03.L").tr;
-                dumpBackHair04LTr = boneparam.GetBone("back_hair04.L").tr;
-                dumpBackHair01RTr = boneparam.GetBone("back_hair01.R").tr;
-                dumpBackHair02RTr = boneparam.GetBone("back_hair02.R").tr;
-                dumpBackHair03RTr = boneparam.GetBone("back_hair03.R").tr;
-                dumpBackHair04RTr = boneparam.GetBone("back_hair04.R").tr;
+                dummyBones = hairDummy.GetComponent<js5Bone>();
+                dummyHipsTr = dummyBones.GetBone("hips").tr;
+                dummySpineTr = dummyBones.GetBone("spine").tr;
+                dummyChestTr = dummyBones.GetBone("chest").tr;
+                dummyNeckTr = dummyBones.GetBone("neck").tr;
+                dummyHeadTr = dummyBones.GetBone("head").tr;
+                dummyHair01Tr = dummyBones.GetBone("front_hair01").tr;
+                dummyHair02Tr = dummyBones.GetBone("front_hair02").tr;
+                dummyBackHair01LTr = dummyBones.GetBone("back_hair01.L").tr;
+                dummyBackHair02LTr = dummyBones.GetBone("back_hair02.L").tr;
+                dummyBackHair03LTr = dummyBones.GetBone("back_hair03.L").tr;
+                dummyBackHair04LTr = dummyBones.GetBone("back_hair04.L").tr;
+                dummyBackHair01RTr = dummyBones.GetBone("back_hair01.R").tr;
+                dummyBackHair02RTr = dummyBones.GetBone("back_hair02.R").tr;
+                dummyBackHair03RTr = dummyBones.GetBone("back_hair03.R").tr;
+                dummyBackHair04RTr = dummyBones.GetBone("back_hair04.R").tr;
             }
 
             yield return null;
 
-            if (cameraObj != null)
+            if (hairDummy != null)
             {
-                cameraObj.transform.position = root._transform.position;
+                hairDummy.transform.position = root._transform.position;
 
-                dumpHipsTr.position = hipstr.position;
-                dumpSpineTr.position = spineTr.position;
-                dumpChestTr.position = chesttr.position;
-                dumpHipsTr.rotation = hipstr.rotation;
-                dumpSpineTr.rotation = spineTr.rotation;
-                dumpChestTr.rotation = chesttr.rotation;
+                dummyHipsTr.position = hipstr.position;
+                dummySpineTr.position = spineTr.position;
+                dummyChestTr.position = chesttr.position;
+                dummyHipsTr.rotation = hipstr.rotation;
+                dummySpineTr.rotation = spineTr.rotation;
+                dummyChestTr.rotation = chesttr.rotation;
 
-                dumpNeckTr.position = neckTr.position;
-                dumpHeadTr.position = headTr.position;
-                dumpNeckTr.rotation = neckTr.rotation;
-                dumpHeadTr.rotation = headTr.rotation;
+                dummyNeckTr.position = neckTr.position;
+                dummyHeadTr.position = headTr.position;
+                dummyNeckTr.rotation = neckTr.rotation;
+                dummyHeadTr.rotation = headTr.rotation;
 
                 if (type == HairType.Front)
                 {
-                    dumpHair01Tr.position = hair01Tr.position;
-                    dumpHair02Tr.position = hair02Tr.position;
-                    dumpHair01Tr.rotation = hair01Tr.rotation;
-                    dumpHair02Tr.rotation = hair02Tr.rotation;
+                    dummyHair01Tr.position = hair01Tr.position;
+                    dummyHair02Tr.position = hair02Tr.position;
+                    dummyHair01Tr.rotation = hair01Tr.rotation;
+                    dummyHair02Tr.rotation = hair02Tr.rotation;
                 }
                 else
                 {
-                    dumpBackHair01LTr.position = backHair01LTr.position;
-                    dumpBackHair02LTr.position = backHair02LTr.position;
-                    dumpBackHair03LTr.position = backHair03LTr.position;
-                    dumpBackHair04LTr.position = backHair04LTr.position;
-                    dumpBackHair01LTr.rotation = backHair01LTr.rotation;
-                    dumpBackHair02LTr.rotation = backHair02LTr.rotation;
-                    dumpBackHair03LTr.rotation = backHair03LTr.rotation;
-                    dumpBackHair04LTr.rotation = backHair04LTr.rotation;
+                    dummyBackHair01LTr.position = backHair01LTr.position;
+                    dummyBackHair02LTr.position = backHair02LTr.position;
+                    dummyBackHair03LTr.position = backHair03LTr.position;
+                    dummyBackHair04LTr.position = backHair04LTr.position;
+                    dummyBackHair01LTr.rotation = backHair01LTr.rotation;
+                    dummyBackHair02LTr.rotation = backHair02LTr.rotation;
+                    dummyBackHair03LTr.rotation = backHair03LTr.rotation;
+                    dummyBackHair04LTr.rotation = backHair04LTr.rotation;
 
-                    dumpBackHair01RTr.position = backHair01RTr.position;
-                    dumpBackHair02RTr.position = backHair02RTr.position;
-                    dumpBackHair03RTr.position = backHair03RTr.position;
-                    dumpBackHair04RTr.position = backHair04RTr.position;
-                    dumpBackHair01RTr.rotation = backHair01RTr.rotation;
-                    dumpBackHair02RTr.rotation = backHair02RTr.rotation;
-                    dumpBackHair03RTr.rotation = backHair03RTr.rotation;
-                    dumpBackHair04RTr.rotation = backHair04RTr.rotation;
+                    dummyBackHair01RTr.position = backHair01RTr.position;
+                    dummyBackHair02RTr.position = backHair02RTr.position;
+                    dummyBackHair03RTr.position = backHair03RTr.position;
+                    dummyBackHair04RTr.position = backHair04RTr.position;
+                    dummyBackHair01RTr.rotation = backHair01RTr.rotation;
+                    dummyBackHair02RTr.rotation = backHair02RTr.rotation;
+                    dummyBackHair03RTr.rotation = backHair03RTr.rotation;
+                    dummyBackHair04RTr.rotation = backHair04RTr.rotation;
                 }
             }
 
-            if (queue < Time.time)
+            if (nextTime < Time.time)
             {
                 if (state == 0)
                 {
@@ -476,72 +476,72 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
                     root._Face.SetFaceType(js5Face.JsFacePreset.オドロキ);
 
-                     queue = (Time.time + appearDelay);
+                     nextTime = (Time.time + appearDelay);
                     state++;
-                    freezone = queue;
+                    struggleStart = nextTime;
                 }
                 else if (state == 2)
                 {
-                    if (subseq > 0)
+                    if (cryStep > 0)
                     {
                         if (type == HairType.Front)
                         {
-                            root._BC.RotateBoneLocal("head", new Vector3(-40f, ry, 0f), ypsq, "neck");
+                            root._BC.RotateBoneLocal("head", new Vector3(-40f, headSwing, 0f), swingTime, "neck");
                         }
                         else
                         {
-                            root._BC.RotateBoneLocal("head", new Vector3(10f, ry, 0f), ypsq, "neck");
+                            root._BC.RotateBoneLocal("head", new Vector3(10f, headSwing, 0f), swingTime, "neck");
                         }
                     }
 
-                    root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, arx), ypsq, "chest");
-                    root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, alx), ypsq, "chest");
+                    root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLAngle), swingTime, "chest");
+                    root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRAngle), swingTime, "chest");
 
-                    root._BC.RotateBoneLocal("thigh.L", new Vector3(cxA, 0f, 0f), ypsq, "hips");
-                    root._BC.RotateBoneLocal("thigh.R", new Vector3(cxB, 0f, 0f), ypsq, "hips");
+                    root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLAngle, 0f, 0f), swingTime, "hips");
+                    root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRAngle, 0f, 0f), swingTime, "hips");
 
-                    ry = -ry;
-                    cxA = -cxA;
-                    cxB = -cxB;
-                    arx = -arx;
-                    alx = -alx;
+                    headSwing = -headSwing;
+                    thighLAngle = -thighLAngle;
+                    thighRAngle = -thighRAngle;
+                    armLAngle = -armLAngle;
+                    armRAngle = -armRAngle;
 
-                    queue = Time.time + ypsq - 0.02f;
+                    nextTime = Time.time + swingTime - 0.02f;
 
-                    if (subseq == 2 && freezone + 3.0f < Time.time)
+                    if (cryStep == 2 && struggleStart + 3.0f < Time.time)
                     {
                         state++;
                     }
-                    else if (subseq == 1 && freezone + 1.2f < Time.time)
+                    else if (cryStep == 1 && struggleStart + 1.2f < Time.time)
                     {
                         root._Face.SetFaceType(js5Face.JsFacePreset.苦痛中);
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.HY15_テギャーーーq, 0.8f);
                         root._Emotion.Namida(true);
-                        ypsq = 0.1f;
+                        swingTime = 0.1f;
 
-                        subseq++;
+                        cryStep++;
                     }
-                    else if (subseq == 0)
+                    else if (cryStep == 0)
                     {
                         root._Face.SetFaceType(js5Face.JsFacePreset.苦痛小);
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.HY07_チャーe_驚, 0.8f);
 
-                        subseq++;
+                        cryStep++;
                     }
                 }
                 else if (state == 3)
                 {
-                    cameraObj.transform.parent = _RightHandObject.transform;
+                    hairDummy.transform.parent = _RightHandObject.transform;
 
                     if (type == HairType.Front)
                     {
-                        dumpHeadTr.position -= new Vector3(0f, 0.05f, 0f);
-                        dumpHair01Tr.position += new Vector3(0f, 0.03f, 0f);
-                        dumpHair02Tr.position += new Vector3(0f, 0.03f, 0f);
+                        dummyHeadTr.position -= new Vector3(0f, 0.05f, 0f);
+                        dummyHair01Tr.position += new Vector3(0f, 0.03f, 0f);
+                        dummyHair02Tr.position += new Vector3(0f, 0.03f, 0f);
                     }
                     else
                     {
-                        dumpHeadTr.position += new Vector3(0f, 0.1f, 0f);
+                        dummyHeadTr.position += new Vector3(0f, 0.1f, 0f);
                     }
 
                     root._Live.Danger += 50f;
@@ -578,7 +578,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
                     _TargetRoot._Live.MyName = _TargetRoot._Live.OrigName;
 
-                    queue = Time.time + 0.05f;
+                    nextTime = Time.time + 0.05f;
                     
                     if (root._Live.HairPluckCnt == 0)
                     { state++; }
@@ -586,19 +586,19 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     if (root._Live.HairPluckCnt == 1)
                     { state = 8; }
 
-                    lagFrameOn = true;
+                    plucked = true;
 
                     _SetLiftDangerMode = true;
 
                     root._Live.HairPluckCnt++;
                 }
             }
-            if (lagFrameOn) { break; }
+            if (plucked) { break; }
         }
 
-        if (!lagFrameOn) { yield break; }
+        if (!plucked) { yield break; }
 
-        while (lagFrameOn)
+        while (plucked)
         {
             yield return null;
 
@@ -608,7 +608,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 yield break;
             }
 
-            if (queue < Time.time)
+            if (nextTime < Time.time)
             {
                 if (state == 4)
                 {
@@ -621,29 +621,29 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         root._BC.RotateBoneLocal("head", new Vector3(-30f, 0f, 0f), 0.05f, "neck");
                     }
 
-                    queue = (Time.time + 0.05f);
+                    nextTime = (Time.time + 0.05f);
                     state++;
                 }
                 else if (state == 5)
                 {
                     root._BC.RotateBoneLocal("head", new Vector3(0f, 0f, 0f), 0.05f, "neck");
-                    queue = (Time.time + 2.0f);
+                    nextTime = (Time.time + 2.0f);
                     state++;
-                    wait = Time.time;
-                    ry = 30f;
+                    waitStart = Time.time;
+                    headSwing = 30f;
                 }
                 else if (state == 6)
                 {
-                    root._BC.RotateBoneLocal("head", new Vector3(0f, ry, 0f), 1.0f, "neck");
+                    root._BC.RotateBoneLocal("head", new Vector3(0f, headSwing, 0f), 1.0f, "neck");
                     root._Face.SetFaceType(js5Face.JsFacePreset.none);
-                    if (subseq == 2)
+                    if (cryStep == 2)
                     {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f);
-                        subseq++;
+                        cryStep++;
                     }
-                    ry = -ry;
-                    queue = Time.time + 1.0f;
-                    if (wait + 4f < Time.time)
+                    headSwing = -headSwing;
+                    nextTime = Time.time + 1.0f;
+                    if (waitStart + 4f < Time.time)
                     {
                         state++;
                     }
@@ -652,7 +652,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 {
                     root._BC.RotateBoneWorld("head", _World.GetPlayerEye(), 0.2f, "neck", true);
                     root._Sound.PlayVoice(js5SndMap.VoiceMap.TE06_てーq, 0.5f);
-                    queue = Time.time + 2.0f;
+                    nextTime = Time.time + 2.0f;
                     state++;
                 }
                 else if (state == 8)
@@ -664,15 +664,15 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     root._BC.RotateBoneLocal("thigh.L", new Vector3(90f, 0f, 0f), 0.05f, "hips");
                     root._BC.RotateBoneLocal("thigh.R", new Vector3(90f, 0f, 0f), 0.05f, "hips");
                     state++;
-                    wait = Time.time;
-                    ry = 5f;
+                    waitStart = Time.time;
+                    headSwing = 5f;
                 }
                 else if (state == 9)
                 {
-                    root._BC.RotateBoneLocal("head", new Vector3(-30f, ry, 0f), 0.05f, "neck");
-                    ry = -ry;
-                    queue = Time.time + 0.05f;
-                    if (wait + 2f < Time.time)
+                    root._BC.RotateBoneLocal("head", new Vector3(-30f, headSwing, 0f), 0.05f, "neck");
+                    headSwing = -headSwing;
+                    nextTime = Time.time + 0.05f;
+                    if (waitStart + 2f < Time.time)
                     {
                         state++;
                     }

@@ -7,17 +7,17 @@ using BehaviorDesigner.Runtime.Tasks;
 public partial class js5HangTargetMover : MonoBehaviour {
 
     private IEnumerator PluckTask(js5Root root, HairType type) {
-        float headRotate = 150f;
-        float legRotate = -150f;
-        float armRotate = 40f;
-        float armRotate2 = 40f;
-        float headCnt = 2.5f;
-        int cnt = 0;
-        int hit = 0;
-        float colliderCnt = 0.2f;
-        float colliderTime = 0f;
-        float time = 0f;
-        bool plucker = false;
+        float thighLRotate = 150f;
+        float thighRRotate = -150f;
+        float armLRotate = 40f;
+        float armRRotate = 40f;
+        float headSwing = 2.5f;
+        int step = 0;
+        int cryStep = 0;
+        float swingTime = 0.2f;
+        float struggleStart = 0f;
+        float nextTime = 0f;
+        bool plucked = false;
         GameObject liftDummyHair = null;
         Transform l_hips = null;
         Transform l_spine = null;
@@ -58,30 +58,30 @@ public partial class js5HangTargetMover : MonoBehaviour {
         Transform p_backHair7 = root._Bone.GetBone("back_hair03.R").tr;//襟足03
         Transform p_backHair8 = root._Bone.GetBone("back_hair04.R").tr;//襟足04
 
-        string[] hangla = new string[]{
+        string[] howlsSize0 = new string[]{
             "레치]", "레치..]", "레칫!!]", "레챠!!]", "레챠아아]", "레챠아악]",
         };
-        string[] hangll = new string[]{
+        string[] howlsSize1 = new string[]{
             "테치]", "테치..]", "테칫!!]", "테챠!!]", "테챠아아]", "테챠아악]",
         };
-        string[] hangls = new string[]{
+        string[] howlsSize2 = new string[]{
             "테스]", "테스..]", "테슷!!]", "테샤!!]", "테샤아아]",
         };
-        string[] hanglss = new string[]{
+        string[] howlsSize3 = new string[]{
             "데스]", "데스..]", "데스우]", "데슷!!]", "데샤!!]", "데샤아아]",
         };
-        string c = "";
+        string howl = "";
         if (_TargetRoot._Live.Size == 1) {
-            c = hangll[Random.Range(0, hangll.Length)];
+            howl = howlsSize1[Random.Range(0, howlsSize1.Length)];
         }
         else if (_TargetRoot._Live.Size == 2) {
-            c = hangls[Random.Range(0, hangls.Length)];
+            howl = howlsSize2[Random.Range(0, howlsSize2.Length)];
         }
         else if (_TargetRoot._Live.Size == 3) {
-            c = hanglss[Random.Range(0, hanglss.Length)];
+            howl = howlsSize3[Random.Range(0, howlsSize3.Length)];
         }
         else {
-            c = hangla[Random.Range(0, hangla.Length)];
+            howl = howlsSize0[Random.Range(0, howlsSize0.Length)];
         }
         while (_PluckHairFront || _PluckHairBack) {
             if (liftDummyHair == null) {
@@ -159,8 +159,8 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 l_backHair7.rotation = p_backHair7.rotation;
                 l_backHair8.rotation = p_backHair8.rotation;
             }
-            if (time < Time.time) {
-                if (cnt == 3) {
+            if (nextTime < Time.time) {
+                if (step == 3) {
                     liftDummyHair.transform.parent = _RightHandObject.transform;
                     if (type == HairType.Front) {
                         //前髪は下手すると目に刺さるので多少下に下げる
@@ -206,23 +206,23 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     root._BC.RotateBoneLocal("thigh.R", new Vector3(150f, 0f, 0f), 0.05f, "hips");
 
                     root._Face.SetFaceType(js5Face.JsFacePreset.怒り小);
-                    time = Time.time + 0.05f;
+                    nextTime = Time.time + 0.05f;
 
                     //1回目の巻き取りだったら実行
                     if (root._Live.HairPluckCnt == 0) {
-                        cnt++;
+                        step++;
                     }
                     //2回目の巻き取りだったら実行
                     if (root._Live.HairPluckCnt >= 1) {
-                        cnt = 8;
+                        step = 8;
                     }
 
-                    plucker = true;
+                    plucked = true;
                     _SetLiftDangerMode = true;
                     root._Live.HairPluckCnt++;
                     break;
                 }
-                else if (cnt == 0) {//見つめる
+                else if (step == 0) {//見つめる
                     if (type == HairType.Front) {
                         root._BC.RotateBoneLocal("front_hair02", new Vector3(-60f, 0f, 0f), 0.15f, "head");
                         _Hands.SetRightHandMoveTarget(root._Bone.GetBone("front_hair03").go);
@@ -238,10 +238,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         _Hands.SetRightHandPose(HandScript.RHandPose.nigiri);
                     }
                     root._Face.SetFaceType(js5Face.JsFacePreset.笑顔中);
-                    cnt++;
+                    step++;
 
                 }
-                else if (cnt == 1) {//抑えられる
+                else if (step == 1) {//抑えられる
                     float voicelen = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
                             js5SndMap.VoiceMap.TE06_てーq,
                             js5SndMap.VoiceMap.TCA09_手u茶q,
@@ -264,56 +264,56 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     }
 
                     root._Face.SetFaceType(js5Face.JsFacePreset.オドロキ);
-                    time = Time.time + voicelen;
-                    cnt++;
-                    colliderTime = time;
+                    nextTime = Time.time + voicelen;
+                    step++;
+                    struggleStart = nextTime;
                 }
-                else if (cnt == 2) {//振り回し
-                    if (hit > 0) {
+                else if (step == 2) {//振り回し
+                    if (cryStep > 0) {
                         if (type == HairType.Front) {
-                            root._BC.RotateBoneLocal("head", new Vector3(-40f, headCnt, 0f), colliderCnt, "neck");
+                            root._BC.RotateBoneLocal("head", new Vector3(-40f, headSwing, 0f), swingTime, "neck");
                             if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-                                _TargetRoot._Live.MyName = "[똥닌겐! 그 손 치우는 " + c;
+                                _TargetRoot._Live.MyName = "[똥닌겐! 그 손 치우는 " + howl;
                             }
                             if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.優良) {
-                                _TargetRoot._Live.MyName = "[앞머리를 뽑으면 안되는 " + c;
+                                _TargetRoot._Live.MyName = "[앞머리를 뽑으면 안되는 " + howl;
                             }
                             if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.寮長) {
-                                _TargetRoot._Live.MyName = "[앞머리씨에서 손 치우는 " + c;
+                                _TargetRoot._Live.MyName = "[앞머리씨에서 손 치우는 " + howl;
                             }
                         }
                         else {
-                            root._BC.RotateBoneLocal("head", new Vector3(10f, headCnt, 0f), colliderCnt, "neck");
+                            root._BC.RotateBoneLocal("head", new Vector3(10f, headSwing, 0f), swingTime, "neck");
                             if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-                                _TargetRoot._Live.MyName = "[세레브한 뒷머리는 안되는 " + c;
+                                _TargetRoot._Live.MyName = "[세레브한 뒷머리는 안되는 " + howl;
                             }
                             if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.優良) {
-                                _TargetRoot._Live.MyName = "[뒷머리를 가져가지 마는 " + c;
+                                _TargetRoot._Live.MyName = "[뒷머리를 가져가지 마는 " + howl;
                             }
                             if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.寮長) {
-                                _TargetRoot._Live.MyName = "[소중한 뒷머리씨는 다메 " + c;
+                                _TargetRoot._Live.MyName = "[소중한 뒷머리씨는 다메 " + howl;
                             }
                         }
                     }
 
 
-                    root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armRotate), colliderCnt, "chest");
-                    root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRotate2), colliderCnt, "chest");
+                    root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLRotate), swingTime, "chest");
+                    root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRRotate), swingTime, "chest");
 
-                    root._BC.RotateBoneLocal("thigh.L", new Vector3(headRotate, 0, 0f), colliderCnt, "hips");
-                    root._BC.RotateBoneLocal("thigh.R", new Vector3(legRotate, 0, 0f), colliderCnt, "hips");
+                    root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLRotate, 0, 0f), swingTime, "hips");
+                    root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRRotate, 0, 0f), swingTime, "hips");
 
-                    headCnt *= -1f;
-                    headRotate *= -1f;
-                    legRotate *= -1f;
-                    armRotate *= -1f;
-                    armRotate2 *= -1f;
-                    time = Time.time + colliderCnt - 0.02f;
+                    headSwing *= -1f;
+                    thighLRotate *= -1f;
+                    thighRRotate *= -1f;
+                    armLRotate *= -1f;
+                    armRRotate *= -1f;
+                    nextTime = Time.time + swingTime - 0.02f;
 
-                    if (hit == 2 && colliderTime + 3f < Time.time) {
-                        cnt++;
+                    if (cryStep == 2 && struggleStart + 3f < Time.time) {
+                        step++;
                     }
-                    if (hit == 1 && colliderTime + 1.2f < Time.time) {
+                    if (cryStep == 1 && struggleStart + 1.2f < Time.time) {
                         root._Face.SetFaceType(js5Face.JsFacePreset.苦痛中);
                         if (root._Live.Size == 2 || root._Live.Size == 3) {
                             root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1f, 0f);
@@ -322,26 +322,26 @@ public partial class js5HangTargetMover : MonoBehaviour {
                             root._Sound.PlayVoice(js5SndMap.VoiceMap.HY15_テギャーーーq, 0.8f, 0f);
                         }
                         root._Emotion.Namida(true);
-                        colliderCnt = 0.1f;
+                        swingTime = 0.1f;
 
-                        hit++;
+                        cryStep++;
                     }
-                    if (hit == 0) {
+                    if (cryStep == 0) {
                         root._Face.SetFaceType(js5Face.JsFacePreset.苦痛小);
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.HY07_チャーe_驚, 0.8f, 0f);
-                        hit++;
+                        cryStep++;
                     }
                 }
             }
         }
-        while (plucker == true) {
+        while (plucked == true) {
             yield return null;
             if ((_PluckHairFront && type == HairType.Back) || (_PluckHairBack && type == HairType.Front)) {
                 ResetHairParts();
                 yield break;
             }
-            if (time < Time.time) {
-                if (cnt == 4) {
+            if (nextTime < Time.time) {
+                if (step == 4) {
                     if (type == HairType.Front) {
                         root._BC.RotateBoneLocal("head", new Vector3(30f, 0f, 0f), 0.05f, "neck");
                     }
@@ -349,33 +349,33 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         //顔を上に上げる
                         root._BC.RotateBoneLocal("head", new Vector3(-30f, 0f, 0f), 0.05f, "neck");
                     }
-                    time = Time.time + 0.05f;
-                    cnt++;
+                    nextTime = Time.time + 0.05f;
+                    step++;
                 }
-                else if (cnt == 5) {
+                else if (step == 5) {
                     //顔を真正面に
                     root._BC.RotateBoneLocal("head", new Vector3(0f, 0f, 0f), 0.05f, "neck");
-                    time = Time.time + 2f;
-                    cnt++;
-                    colliderTime = Time.time;
-                    headCnt = 30f;
+                    nextTime = Time.time + 2f;
+                    step++;
+                    struggleStart = Time.time;
+                    headSwing = 30f;
                 }
-                else if (cnt == 6) {
-                    root._BC.RotateBoneLocal("head", new Vector3(0f, headCnt, 0f), 1f, "neck");
+                else if (step == 6) {
+                    root._BC.RotateBoneLocal("head", new Vector3(0f, headSwing, 0f), 1f, "neck");
                     root._Face.SetFaceType(js5Face.JsFacePreset.none);
-                    if (hit == 2) {
+                    if (cryStep == 2) {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.TE03_テq, 0.5f, 0f);
-                        hit++;
+                        cryStep++;
                     }
-                    headCnt *= -1f;
-                    time = Time.time + 1f;
+                    headSwing *= -1f;
+                    nextTime = Time.time + 1f;
 
 
-                    if (colliderTime + 4f < Time.time) {
-                        cnt++;
+                    if (struggleStart + 4f < Time.time) {
+                        step++;
                     }
                 }
-                else if (cnt == 7) {
+                else if (step == 7) {
                     //主人公と方向
                     root._BC.RotateBoneWorld("head", _World.GetPlayerEye(), 0.2f, "neck");
 
@@ -386,10 +386,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.TE06_てーq, 0.5f, 0f);
                     }
 
-                    time = Time.time + 2f;
-                    cnt++;
+                    nextTime = Time.time + 2f;
+                    step++;
                 }
-                else if (cnt == 8) {
+                else if (step == 8) {
                     root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
 
                     if (root._Live.Size == 2 || root._Live.Size == 3) {
@@ -405,21 +405,21 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     //足をピーンとのばす
                     root._BC.RotateBoneLocal("thigh.L", new Vector3(90f, 0f, 0f), 0.05f, "hips");
                     root._BC.RotateBoneLocal("thigh.R", new Vector3(90f, 0f, 0f), 0.05f, "hips");
-                    cnt++;
+                    step++;
 
-                    colliderTime = Time.time;
-                    headCnt = 5f;
+                    struggleStart = Time.time;
+                    headSwing = 5f;
                 }
-                else if (cnt == 9) {
-                    root._BC.RotateBoneLocal("head", new Vector3(-30f, headCnt, 0f), 0.05f, "neck");
+                else if (step == 9) {
+                    root._BC.RotateBoneLocal("head", new Vector3(-30f, headSwing, 0f), 0.05f, "neck");
 
-                    headCnt *= -1f;
-                    time = Time.time + 0.05f;
-                    if (colliderTime + 2f < Time.time) {
-                        cnt++;
+                    headSwing *= -1f;
+                    nextTime = Time.time + 0.05f;
+                    if (struggleStart + 2f < Time.time) {
+                        step++;
                     }
                 }
-                else if (cnt == 10) {
+                else if (step == 10) {
                     break;
                 }
             }
@@ -509,24 +509,24 @@ public partial class js5HangTargetMover : MonoBehaviour {
             if (voiceTime2 < Time.time) {
                 root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
                 if (root._Live.Size == 2 || root._Live.Size == 3) {
-                    float h = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
+                    float voiceLength = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
                             js5SndMap.VoiceMap.HY28_手エエエン,
                             js5SndMap.VoiceMap.HY22_手ーーん_泣,
                             js5SndMap.VoiceMap.HY22_手ーーん_泣,
                         }, new float[] { 1f, 0.9f, 1f });
                     voiceTime2 = Time.time + Random.Range(2.5f, 3.5f);
-                    voiceTime = Time.time + h + 0.1f;
+                    voiceTime = Time.time + voiceLength + 0.1f;
 
                 }
                 else {
-                    float h = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
+                    float voiceLength = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
                             js5SndMap.VoiceMap.HY14_テーーんq_泣,
                             js5SndMap.VoiceMap.HY26_チュワーq,
                             js5SndMap.VoiceMap.HY27_テチャーーーq,
                         }, new float[] { 0.5f, 0.5f, 0.5f });
 
                     voiceTime2 = Time.time + Random.Range(2.5f, 3.5f);
-                    voiceTime = Time.time + h + 0.1f;
+                    voiceTime = Time.time + voiceLength + 0.1f;
                 }
 
 

@@ -53,15 +53,15 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		string[] voiceList1 = new string[]{"테치]", "테치..]", "테칫!!]", "테챠!!]", "테챠아아]", "테챠아악]",};
 		string[] voiceList2 = new string[]{"테스]", "테스..]", "테슷!!]", "테샤!!]", "테샤아아]",};
 		string[] voiceList3 = new string[]{"데스]", "데스..]", "데스우]", "데슷!!]", "데샤!!]", "데샤아아]",};
-		string myName = "";
+		string howl = "";
 		if (_TargetRoot._Live.Size == (int)js5Define.tagJSSize.小) {
-				myName = voiceList1[UnityEngine.Random.Range(0, voiceList1.Length)];
+				howl = voiceList1[UnityEngine.Random.Range(0, voiceList1.Length)];
 		} else if (_TargetRoot._Live.Size == (int)js5Define.tagJSSize.中) {
-				myName = voiceList2[UnityEngine.Random.Range(0, voiceList2.Length)];
+				howl = voiceList2[UnityEngine.Random.Range(0, voiceList2.Length)];
 		} else if (_TargetRoot._Live.Size == (int)js5Define.tagJSSize.大) {
-				myName = voiceList3[UnityEngine.Random.Range(0, voiceList3.Length)];
+				howl = voiceList3[UnityEngine.Random.Range(0, voiceList3.Length)];
 		} else {
-			myName = voiceList0[UnityEngine.Random.Range(0, voiceList0.Length)];
+			howl = voiceList0[UnityEngine.Random.Range(0, voiceList0.Length)];
 		}
 
 		// 演出用ダミーオブジェクト
@@ -202,13 +202,13 @@ public partial class js5HangTargetMover : MonoBehaviour {
 								// 左右に首を振る
 								root._BC.RotateBoneLocal("head", new Vector3(-40f, ang_head, 0f), nSpeed, "neck");
 								if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[똥닌겐! 그 손 치우는 " + myName;
+									_TargetRoot._Live.MyName = "[똥닌겐! 그 손 치우는 " + howl;
 								}
 								if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.優良) {
-									_TargetRoot._Live.MyName = "[앞머리를 뽑으면 안되는 " + myName;
+									_TargetRoot._Live.MyName = "[앞머리를 뽑으면 안되는 " + howl;
 								}
 								if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.普通) {
-									_TargetRoot._Live.MyName = "[앞머리씨에서 손 치우는 " + myName;
+									_TargetRoot._Live.MyName = "[앞머리씨에서 손 치우는 " + howl;
 								}
 							} else {
 								_TargetRoot._Live.MyName = "[앞머리는 하무라뾰!!]";
@@ -218,13 +218,13 @@ public partial class js5HangTargetMover : MonoBehaviour {
 								// 左右に首を振る
 								root._BC.RotateBoneLocal("head", new Vector3(10f, ang_head, 0f), nSpeed, "neck");
 								if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[세레브한 뒷머리는 안되는 " + myName;
+									_TargetRoot._Live.MyName = "[세레브한 뒷머리는 안되는 " + howl;
 								}
 								if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.優良) {
-									_TargetRoot._Live.MyName = "[뒷머리를 가져가지 마는 " + myName;
+									_TargetRoot._Live.MyName = "[뒷머리를 가져가지 마는 " + howl;
 								}
 								if (_TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.普通) {
-									_TargetRoot._Live.MyName = "[소중한 뒷머리씨는 다메 " + myName;
+									_TargetRoot._Live.MyName = "[소중한 뒷머리씨는 다메 " + howl;
 								}
 							} else {
 								_TargetRoot._Live.MyName = "[뒷머리는 루빠모! 메빠소!!]";
@@ -461,8 +461,8 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		int state = 0;
 		float nTimer = 0f;
 		float nSpeed = 0.1f;
-		float pluck_time = 0f;
-		bool ResetRotation = false;
+		float stageStart = 0f;
+		bool stageStarted = false;
 		bool killRot = false;
 
 
@@ -498,10 +498,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
 					nTimer = Time.time + 1f;
 					state++;
-					ResetRotation = false;
+					stageStarted = false;
 
 				} else if (state == 1) {
-					if (!ResetRotation) {
+					if (!stageStarted) {
 						// 驚く
 						root._Face.SetFaceType(js5Face.JsFacePreset.オドロキ);
 						// 首を右に回す
@@ -511,17 +511,17 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						// 指定角度まで行くと次へ
 						_Hands.SetAddSpin(40f, 80f, 1f);
 						// ある程度時間が経ったらリセット
-						pluck_time = Time.time;
-						ResetRotation = true;
+						stageStart = Time.time;
+						stageStarted = true;
 						nSpeed = 0.2f;
 					}
 
 					// 急激な足のバタバタ
-					if (pluck_time + 1f < Time.time) {
+					if (stageStart + 1f < Time.time) {
 						nSpeed = 0.1f;
 					}
 					// 2秒間は手足をばたつかせ、その後次へ
-					if (pluck_time + 2f >= Time.time) {
+					if (stageStart + 2f >= Time.time) {
 						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, pitch_upperArmL), nSpeed, "chest");
 						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, pitch_upperArmR), nSpeed, "chest");
 						root._BC.RotateBoneLocal("thigh.L", new Vector3(pitch_hips, 0f, 0f), nSpeed, "hips");
@@ -535,11 +535,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						nTimer = Time.time + nSpeed;
 					} else {
 						state++;
-						ResetRotation = false;
+						stageStarted = false;
 					}
 
 				} else if (state == 2) {
-					if (!ResetRotation) {
+					if (!stageStarted) {
 						// 表情がアレ
 						root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
 						// 首を右に回す
@@ -551,15 +551,15 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						}
 						// 指定角度まで行くと次へ
 						_Hands.SetAddSpin(80f, 90f, 1f);
-						pluck_time = Time.time;
-						ResetRotation = true;
+						stageStart = Time.time;
+						stageStarted = true;
 						nSpeed = 0.05f;
 					}
 
 					// 1秒経ったら次へ、それまでは足をブンブンさせる
-					if (pluck_time + 1f < Time.time) {
+					if (stageStart + 1f < Time.time) {
 						state++;
-						ResetRotation = false;
+						stageStarted = false;
 					} else {
 						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, pitch_upperArmL), nSpeed, "chest");
 						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, pitch_upperArmR), nSpeed, "chest");
@@ -574,7 +574,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					}
 
 				} else if (state == 3) {
-					if (!ResetRotation) {
+					if (!stageStarted) {
 						// 表情がアレ
 						root._Face.SetFaceType(js5Face.JsFacePreset.デス);
 						// 首を右に回す
@@ -584,8 +584,8 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						// コキャア
 						root._Sound.PlayEffect(0, js5SndMap.EffectMap.SE37_首コキャ, 1f);
 
-						pluck_time = Time.time;
-						ResetRotation = true;
+						stageStart = Time.time;
+						stageStarted = true;
 						
 						// 泣け
 						root._Emotion.Namida(true);
@@ -600,7 +600,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					}
 
 					// 一定時間後足の動きを止める
-					if (pluck_time + 0.5f < Time.time) {
+					if (stageStart + 0.5f < Time.time) {
 						root._BC.RotateBoneLocal("upper_arm.L", new Vector3(90f, 0f, 0f), 0.05f, "chest");
 						root._BC.RotateBoneLocal("upper_arm.R", new Vector3(90f, 0f, 0f), 0.05f, "chest");
 						root._BC.RotateBoneLocal("thigh.L", new Vector3(150f, 0f, 0f), 0.05f, "hips");
@@ -619,19 +619,19 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
 		// ソフトジョイント回転制限解除（首）
 		if (killRot) {
-			CharacterJoint tmpSoftJoin = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
+			CharacterJoint headJoint = root._Ghostbone.GetBone("head").go.GetComponent<CharacterJoint>();
 			// ロージョイントは反対方向に動けないので少し狭めて対応
-			SoftJointLimit lowTwistLimit = tmpSoftJoin.lowTwistLimit;
+			SoftJointLimit lowTwistLimit = headJoint.lowTwistLimit;
 			lowTwistLimit.limit = -40f;
-			tmpSoftJoin.lowTwistLimit = lowTwistLimit;
+			headJoint.lowTwistLimit = lowTwistLimit;
 
-			SoftJointLimit highTwistJiont = tmpSoftJoin.highTwistLimit;
-			highTwistJiont.limit = 65f;
-			tmpSoftJoin.highTwistLimit = highTwistJiont;
+			SoftJointLimit highTwistLimit = headJoint.highTwistLimit;
+			highTwistLimit.limit = 65f;
+			headJoint.highTwistLimit = highTwistLimit;
 
-			SoftJointLimit swing = tmpSoftJoin.swing1Limit;
+			SoftJointLimit swing = headJoint.swing1Limit;
 			swing.limit = 45f;
-			tmpSoftJoin.swing1Limit = swing;
+			headJoint.swing1Limit = swing;
 		}
 
 		// 首を戻す

@@ -48,10 +48,10 @@ public partial class js5HangTargetMover : MonoBehaviour
 		Transform jsHairBackR02 = root._Bone.GetBone("back_hair02.R").tr;
 		Transform jsHairBackR03 = root._Bone.GetBone("back_hair03.R").tr;
 		Transform jsHairBackR04 = root._Bone.GetBone("back_hair04.R").tr;
-		string[] firstDialog = new string[6] { "레치]", "레치..]", "레칫!!]", "레챠!!]", "레챠아아]", "레챠아악]" };
-		string[] secondDialog1 = new string[6] { "테치]", "테치..]", "테칫!!]", "테챠!!]", "테챠아아]", "테챠아악]" };
-		string[] secondDialog2 = new string[5] { "테스]", "테스..]", "테슷!!]", "테샤!!]", "테샤아아]" };
-		string[] secondDialog3 = new string[6] { "데스]", "데스..]", "데스우]", "데슷!!]", "데샤!!]", "데샤아아]" };
+		string[] dialogSize0 = new string[6] { "레치]", "레치..]", "레칫!!]", "레챠!!]", "레챠아아]", "레챠아악]" };
+		string[] dialogSize1 = new string[6] { "테치]", "테치..]", "테칫!!]", "테챠!!]", "테챠아아]", "테챠아악]" };
+		string[] dialogSize2 = new string[5] { "테스]", "테스..]", "테슷!!]", "테샤!!]", "테샤아아]" };
+		string[] dialogSize3 = new string[6] { "데스]", "데스..]", "데스우]", "데슷!!]", "데샤!!]", "데샤아아]" };
 		while (this._PluckHairFront || this._PluckHairBack)
 		{
 			if (hairDummy == null)
@@ -161,19 +161,19 @@ public partial class js5HangTargetMover : MonoBehaviour
 						string dialog = string.Empty;
 						if (this._TargetRoot._Live.Size == 1)
 						{
-							dialog = secondDialog1[Random.Range(0, secondDialog1.Length)];
+							dialog = dialogSize1[Random.Range(0, dialogSize1.Length)];
 						}
 						else if (this._TargetRoot._Live.Size == 2)
 						{
-							dialog = secondDialog2[Random.Range(0, secondDialog2.Length)];
+							dialog = dialogSize2[Random.Range(0, dialogSize2.Length)];
 						}
 						else if (this._TargetRoot._Live.Size == 3)
 						{
-							dialog = secondDialog3[Random.Range(0, secondDialog3.Length)];
+							dialog = dialogSize3[Random.Range(0, dialogSize3.Length)];
 						}
 						else
 						{
-							dialog = firstDialog[Random.Range(0, firstDialog.Length)];
+							dialog = dialogSize0[Random.Range(0, dialogSize0.Length)];
 						}
 						if (type == js5HangTargetMover.HairType.Front)
 						{

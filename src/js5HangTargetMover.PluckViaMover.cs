@@ -7,18 +7,18 @@ public partial class js5HangTargetMover : MonoBehaviour
 {
 	private IEnumerator HairPluckTask(js5Root root, js5HangTargetMover mover, HairType type)
 	{
-		float rXRot = 150f;
-		float rZRot = -150f;
-		float lXRot = 40f;
-		float rXRot2 = 40f;
-		float zRot = 2.5f;
+		float thighLAngle = 150f;
+		float thighRAngle = -150f;
+		float armLAngle = 40f;
+		float armRAngle = 40f;
+		float headSwing = 2.5f;
 		int step = 0;
 		int voiceStep = 0;
 		float timer = 0f;
 		float speed = 0.2f;
-		float timer2 = 0f;
-		float timer3 = 0f;
-		bool action = false;
+		float waitStart = 0f;
+		float struggleStart = 0f;
+		bool plucked = false;
 		string howl;
 
 		GameObject handleDummy = null;
@@ -55,7 +55,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 		Transform rootBackHair3RBone = root._Bone.GetBone("back_hair03.R").tr;
 		Transform rootBackHair4RBone = root._Bone.GetBone("back_hair04.R").tr;
 
-		string[] howls = new string[]
+		string[] howlsSize0 = new string[]
 		{
 			"레치]",
 			"레치..]",
@@ -64,7 +64,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 			"레챠아아]",
 			"레챠아악]",
 		};
-		string[] howlsSmall = new string[]
+		string[] howlsSize1 = new string[]
 		{
 			"테치]",
 			"테치..]",
@@ -73,7 +73,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 			"테챠아아]",
 			"테챠아악]",
 		};
-		string[] howlsMidSmall = new string[]
+		string[] howlsSize2 = new string[]
 		{
 			"테스]",
 			"테스..]",
@@ -81,7 +81,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 			"테샤!!]",
 			"테샤아아]",
 		};
-		string[] howlsMid = new string[]
+		string[] howlsSize3 = new string[]
 		{
 			"데스]",
 			"데스..]",
@@ -93,19 +93,19 @@ public partial class js5HangTargetMover : MonoBehaviour
 
 		if (mover._TargetRoot._Live.Size == 1)
 		{
-			howl = howlsSmall[UnityEngine.Random.Range(0, howlsSmall.Length)];
+			howl = howlsSize1[UnityEngine.Random.Range(0, howlsSize1.Length)];
 		}
 		else if (mover._TargetRoot._Live.Size == 2)
 		{
-			howl = howlsMidSmall[UnityEngine.Random.Range(0, howlsMidSmall.Length)];
+			howl = howlsSize2[UnityEngine.Random.Range(0, howlsSize2.Length)];
 		}
 		else if (mover._TargetRoot._Live.Size == 3)
 		{
-			howl = howlsMid[UnityEngine.Random.Range(0, howlsMid.Length)];
+			howl = howlsSize3[UnityEngine.Random.Range(0, howlsSize3.Length)];
 		}
 		else
 		{
-			howl = howls[UnityEngine.Random.Range(0, howls.Length)];
+			howl = howlsSize0[UnityEngine.Random.Range(0, howlsSize0.Length)];
 		}
 
 		while ((mover._PluckHairFront || mover._PluckHairBack))
@@ -263,7 +263,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 					//表情を変える
 					root._Face.SetFaceType(js5Face.JsFacePreset.オドロキ);
 					timer = Time.time + dur;
-					timer3 = timer;
+					struggleStart = timer;
 					step++;
 					continue;
 				}
@@ -275,7 +275,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 					{
 						if (type == HairType.Front)
 						{
-							root._BC.RotateBoneLocal("head", new Vector3(-40f, zRot, 0f), speed, "neck", null);
+							root._BC.RotateBoneLocal("head", new Vector3(-40f, headSwing, 0f), speed, "neck", null);
 							if (mover._TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲)
 							{
 								mover._TargetRoot._Live.MyName = "[똥닌겐! 그 손 치우는 " + howl;
@@ -291,7 +291,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 						}
 						else
 						{
-							root._BC.RotateBoneLocal("head", new Vector3(10, zRot, 0f), speed, "neck", null);
+							root._BC.RotateBoneLocal("head", new Vector3(10, headSwing, 0f), speed, "neck", null);
 							if (mover._TargetRoot._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲)
 							{
 								mover._TargetRoot._Live.MyName = "[세레브한 뒷머리는 안되는 " + howl;
@@ -308,26 +308,26 @@ public partial class js5HangTargetMover : MonoBehaviour
 					}
 
 					//腕を広げる
-					root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, lXRot), speed, "chest", null);
-					root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, rXRot2), speed, "chest", null);
+					root._BC.RotateBoneLocal("upper_arm.L", new Vector3(60f, 0f, armLAngle), speed, "chest", null);
+					root._BC.RotateBoneLocal("upper_arm.R", new Vector3(60f, 0f, armRAngle), speed, "chest", null);
 					//足を広げる
-					root._BC.RotateBoneLocal("thigh.L", new Vector3(rXRot, 00f, 0f), speed, "hips", null);
-					root._BC.RotateBoneLocal("thigh.R", new Vector3(rZRot, 00f, 0f), speed, "hips", null);
-					zRot = zRot * -1;
-					rXRot = rXRot * -1;
-					rZRot = rZRot * -1;
-					lXRot = lXRot * -1;
-					rXRot2 = rXRot2 * -1;
+					root._BC.RotateBoneLocal("thigh.L", new Vector3(thighLAngle, 00f, 0f), speed, "hips", null);
+					root._BC.RotateBoneLocal("thigh.R", new Vector3(thighRAngle, 00f, 0f), speed, "hips", null);
+					headSwing = headSwing * -1;
+					thighLAngle = thighLAngle * -1;
+					thighRAngle = thighRAngle * -1;
+					armLAngle = armLAngle * -1;
+					armRAngle = armRAngle * -1;
 
 					timer = Time.time + speed - 0.02f;
 
-					if (voiceStep == 2 && timer3 + 3f < Time.time)
+					if (voiceStep == 2 && struggleStart + 3f < Time.time)
 					{
 						step++;
 						continue;
 					}
 
-					if (voiceStep == 1 && timer3 + 1.2f < Time.time)
+					if (voiceStep == 1 && struggleStart + 1.2f < Time.time)
 					{
 						root._Face.SetFaceType(js5Face.JsFacePreset.苦痛中);
 						//口調
@@ -425,7 +425,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 						step = 8;
 					}
 
-					action = true;
+					plucked = true;
 					mover._SetLiftDangerMode = true;//持ち上げモードを公開する
 					root._Live.HairPluckCnt++;
 					break;
@@ -433,12 +433,12 @@ public partial class js5HangTargetMover : MonoBehaviour
 			}
 		}
 
-		if (!action)
+		if (!plucked)
 		{
 			yield break;
 		}
 
-		while (action)
+		while (plucked)
 		{
 			yield return null;
 
@@ -472,15 +472,15 @@ public partial class js5HangTargetMover : MonoBehaviour
 					root._BC.RotateBoneLocal("head", new Vector3(0f, 0f, 0f), 0.05f, "neck", null);
 					timer = Time.time + 2f;
 					step++;
-					timer2 = Time.time;
-					zRot = 30f;
+					waitStart = Time.time;
+					headSwing = 30f;
 					continue;
 				}
 
 				if (step == 6)
 				{
 					//持ち上げた前髪を見る
-					root._BC.RotateBoneLocal("head", new Vector3(0f, zRot, 0f), 1f, "neck", null);
+					root._BC.RotateBoneLocal("head", new Vector3(0f, headSwing, 0f), 1f, "neck", null);
 					root._Face.SetFaceType(js5Face.JsFacePreset.none);
 
 					if (voiceStep == 2)
@@ -489,11 +489,11 @@ public partial class js5HangTargetMover : MonoBehaviour
 						voiceStep++;
 					}
 
-					zRot *= -1f;
+					headSwing *= -1f;
 
 					timer = Time.time + 1f;
 
-					if (timer2 + 4f < Time.time)
+					if (waitStart + 4f < Time.time)
 					{
 						step++;
 					}
@@ -539,19 +539,19 @@ public partial class js5HangTargetMover : MonoBehaviour
 					root._BC.RotateBoneLocal("thigh.R", new Vector3(90f, 00f, 0f), 0.05f, "hips", null);
 
 					step++;
-					timer2 = Time.time;
-					zRot = 5f;
+					waitStart = Time.time;
+					headSwing = 5f;
 					continue;
 				}
 
 				if (step == 9)
 				{
-					root._BC.RotateBoneLocal("head", new Vector3(-30f, zRot, 0f), 0.05f, "neck", null);
-					zRot = zRot * -1;
+					root._BC.RotateBoneLocal("head", new Vector3(-30f, headSwing, 0f), 0.05f, "neck", null);
+					headSwing = headSwing * -1;
 
 					timer = Time.time + 0.05f;
 
-					if (timer2 + 2f < Time.time)
+					if (waitStart + 2f < Time.time)
 					{
 						step++;
 					}
