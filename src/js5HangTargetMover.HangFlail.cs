@@ -3,7 +3,7 @@ using System.Collections;
 
 public partial class js5HangTargetMover : MonoBehaviour {
 
-	IEnumerator UnHairPluck( js5Root root )
+	IEnumerator PartHangStruggle( js5Root root )
 	{
 		if( root._Live.LiveStatValue == js5LiveMgr.LiveStat.dead ) { yield break; }
 
@@ -14,24 +14,24 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		// JSアクション制御変数
 		int seq = 0;
 
-		float afterTime = 0.1f;
-		float beforeTime = 0.3f;
+		float baseTime = 0.1f;
+		float headTime = 0.3f;
 
-		float leftLegTime = afterTime + 0.04f;
-		float rightLegTime = afterTime + 0.08f;
-		float leftArmTime = afterTime + 0.02f;
-		float rightArmTime = afterTime + 0.06f;
+		float leftLegTime = baseTime + 0.04f;
+		float rightLegTime = baseTime + 0.08f;
+		float leftArmTime = baseTime + 0.02f;
+		float rightArmTime = baseTime + 0.06f;
 
 		// 振り幅
-		float headRotSpeed = 30;
+		float headAngle = 30;
 		float leftThighRot = 150;
 		float rightThighRot = -150;
 		float leftUpperArmRot = 30;
 		float rightUpperArmRot = 30;
 
 		float rightArmCnt, leftArmCnt, rightLegCnt, leftLegCnt;
-		float headRotSpd = leftLegCnt = rightLegCnt = leftArmCnt = rightArmCnt = 0f;
-		float nextPushTime = 0f;
+		float headCnt = leftLegCnt = rightLegCnt = leftArmCnt = rightArmCnt = 0f;
+		float nextVoiceTime = 0f;
 		float crySetFaceTime = 0f;
 		
 		// JSアクション開始
@@ -40,10 +40,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
 			// 頭の処理
 			if( _partNo < 4 ) {
 				// 動かす
-				if( headRotSpd > beforeTime ) {
-					root._BC.RotateBoneLocal( "head", new Vector3( Random.Range( -20f, 20f ), headRotSpeed, 0 ), beforeTime, "neck", null );
-					headRotSpd = 0;
-					headRotSpeed *= -1;
+				if( headCnt > headTime ) {
+					root._BC.RotateBoneLocal( "head", new Vector3( Random.Range( -20f, 20f ), headAngle, 0 ), headTime, "neck", null );
+					headCnt = 0;
+					headAngle *= -1;
 				}
 			}
 
@@ -85,28 +85,28 @@ public partial class js5HangTargetMover : MonoBehaviour {
 				}
 			}
 
-			headRotSpd += Time.deltaTime + afterTime - 0.02f;
-			leftLegCnt += Time.deltaTime + afterTime - 0.02f;
-			rightLegCnt += Time.deltaTime + afterTime - 0.02f;
-			leftArmCnt += Time.deltaTime + afterTime - 0.02f;
-			rightArmCnt += Time.deltaTime + afterTime - 0.02f;
+			headCnt += Time.deltaTime + baseTime - 0.02f;
+			leftLegCnt += Time.deltaTime + baseTime - 0.02f;
+			rightLegCnt += Time.deltaTime + baseTime - 0.02f;
+			leftArmCnt += Time.deltaTime + baseTime - 0.02f;
+			rightArmCnt += Time.deltaTime + baseTime - 0.02f;
 
 			// 表情
-			if( nextPushTime < Time.time ) {
+			if( nextVoiceTime < Time.time ) {
 				root._Face.SetFaceType( js5Face.JsFacePreset.苦痛大 );
 
 				if( root._Live.Size == 2 || root._Live.Size == 3 ) {
 					
 					// 台詞と表情
 					float t = root._Sound.PlayVoiceRandom( new js5SndMap.VoiceMap[]{ js5SndMap.VoiceMap.HY28_手エエエン, js5SndMap.VoiceMap.HY22_手ーーん_泣, js5SndMap.VoiceMap.HY22_手ーーん_泣 }, new float[] { 0.7f, 0.6f, 0.8f } );
-					nextPushTime = Time.time + Random.Range( 2.5f, 3.5f );
+					nextVoiceTime = Time.time + Random.Range( 2.5f, 3.5f );
 					crySetFaceTime = Time.time + t + 0.1f;
 
 				} else {
 					
 					// SE
 					float t = root._Sound.PlayVoiceRandom( new js5SndMap.VoiceMap[]{ js5SndMap.VoiceMap.HY14_テーーんq_泣, js5SndMap.VoiceMap.HY26_チュワーq, js5SndMap.VoiceMap.HY27_テチャーーーq }, new float[] { 0.5f, 0.5f, 0.5f } );
-					nextPushTime = Time.time + Random.Range( 2.5f, 3.5f );
+					nextVoiceTime = Time.time + Random.Range( 2.5f, 3.5f );
 					crySetFaceTime = Time.time + t + 0.1f;
 
 				}
@@ -115,7 +115,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 				root._Face.SetFaceType( js5Face.JsFacePreset.普通暗い );
 				crySetFaceTime = Mathf.Infinity;
 			}
-			yield return new WaitForSeconds( afterTime - 0.02f );
+			yield return new WaitForSeconds( baseTime - 0.02f );
 
 			seq++;
 		}

@@ -183,13 +183,13 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					}
 				}
 			} else {
-				float pastTime = 0.1f;
+				float liftSpeed = 0.1f;
 				float timeHead = 0.3f;
-				float timeLLeg = pastTime + 0.04f;
-				float timeRLeg = pastTime + 0.08f;
-				float timeLArm = pastTime + 0.02f;
-				float timeRArm = pastTime + 0.06f;
-				float timeChest = pastTime + 0.05f;
+				float timeLLeg = liftSpeed + 0.04f;
+				float timeRLeg = liftSpeed + 0.08f;
+				float timeLArm = liftSpeed + 0.02f;
+				float timeRArm = liftSpeed + 0.06f;
+				float timeChest = liftSpeed + 0.05f;
 
 				while( true ) {
 
@@ -248,12 +248,12 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						rotateAngleRArm *= -1;
 					}
 
-					pastTimeHead += Time.deltaTime + pastTime - 0.02f;
-					pastTimeChest += (Time.deltaTime + pastTime - 0.02f)/2f;
-					pastTimeLLeg += Time.deltaTime + pastTime - 0.02f;
-					pastTimeRLeg += Time.deltaTime + pastTime - 0.02f;
-					pastTimeLArm += Time.deltaTime + pastTime - 0.02f;
-					pastTimeRArm += Time.deltaTime + pastTime - 0.02f;
+					pastTimeHead += Time.deltaTime + liftSpeed - 0.02f;
+					pastTimeChest += (Time.deltaTime + liftSpeed - 0.02f)/2f;
+					pastTimeLLeg += Time.deltaTime + liftSpeed - 0.02f;
+					pastTimeRLeg += Time.deltaTime + liftSpeed - 0.02f;
+					pastTimeLArm += Time.deltaTime + liftSpeed - 0.02f;
+					pastTimeRArm += Time.deltaTime + liftSpeed - 0.02f;
 
 					if( voiceTime < Time.time ) {
 						root._Face.SetFaceType( js5Face.JsFacePreset.苦痛大 );
@@ -307,7 +307,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						watchName = root._Live.MyName;
 					}
 
-					yield return new WaitForSeconds(pastTime - 0.02f);
+					yield return new WaitForSeconds(liftSpeed - 0.02f);
 					roopCount++;
 
 					if( root._Live.LiveStatValue == js5LiveMgr.LiveStat.dead ) {
@@ -339,12 +339,12 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		yield return new WaitForSeconds( 1.3f );
 
 		int roopCount = 0;
-		float pastTime = 0.1f;
+		float baseSpan = 0.1f;
 		float timeHead = 0.3f;
-		float timeLLeg = pastTime + 0.04f;
-		float timeRLeg = pastTime + 0.08f;
-		float timeLArm = pastTime + 0.02f;
-		float timeRArm = pastTime + 0.06f;
+		float timeLLeg = baseSpan + 0.04f;
+		float timeRLeg = baseSpan + 0.08f;
+		float timeLArm = baseSpan + 0.02f;
+		float timeRArm = baseSpan + 0.06f;
 		float rotateAngleXHead = 30f;
 		float rotateAngleLLeg  = 150f;
 		float rotateAngleRLeg  = -150f;
@@ -403,11 +403,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 				rotateAngleRArm *= -1;
 			}
 
-			pastTimeHead += Time.deltaTime + pastTime - 0.02f;
-			pastTimeLLeg += Time.deltaTime + pastTime - 0.02f;
-			pastTimeRLeg += Time.deltaTime + pastTime - 0.02f;
-			pastTimeLArm += Time.deltaTime + pastTime - 0.02f;
-			pastTimeRArm += Time.deltaTime + pastTime - 0.02f;
+			pastTimeHead += Time.deltaTime + baseSpan - 0.02f;
+			pastTimeLLeg += Time.deltaTime + baseSpan - 0.02f;
+			pastTimeRLeg += Time.deltaTime + baseSpan - 0.02f;
+			pastTimeLArm += Time.deltaTime + baseSpan - 0.02f;
+			pastTimeRArm += Time.deltaTime + baseSpan - 0.02f;
 
 			if( voiceTime < Time.time ) {
 				root._Face.SetFaceType( js5Face.JsFacePreset.苦痛大 );
@@ -427,7 +427,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 				faceTime = float.PositiveInfinity;
 			}
 
-			yield return new WaitForSeconds( pastTime - 0.02f );
+			yield return new WaitForSeconds( baseSpan - 0.02f );
 			roopCount++;
 		}
 	}

@@ -9,44 +9,44 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		float NaderiSpeed = 1.5f;
 		float PressTime = 0.0f;
 		int PressStep = 0;
-		int STep = 0;
+		int step = 0;
 
-		string[] man1 = {
+		string[] endingsSize0 = {
 			"레치?]",
 			"레츄??]",
 			"레츄웅?]"};
-		string[] man2 = {
+		string[] endingsSize1 = {
 			"테치?]",
 			"테츄??]",
 			"테츄웅?]"};
-		string[] man3 = {
+		string[] endingsSize2 = {
 			"테스?]",
 			"테슷??]",
 			"테스웅?]"};
-		string[] man4 = {
+		string[] endingsSize3 = {
 			"데스?]",
 			"데슷??]",
 			"데뎃?]",
 			"데스요?]",
 			"데스웅?]"};
 
-		string ManString;
+		string ending;
 
 		if(_TargetRoot._Live.Size == 1)
 		{
-			ManString = man2[UnityEngine.Random.Range(0, man2.Length)];
+			ending = endingsSize1[UnityEngine.Random.Range(0, endingsSize1.Length)];
 		}
 		else if(_TargetRoot._Live.Size == 2)
 		{
-			ManString = man3[UnityEngine.Random.Range(0, man3.Length)];
+			ending = endingsSize2[UnityEngine.Random.Range(0, endingsSize2.Length)];
 		}
 		else if(_TargetRoot._Live.Size == 3)
 		{
-			ManString = man4[UnityEngine.Random.Range(0, man4.Length)];
+			ending = endingsSize3[UnityEngine.Random.Range(0, endingsSize3.Length)];
 		}
 		else
 		{
-			ManString = man1[UnityEngine.Random.Range(0, man1.Length)];
+			ending = endingsSize0[UnityEngine.Random.Range(0, endingsSize0.Length)];
 		}
 
 
@@ -55,21 +55,21 @@ public partial class js5HangTargetMover : MonoBehaviour {
 			yield return null;
 			if(UpdateTime < Time.time)
 			{
-				if(STep == 0)
+				if(step == 0)
 				{
 					_Hands.SetRightHandMoveTarget(root._Bone.GetBone("front_hair01").go);
 					_Hands.SetRightHandState(HandScript.HandState.movetarget);
 					_Hands.SetRightHandPose(HandScript.RHandPose.naderi);
-					STep++;
+					step++;
 					UpdateTime = Time.time + 0.25f;
 				}
-				else if(STep == 1)
+				else if(step == 1)
 				{
 					_Hands.StartNaderi();
-					STep++;
+					step++;
 					UpdateTime = Time.time + 0.1f;
 				}
-				else if(STep == 2)
+				else if(step == 2)
 				{
 					root._Sound.PlayVoice(js5SndMap.VoiceMap.C06_ちゃーあq, 1f, 0f, false);
 					root._Face.SetFaceType(js5Face.JsFacePreset.半目寝ぼけ);
@@ -99,7 +99,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					                         null);
 				
 
-					STep++;
+					step++;
 					
 					PressTime = UpdateTime = Time.time + Random.Range(0.5f, 2f);
 					PressStep = 0;
@@ -124,7 +124,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					_LiftDangerMode = false;
 					_SetLiftDangerMode = false;
 				}
-				else if(STep == 3)
+				else if(step == 3)
 				{
 					if(PressTime + 2f < Time.time)
 					{
@@ -134,11 +134,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							if(!_TargetRoot._Live.Daruma) 
 							{
 								if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[어딜 만지는 " + ManString;
+									_TargetRoot._Live.MyName = "[어딜 만지는 " + ending;
 								} else if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) {
-									_TargetRoot._Live.MyName = "[아야아야는 싫은 " + ManString;
+									_TargetRoot._Live.MyName = "[아야아야는 싫은 " + ending;
 								} else {
-									_TargetRoot._Live.MyName = "[쓰다듬어 주는 " + ManString;
+									_TargetRoot._Live.MyName = "[쓰다듬어 주는 " + ending;
 								}
 								
 								
@@ -154,11 +154,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							if(!_TargetRoot._Live.Daruma) 
 							{
 								if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[똥닌겐이 제법인 " + ManString;
+									_TargetRoot._Live.MyName = "[똥닌겐이 제법인 " + ending;
 								} else if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) {
-									_TargetRoot._Live.MyName = "[좀 힘든 " + ManString;
+									_TargetRoot._Live.MyName = "[좀 힘든 " + ending;
 								} else {
-									_TargetRoot._Live.MyName = "[기분 좋은 " + ManString;
+									_TargetRoot._Live.MyName = "[기분 좋은 " + ending;
 								}
 
 							} else {
@@ -173,11 +173,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							if(!_TargetRoot._Live.Daruma) 
 							{
 								if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[와타시에게 메로메로된 " + ManString;
+									_TargetRoot._Live.MyName = "[와타시에게 메로메로된 " + ending;
 								} else if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) {
-									_TargetRoot._Live.MyName = "[이제.. 다메 " + ManString;
+									_TargetRoot._Live.MyName = "[이제.. 다메 " + ending;
 								} else {
-									_TargetRoot._Live.MyName = "[좀 더 해주시는 " + ManString;
+									_TargetRoot._Live.MyName = "[좀 더 해주시는 " + ending;
 								}
 
 							} else {
@@ -279,13 +279,13 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					if(PressStep == 4 && root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) 
 					{
 						_TargetRoot._Live.MyName = _TargetRoot._Live.OrigName;
-						STep = 99;
+						step = 99;
 					}
 
 					UpdateTime = Time.time + 0.05f;
 
 				}
-				else if(STep == 99)
+				else if(step == 99)
 				{
 					//승천!
 					root._Sound.PlayEffect(0, js5SndMap.EffectMap.SE29_Pakin, 0, 0);
@@ -383,65 +383,65 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		float NaderiSpeed = 1.5f;
 		float PressTime = 0.0f;
 		int PressStep = 0;
-		int STep = 0;
+		int step = 0;
 
-		string[] man1 = {
+		string[] endingsSize0 = {
 			"레치?]",
 			"레츄??]",
 			"레츄웅?]"};
-		string[] man2 = {
+		string[] endingsSize1 = {
 			"테치?]",
 			"테츄??]",
 			"테츄웅?]"};
-		string[] man3 = {
+		string[] endingsSize2 = {
 			"테스?]",
 			"테슷??]",
 			"테스웅?]"};
-		string[] man4 = {
+		string[] endingsSize3 = {
 			"데스?]",
 			"데슷??]",
 			"데뎃?]",
 			"데스요?]",
 			"데스웅?]"};
 
-		string ManString;
+		string ending;
 
 		if(_TargetRoot._Live.Size == 1)
 		{
-			ManString = man2[UnityEngine.Random.Range(0, man2.Length)];
+			ending = endingsSize1[UnityEngine.Random.Range(0, endingsSize1.Length)];
 		}
 		else if(_TargetRoot._Live.Size == 2)
 		{
-			ManString = man3[UnityEngine.Random.Range(0, man3.Length)];
+			ending = endingsSize2[UnityEngine.Random.Range(0, endingsSize2.Length)];
 		}
 		else if(_TargetRoot._Live.Size == 3)
 		{
-			ManString = man4[UnityEngine.Random.Range(0, man4.Length)];
+			ending = endingsSize3[UnityEngine.Random.Range(0, endingsSize3.Length)];
 		}
 		else
 		{
-			ManString = man1[UnityEngine.Random.Range(0, man1.Length)];
+			ending = endingsSize0[UnityEngine.Random.Range(0, endingsSize0.Length)];
 		}
 
 		while(_NaderiHead) {
 			yield return null;
 			if(UpdateTime < Time.time)
 			{
-				if(STep == 0)
+				if(step == 0)
 				{
 					_Hands.SetRightHandMoveTarget(root._Bone.GetBone("front_hair01").go);
 					_Hands.SetRightHandState(HandScript.HandState.movetarget);
 					_Hands.SetRightHandPose(HandScript.RHandPose.naderi);
-					STep++;
+					step++;
 					UpdateTime = Time.time + 0.25f;
 				}
-				else if(STep == 1)
+				else if(step == 1)
 				{
 					_Hands.StartNaderi();
-					STep++;
+					step++;
 					UpdateTime = Time.time + 0.1f;
 				}
-				else if(STep == 2)
+				else if(step == 2)
 				{
 					root._Sound.PlayVoice(js5SndMap.VoiceMap.C06_ちゃーあq, 1f, 0f, false);
 					root._Face.SetFaceType(js5Face.JsFacePreset.半目寝ぼけ);
@@ -470,7 +470,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					                         new Vector3(150, 0, -20), 0.1f, "hips",
 					                         null);
 
-					STep++;
+					step++;
 
 					PressTime = UpdateTime = Time.time + Random.Range(0.5f, 2f);
 					PressStep = 0;
@@ -494,7 +494,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						_TargetRoot._Live.MyName = "[하무로뾰!!]";
 					}
 				}
-				else if(STep == 3)
+				else if(step == 3)
 				{
 					if(PressTime + 2f < Time.time)
 					{
@@ -504,11 +504,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							if(!_TargetRoot._Live.Daruma) 
 							{
 								if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[어딜 만지는 " + ManString;
+									_TargetRoot._Live.MyName = "[어딜 만지는 " + ending;
 								} else if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) {
-									_TargetRoot._Live.MyName = "[아야아야는 싫은 " + ManString;
+									_TargetRoot._Live.MyName = "[아야아야는 싫은 " + ending;
 								} else {
-									_TargetRoot._Live.MyName = "[쓰다듬어 주는 " + ManString;
+									_TargetRoot._Live.MyName = "[쓰다듬어 주는 " + ending;
 								}
 							} else {
 								_TargetRoot._Live.MyName = "[루빠모!?]";
@@ -520,11 +520,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							if(!_TargetRoot._Live.Daruma) 
 							{
 								if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[똥닌겐이 제법인 " + ManString;
+									_TargetRoot._Live.MyName = "[똥닌겐이 제법인 " + ending;
 								} else if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) {
-									_TargetRoot._Live.MyName = "[좀 힘든 " + ManString;
+									_TargetRoot._Live.MyName = "[좀 힘든 " + ending;
 								} else {
-									_TargetRoot._Live.MyName = "[기분 좋은 " + ManString;
+									_TargetRoot._Live.MyName = "[기분 좋은 " + ending;
 								}
 							} else {
 								_TargetRoot._Live.MyName = "[메빠소?!]";
@@ -536,11 +536,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 							if(!_TargetRoot._Live.Daruma) 
 							{
 								if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲) {
-									_TargetRoot._Live.MyName = "[와타시에게 메로메로된 " + ManString;
+									_TargetRoot._Live.MyName = "[와타시에게 메로메로된 " + ending;
 								} else if(root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) {
-									_TargetRoot._Live.MyName = "[이제.. 다메 " + ManString;
+									_TargetRoot._Live.MyName = "[이제.. 다메 " + ending;
 								} else {
-									_TargetRoot._Live.MyName = "[좀 더 해주시는 " + ManString;
+									_TargetRoot._Live.MyName = "[좀 더 해주시는 " + ending;
 								}
 							} else {
 								_TargetRoot._Live.MyName = "[하무라뾰? 루빠모! 메빠소!?]";
@@ -631,12 +631,12 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					if(PressStep == 4 && root._Live.JSBEhav == js5LiveMgr.JSBehavType.無垢) 
 					{
 						_TargetRoot._Live.MyName = _TargetRoot._Live.OrigName;
-						STep = 99;
+						step = 99;
 					}
 
 					UpdateTime = Time.time + 0.05f;
 				}
-				else if(STep == 99)
+				else if(step == 99)
 				{
 					//승천!
 					root._Sound.PlayEffect(0, js5SndMap.EffectMap.SE29_Pakin, 0, 0);
