@@ -15,11 +15,6 @@ public partial class js5HangTargetMover : MonoBehaviour
 		float kubishimeNextTime = 0f;
 		float kubishimeHoldTime = 0.1f;
 		float stageStart = 0f;
-		root._Bone.GetBone("hips");
-		root._Bone.GetBone("spine");
-		root._Bone.GetBone("chest");
-		root._Bone.GetBone("neck");
-		root._Bone.GetBone("head");
 		bool first = false;
 		bool notHitPoints = false;
 		while (this._SpinHead)
@@ -207,11 +202,6 @@ public partial class js5HangTargetMover : MonoBehaviour
 		float kubishimeNextTime = 0f;
 		float kubishimeHoldTime = 0.1f;
 		float stageStart = 0f;
-		root._Bone.GetBone("hips");
-		root._Bone.GetBone("spine");
-		root._Bone.GetBone("chest");
-		root._Bone.GetBone("neck");
-		root._Bone.GetBone("head");
 		bool first = false;
 		bool notHitPoints = false;
 		while (this._SpinHead)

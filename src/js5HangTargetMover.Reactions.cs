@@ -98,15 +98,9 @@ public partial class js5HangTargetMover : MonoBehaviour
 
     public IEnumerator MoveHead(js5Root root) { //대가리잡고 꺽기
         float LeftArmAngle = 40, RightArmAngle = 40, LeftLegAngle = 150, RightLegAngle = -150;//손따로놀고 발이나 팔이나 같이휘두름
-        float SwapTime = 2.5f; int angleno = 0;
+        float headSwing = 2.5f; int angleno = 0;
         float nexttime = 0; float dtime = 0.1f;
         float stagetime = 0; //단계 시작 시각
-
-        var Hips  = root._Bone.GetBone("hips");  //뼈대찾기
-        var Spine  = root._Bone.GetBone("spine");
-        var Chest  = root._Bone.GetBone("chest");
-        var Neck  = root._Bone.GetBone("neck");
-        var Head  = root._Bone.GetBone("head");
 
         bool firsttime = false, finished=false, released = false;
         while (_SpinHead){
@@ -150,7 +144,7 @@ public partial class js5HangTargetMover : MonoBehaviour
                         root._BC.RotateBoneLocal("thigh.L", new Vector3(LeftLegAngle, 0, 0), dtime, "hips");
                         root._BC.RotateBoneLocal("thigh.R", new Vector3(RightLegAngle, 0, 0), dtime, "hips");
 
-                        SwapTime *= -1f;
+                        headSwing *= -1f;
                         LeftLegAngle *= -1; RightLegAngle *= -1; LeftArmAngle *= -1; RightArmAngle *= -1;
                         nexttime = Time.time + dtime;//주기
 
@@ -174,7 +168,7 @@ public partial class js5HangTargetMover : MonoBehaviour
                         root._BC.RotateBoneLocal("thigh.L", new Vector3(LeftLegAngle, 0, 0), dtime, "hips");
                         root._BC.RotateBoneLocal("thigh.R", new Vector3(RightLegAngle, 0, 0), dtime, "hips");
 
-                        SwapTime *= -1f;
+                        headSwing *= -1f;
                         LeftLegAngle *= -1; RightLegAngle *= -1; LeftArmAngle *= -1; RightArmAngle *= -1;
                         nexttime = Time.time + dtime;//주기
 
