@@ -1,4 +1,4 @@
-using Kame_BDTask;
+using BehaviorDesigner.Runtime.Tasks;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

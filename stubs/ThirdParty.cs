@@ -65,7 +65,6 @@ namespace BehaviorDesigner.Runtime { internal static class NamespaceMarker { } }
 namespace BehaviorDesigner.Runtime.Tasks { internal static class NamespaceMarker { } }
 namespace MovementEffects { internal static class NamespaceMarker { } }
 namespace AnimationOrTween { internal static class NamespaceMarker { } }
-namespace Kame_BDTask { internal static class NamespaceMarker { } }
 
 // the game's spring bone (hair, skirt): holds its settings
 public class SpringBone : MonoBehaviour
