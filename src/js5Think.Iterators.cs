@@ -5,41 +5,41 @@ using BehaviorDesigner.Runtime;
 
 public partial class js5Think : MonoBehaviour
 {
-	private sealed partial class es : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed partial class BedSleepIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
-		private int bhq;
+		private int state;
 
-		private object bhr;
+		private object current;
 
-		public js5Think bhs;
+		public js5Think owner;
 
-		private string[] bht;
+		private string[] poses;
 
-		private int[] bhu;
+		private int[] poseSides;
 
-		private float bhv;
+		private float wakeTime;
 
-		private float bhw;
+		private float sleepWait;
 
-		private js5SndMap.VoiceMap[] bhx;
+		private js5SndMap.VoiceMap[] walkVoices;
 
-		private float bhy;
+		private float walkStart;
 
-		private int bhz;
+		private int earTwitches;
 
 		[System.Diagnostics.DebuggerHidden]
 		void System.IDisposable.Dispose()
 		{
-			this.bhq = -1;
+			this.state = -1;
 		}
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.bhs;
-			switch (this.bhq)
+			js5Think think = this.owner;
+			switch (this.state)
 			{
 			case 0:
-				this.bhq = -1;
+				this.state = -1;
 				if (think._root._World.GetField(think._root._transform.position).name.StartsWith("TANK_") || think._root._Live.JSBEhav != js5LiveMgr.JSBehavType.優良)
 				{
 					return this.SitDown(think);
@@ -47,11 +47,11 @@ public partial class js5Think : MonoBehaviour
 				think._root._Face.SetFaceType(js5Face.JsFacePreset.半目寝ぼけ);
 				return this.MoveToBed(think);
 			case 1:
-				this.bhq = -1;
+				this.state = -1;
 				return this.MoveToBed(think);
 			case 2:
-				this.bhq = -1;
-				this.bhx = new js5SndMap.VoiceMap[]
+				this.state = -1;
+				this.walkVoices = new js5SndMap.VoiceMap[]
 				{
 					js5SndMap.VoiceMap.C05_ちゃーd,
 					js5SndMap.VoiceMap.TE08_手ーd,
@@ -59,11 +59,11 @@ public partial class js5Think : MonoBehaviour
 					js5SndMap.VoiceMap.none,
 					js5SndMap.VoiceMap.none
 				};
-				this.bhy = UnityEngine.Time.time;
+				this.walkStart = UnityEngine.Time.time;
 				return this.WaitForBed(think);
 			case 3:
-				this.bhq = -1;
-				think._root._Sound.PlayVoiceRandom(this.bhx, new float[]
+				this.state = -1;
+				think._root._Sound.PlayVoiceRandom(this.walkVoices, new float[]
 				{
 					0.1f,
 					0.1f,
@@ -71,38 +71,38 @@ public partial class js5Think : MonoBehaviour
 					0.1f,
 					0.1f
 				}, 0f, false);
-				if (this.bhy + 4f < UnityEngine.Time.time && think._root._Live.JSBEhav == js5LiveMgr.JSBehavType.Okay)
+				if (this.walkStart + 4f < UnityEngine.Time.time && think._root._Live.JSBEhav == js5LiveMgr.JSBehavType.Okay)
 				{
 					think._root._Ghost.AttackJS("chest", think._root._Bone.GetBone("chest").tr.forward * 1.5f + UnityEngine.Vector3.up, 0f, js5SndMap.VoiceMap.HY17_テスッe_弱);
-					think._root.AbotOfCo("[Think]SleepAction KOKE " + this.bhy + ":" + UnityEngine.Time.time);
+					think._root.AbotOfCo("[Think]SleepAction KOKE " + this.walkStart + ":" + UnityEngine.Time.time);
 					return false;
 				}
 				return this.WaitForBed(think);
 			case 4:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._SoptTurn.SetTurnLookAt(think._root._World.GetJSBedTurnPoint(), null);
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.5f), 5);
 			case 5:
-				this.bhq = -1;
-				this.bhx = null;
+				this.state = -1;
+				this.walkVoices = null;
 				return this.SitDown(think);
 			case 6:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._Anim.MakeTransition("rig|Osuwari", 0, null);
 				return this.WaitSittingBeforeSleep(think);
 			case 7:
-				this.bhq = -1;
+				this.state = -1;
 				return this.WaitSittingBeforeSleep(think);
 			case 8:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._HLC.SetTarget(null, 0f, 0.1f);
 				think._root._Emotion.SetEyeType(js5Emotion.EyeType.閉じ, 1f);
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.5f), 9);
 			case 9:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._Emotion.EarAngle(90f);
 				think._root._Emotion.SetMouse(0f, 1f, 0f, 1f);
-				this.bht = new string[]
+				this.poses = new string[]
 				{
 					"AomukeNeteru",
 					"AomukeNeteru2",
@@ -112,22 +112,22 @@ public partial class js5Think : MonoBehaviour
 					"YokomukiNeteru",
 					"YokomukiNeteru"
 				};
-				this.bhu = new int[] { 0, 1, 1, -1, -1, 1, -1 };
-				think._root._Anim.MakeTransition(this.bht[0], 0, null);
+				this.poseSides = new int[] { 0, 1, 1, -1, -1, 1, -1 };
+				think._root._Anim.MakeTransition(this.poses[0], 0, null);
 				think._root._Events._NeikiTes = true;
 				think._root._Anim.SetLayerWeight(1, 0f);
 				think._root._Live.LiveStatValue = js5LiveMgr.LiveStat.sleep;
-				this.bhv = UnityEngine.Time.time + UnityEngine.Random.Range(30f, 60f);
-				this.bhw = 1f;
+				this.wakeTime = UnityEngine.Time.time + UnityEngine.Random.Range(30f, 60f);
+				this.sleepWait = 1f;
 				return this.Sleep(think);
 			case 10:
 			{
-				this.bhq = -1;
+				this.state = -1;
 				int roll = UnityEngine.Random.Range(0, 10);
 				if (roll == 3 || roll == 5 || roll == 6)
 				{
 					int pose = UnityEngine.Random.Range(0, 7);
-					think._root._Anim.MakeTransition(this.bht[pose], this.bhu[pose], null);
+					think._root._Anim.MakeTransition(this.poses[pose], this.poseSides[pose], null);
 				}
 				if (roll == 0)
 				{
@@ -141,40 +141,40 @@ public partial class js5Think : MonoBehaviour
 				{
 					think._root._UM.FireAtOnce();
 				}
-				think._root._Live.Tired -= 15f * this.bhw;
+				think._root._Live.Tired -= 15f * this.sleepWait;
 				return this.Sleep(think);
 			}
 			case 11:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._Anim.SetLayerWeight(1, 1f);
 				think._root._Events._NeikiTes = false;
 				think._root._Live.LiveStatValue = js5LiveMgr.LiveStat.awake;
-				think._root._Anim.MakeTransition(this.bht[0], 0, null);
+				think._root._Anim.MakeTransition(this.poses[0], 0, null);
 				think._root._Emotion.SetEyeType(js5Emotion.EyeType.半閉じ, 1f);
 				think._root._Sound.PlayVoice(js5SndMap.VoiceMap.C02_茶q, 0f, 0f, false);
 				return this.Suspend(new UnityEngine.WaitForSeconds(1f), 12);
 			case 12:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._Anim.MakeTransition("rig|Osuwari", 0, null);
 				return this.WaitSittingAfterSleep(think);
 			case 13:
-				this.bhq = -1;
+				this.state = -1;
 				return this.WaitSittingAfterSleep(think);
 			case 14:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._Emotion.EarAngle(90f);
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.1f), 15);
 			case 15:
-				this.bhq = -1;
-				this.bhz++;
+				this.state = -1;
+				this.earTwitches++;
 				return this.TwitchEars(think);
 			case 16:
-				this.bhq = -1;
+				this.state = -1;
 				think._root._Sound.PlayVoice(js5SndMap.VoiceMap.TCA06_手っ茶ー, 0f, 0f, false);
 				think._root._Face.SetFaceType(js5Face.JsFacePreset.笑顔小);
 				return this.Suspend(new UnityEngine.WaitForSeconds(1f), 17);
 			case 17:
-				this.bhq = -1;
+				this.state = -1;
 				think._CapColl.radius = 0.13f;
 				think._root._Emotion.SetMouse(0f, 0.5f, 0f, 1f);
 				think._root._Anim.MakeTransition("rig|Moving", 0, null);
@@ -188,8 +188,8 @@ public partial class js5Think : MonoBehaviour
 
 		private bool Suspend(object value, int nextState)
 		{
-			this.bhr = value;
-			this.bhq = nextState;
+			this.current = value;
+			this.state = nextState;
 			return true;
 		}
 
@@ -232,17 +232,17 @@ public partial class js5Think : MonoBehaviour
 			{
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.1f), 7);
 			}
-			es.LookAtPlayer(think);
+			BedSleepIterator.LookAtPlayer(think);
 			think._root._Sound.PlayVoice(js5SndMap.VoiceMap.TCA08_手茶r, 0f, 0f, false);
 			return this.Suspend(new UnityEngine.WaitForSeconds(0.5f), 8);
 		}
 
 		private bool Sleep(js5Think think)
 		{
-			if (this.bhv > UnityEngine.Time.time)
+			if (this.wakeTime > UnityEngine.Time.time)
 			{
-				this.bhw = UnityEngine.Random.Range(1f, 1f + (this.bhv - UnityEngine.Time.time) / 2f);
-				return this.Suspend(new UnityEngine.WaitForSeconds(this.bhw), 10);
+				this.sleepWait = UnityEngine.Random.Range(1f, 1f + (this.wakeTime - UnityEngine.Time.time) / 2f);
+				return this.Suspend(new UnityEngine.WaitForSeconds(this.sleepWait), 10);
 			}
 			return this.Suspend(new UnityEngine.WaitForSeconds(1f), 11);
 		}
@@ -253,15 +253,15 @@ public partial class js5Think : MonoBehaviour
 			{
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.1f), 13);
 			}
-			es.LookAtPlayer(think);
-			this.bhz = 0;
+			BedSleepIterator.LookAtPlayer(think);
+			this.earTwitches = 0;
 			return this.TwitchEars(think);
 		}
 
 		private bool TwitchEars(js5Think think)
 		{
 			think._root._Emotion.EarAngle(0f);
-			if (this.bhz < 3)
+			if (this.earTwitches < 3)
 			{
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.1f), 14);
 			}
@@ -273,7 +273,7 @@ public partial class js5Think : MonoBehaviour
 			[System.Diagnostics.DebuggerHidden]
 			get
 			{
-				return this.bhr;
+				return this.current;
 			}
 		}
 
@@ -288,23 +288,23 @@ public partial class js5Think : MonoBehaviour
 			[System.Diagnostics.DebuggerHidden]
 			get
 			{
-				return this.bhr;
+				return this.current;
 			}
 		}
 	}
 
-	private sealed class et : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed class EatLoggingIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
 		private int state;
 
 		private object current;
 
-		public js5Think bic;
+		public js5Think owner;
 
 		private float eatWait;
 
 		[System.Diagnostics.DebuggerHidden]
-		public et(int state)
+		public EatLoggingIterator(int state)
 		{
 			this.state = state;
 		}
@@ -316,7 +316,7 @@ public partial class js5Think : MonoBehaviour
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.bic;
+			js5Think think = this.owner;
 			switch (this.state)
 			{
 			case 0:
@@ -421,18 +421,18 @@ public partial class js5Think : MonoBehaviour
 		}
 	}
 
-	private sealed class eu : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed class EatIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
 		private int state;
 
 		private object current;
 
-		public js5Think big;
+		public js5Think owner;
 
 		private float eatWait;
 
 		[System.Diagnostics.DebuggerHidden]
-		public eu(int state)
+		public EatIterator(int state)
 		{
 			this.state = state;
 		}
@@ -444,7 +444,7 @@ public partial class js5Think : MonoBehaviour
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.big;
+			js5Think think = this.owner;
 			switch (this.state)
 			{
 			case 0:
@@ -547,18 +547,18 @@ public partial class js5Think : MonoBehaviour
 		}
 	}
 
-	private sealed class ev : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed class FarewellIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
 		private int state;
 
 		private object current;
 
-		public js5Think bik;
+		public js5Think owner;
 
 		private UnityEngine.Vector3 walkTarget;
 
 		[System.Diagnostics.DebuggerHidden]
-		public ev(int state)
+		public FarewellIterator(int state)
 		{
 			this.state = state;
 		}
@@ -570,7 +570,7 @@ public partial class js5Think : MonoBehaviour
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.bik;
+			js5Think think = this.owner;
 			switch (this.state)
 			{
 			case 0:
@@ -685,18 +685,18 @@ public partial class js5Think : MonoBehaviour
 		}
 	}
 
-	private sealed class ew : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed class LastWalkVoiceIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
 		private int state;
 
 		private object current;
 
-		public js5Think bio;
+		public js5Think owner;
 
 		private UnityEngine.Vector3 walkTarget;
 
 		[System.Diagnostics.DebuggerHidden]
-		public ew(int state)
+		public LastWalkVoiceIterator(int state)
 		{
 			this.state = state;
 		}
@@ -708,7 +708,7 @@ public partial class js5Think : MonoBehaviour
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.bio;
+			js5Think think = this.owner;
 			switch (this.state)
 			{
 			case 0:
@@ -811,18 +811,18 @@ public partial class js5Think : MonoBehaviour
 		}
 	}
 
-	private sealed class ex : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed class LastWalkPoseIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
 		private int state;
 
 		private object current;
 
-		public js5Think bis;
+		public js5Think owner;
 
 		private UnityEngine.Vector3 walkTarget;
 
 		[System.Diagnostics.DebuggerHidden]
-		public ex(int state)
+		public LastWalkPoseIterator(int state)
 		{
 			this.state = state;
 		}
@@ -834,7 +834,7 @@ public partial class js5Think : MonoBehaviour
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.bis;
+			js5Think think = this.owner;
 			switch (this.state)
 			{
 			case 0:
@@ -949,20 +949,20 @@ public partial class js5Think : MonoBehaviour
 		}
 	}
 
-	private sealed partial class ey : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
+	private sealed partial class PlayerAppealIterator : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
 	{
-		private int biu;
+		private int state;
 
-		private object biv;
+		private object current;
 
-		public js5Think biw;
+		public js5Think owner;
 
-		private UnityEngine.Vector3 bix;
+		private UnityEngine.Vector3 walkTarget;
 
 		[System.Diagnostics.DebuggerHidden]
-		public ey(int state)
+		public PlayerAppealIterator(int state)
 		{
-			this.biu = state;
+			this.state = state;
 		}
 
 		[System.Diagnostics.DebuggerHidden]
@@ -972,34 +972,34 @@ public partial class js5Think : MonoBehaviour
 
 		bool System.Collections.IEnumerator.MoveNext()
 		{
-			js5Think think = this.biw;
-			switch (this.biu)
+			js5Think think = this.owner;
+			switch (this.state)
 			{
 			case 0:
-				this.biu = -1;
+				this.state = -1;
 				return this.Suspend(null, 1);
 			case 1:
-				this.biu = -1;
+				this.state = -1;
 				if (think._root._Live.LiveStatValue != js5LiveMgr.LiveStat.awake)
 				{
 					return this.Finish(think);
 				}
-				this.bix = think._root._World.GetPlayer(null).transform.position;
-				this.bix += think._root._World.GetPlayer(null).transform.forward;
+				this.walkTarget = think._root._World.GetPlayer(null).transform.position;
+				this.walkTarget += think._root._World.GetPlayer(null).transform.forward;
 				return this.WalkToPlayer(think);
 			case 2:
-				this.biu = -1;
+				this.state = -1;
 				return this.WalkToPlayer(think);
 			case 3:
-				this.biu = -1;
+				this.state = -1;
 				return this.Suspend(null, 4);
 			case 4:
 			case 5:
-				this.biu = -1;
+				this.state = -1;
 				return this.React(think);
 			case 6:
-				this.biu = -1;
-				this.bix = default(UnityEngine.Vector3);
+				this.state = -1;
+				this.walkTarget = default(UnityEngine.Vector3);
 				return this.Finish(think);
 			default:
 				return false;
@@ -1008,14 +1008,14 @@ public partial class js5Think : MonoBehaviour
 
 		private bool Suspend(object value, int nextState)
 		{
-			this.biv = value;
-			this.biu = nextState;
+			this.current = value;
+			this.state = nextState;
 			return true;
 		}
 
 		private bool WalkToPlayer(js5Think think)
 		{
-			if (!think._root._Think.SetMoveTarget(this.bix, 1f, false, true, 0.1f))
+			if (!think._root._Think.SetMoveTarget(this.walkTarget, 1f, false, true, 0.1f))
 			{
 				return this.Suspend(new UnityEngine.WaitForSeconds(0.1f), 2);
 			}
@@ -1072,7 +1072,7 @@ public partial class js5Think : MonoBehaviour
 			[System.Diagnostics.DebuggerHidden]
 			get
 			{
-				return this.biv;
+				return this.current;
 			}
 		}
 
@@ -1087,7 +1087,7 @@ public partial class js5Think : MonoBehaviour
 			[System.Diagnostics.DebuggerHidden]
 			get
 			{
-				return this.biv;
+				return this.current;
 			}
 		}
 	}

@@ -10,8 +10,8 @@ public partial class js5Think : MonoBehaviour{
         if (!this._DoBenkiAction)
         {
             this._DoBenkiAction = true;
-            bool downg = this._root._transform.position.y < this._root._World.GetBenkiPoint().transform.position.y && this._root._transform.position.z > this._root._World.GetBenkiPoint().transform.position.z;
-            if (downg)
+            bool belowBenki = this._root._transform.position.y < this._root._World.GetBenkiPoint().transform.position.y && this._root._transform.position.z > this._root._World.GetBenkiPoint().transform.position.z;
+            if (belowBenki)
             {
                 Vector3 startPos = this._root._transform.position;
                 for (float num = 0f; num < 1f; num += Time.deltaTime)
@@ -109,12 +109,12 @@ public partial class js5Think : MonoBehaviour{
                 this._root._Live.Namida = false;
             }
             yield return new WaitForSeconds(0.5f);
-            bool flag = false;
+            bool sliding = false;
             float moveval = 0f;
             while (true)
             {
                 yield return new WaitForSeconds(Mathf.Lerp(0f, 0.1f, this._root._Live.PersonalityValue));
-                if (flag)
+                if (sliding)
                 {
                     Vector3 position = this._root._transform.position;
                     position.z -= Time.deltaTime * (moveval / 2f);
@@ -174,7 +174,7 @@ public partial class js5Think : MonoBehaviour{
                     this._BenkiFallPos.y = this._root._transform.position.y;
                     moveval = (this._BenkiFallPos - this._root._transform.position).magnitude;
                     this._root.SetDeathType = js5Root.DeathType.benki;
-                    flag = true;
+                    sliding = true;
                     this._MyBenkiStep = this._BenkiStep;
                     break;
                 case Benki.BenkiStep.Sayonara:

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public partial class js5Think : MonoBehaviour
 {
-    private IEnumerator _aveTokuColorWhale()
+    private IEnumerator BenkiActionCoFixedVoices()
     {
         if (_DoBenkiAction)
         {
@@ -16,12 +16,12 @@ public partial class js5Think : MonoBehaviour
         if (_root._transform.position.y < _root._World.GetBenkiPoint().transform.position.y && _root._transform.position.z > _root._World.GetBenkiPoint().transform.position.z)
         {
             Vector3 _pos = _root._transform.position;
-            float _state = 0f;
-            while (_state < 1f)
+            float _progress = 0f;
+            while (_progress < 1f)
             {
-                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _state);
+                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _progress);
                 yield return null;
-                _state += Time.deltaTime;
+                _progress += Time.deltaTime;
             }
 
             _root._transform.position = _root._World.GetBenkiPoint().transform.position;
@@ -86,13 +86,13 @@ public partial class js5Think : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-        bool _getHit = false;
+        bool _sliding = false;
         float _fallMoveSpeed = 0f;
         while (true)
         {
             yield return new WaitForSeconds(Mathf.Lerp(0f, 0.1f, _root._Live.PersonalityValue));
 
-            if (_getHit)
+            if (_sliding)
             {
                 Vector3 _pos = _root._transform.position;
                 _pos.z -= Time.deltaTime * (_fallMoveSpeed / 2f);
@@ -135,7 +135,7 @@ public partial class js5Think : MonoBehaviour
                             _BenkiFallPos.y = _root._transform.position.y;
                             _fallMoveSpeed = (_BenkiFallPos - _root._transform.position).magnitude;
                             _root.SetDeathType = js5Root.DeathType.benki;
-                            _getHit = true;
+                            _sliding = true;
                             _MyBenkiStep = _BenkiStep;
                             break;
                         case Benki.BenkiStep.Sayonara:
@@ -155,7 +155,7 @@ public partial class js5Think : MonoBehaviour
         }
     }
 
-    private IEnumerator _aveTokuCoronaRock()
+    private IEnumerator BenkiActionCoGoodVoiceBySize()
     {
         if (_DoBenkiAction)
         {
@@ -167,12 +167,12 @@ public partial class js5Think : MonoBehaviour
         if (_root._transform.position.y < _root._World.GetBenkiPoint().transform.position.y && _root._transform.position.z > _root._World.GetBenkiPoint().transform.position.z)
         {
             Vector3 _pos = _root._transform.position;
-            float _state = 0f;
-            while (_state < 1f)
+            float _progress = 0f;
+            while (_progress < 1f)
             {
-                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _state);
+                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _progress);
                 yield return null;
-                _state += Time.deltaTime;
+                _progress += Time.deltaTime;
             }
 
             _root._transform.position = _root._World.GetBenkiPoint().transform.position;
@@ -254,13 +254,13 @@ public partial class js5Think : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-        bool _getHit = false;
+        bool _sliding = false;
         float _fallMoveSpeed = 0f;
         while (true)
         {
             yield return new WaitForSeconds(Mathf.Lerp(0f, 0.1f, _root._Live.PersonalityValue));
 
-            if (_getHit)
+            if (_sliding)
             {
                 Vector3 _pos = _root._transform.position;
                 _pos.z -= Time.deltaTime * (_fallMoveSpeed / 2f);
@@ -303,7 +303,7 @@ public partial class js5Think : MonoBehaviour
                             _BenkiFallPos.y = _root._transform.position.y;
                             _fallMoveSpeed = (_BenkiFallPos - _root._transform.position).magnitude;
                             _root.SetDeathType = js5Root.DeathType.benki;
-                            _getHit = true;
+                            _sliding = true;
                             _MyBenkiStep = _BenkiStep;
                             break;
                         case Benki.BenkiStep.Sayonara:
@@ -323,7 +323,7 @@ public partial class js5Think : MonoBehaviour
         }
     }
 
-    private IEnumerator _aveTokuTruthKetchupBlond()
+    private IEnumerator BenkiActionCoVoicesBySize()
     {
         if (_DoBenkiAction)
         {
@@ -335,12 +335,12 @@ public partial class js5Think : MonoBehaviour
         if (_root._transform.position.y < _root._World.GetBenkiPoint().transform.position.y && _root._transform.position.z > _root._World.GetBenkiPoint().transform.position.z)
         {
             Vector3 _pos = _root._transform.position;
-            float _state = 0f;
-            while (_state < 1f)
+            float _progress = 0f;
+            while (_progress < 1f)
             {
-                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _state);
+                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _progress);
                 yield return null;
-                _state += Time.deltaTime;
+                _progress += Time.deltaTime;
             }
 
             _root._transform.position = _root._World.GetBenkiPoint().transform.position;
@@ -434,13 +434,13 @@ public partial class js5Think : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-        bool _getHit = false;
+        bool _sliding = false;
         float _fallMoveSpeed = 0f;
         while (true)
         {
             yield return new WaitForSeconds(Mathf.Lerp(0f, 0.1f, _root._Live.PersonalityValue));
 
-            if (_getHit)
+            if (_sliding)
             {
                 Vector3 _pos = _root._transform.position;
                 _pos.z -= Time.deltaTime * (_fallMoveSpeed / 2f);
@@ -490,7 +490,7 @@ public partial class js5Think : MonoBehaviour
                             _BenkiFallPos.y = _root._transform.position.y;
                             _fallMoveSpeed = (_BenkiFallPos - _root._transform.position).magnitude;
                             _root.SetDeathType = js5Root.DeathType.benki;
-                            _getHit = true;
+                            _sliding = true;
                             _MyBenkiStep = _BenkiStep;
                             break;
                         case Benki.BenkiStep.Sayonara:
@@ -510,7 +510,7 @@ public partial class js5Think : MonoBehaviour
         }
     }
 
-    private IEnumerator _aveTokuVenusAntarctica()
+    private IEnumerator BenkiActionCoWaitAfterStep()
     {
         if (_DoBenkiAction)
         {
@@ -522,12 +522,12 @@ public partial class js5Think : MonoBehaviour
         if (_root._transform.position.y < _root._World.GetBenkiPoint().transform.position.y && _root._transform.position.z > _root._World.GetBenkiPoint().transform.position.z)
         {
             Vector3 _pos = _root._transform.position;
-            float _state = 0f;
-            while (_state < 1f)
+            float _progress = 0f;
+            while (_progress < 1f)
             {
-                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _state);
+                _root._transform.position = Vector3.Lerp(_pos, _root._World.GetBenkiPoint().transform.position, _progress);
                 yield return null;
-                _state += Time.deltaTime;
+                _progress += Time.deltaTime;
             }
 
             _root._transform.position = _root._World.GetBenkiPoint().transform.position;
@@ -609,11 +609,11 @@ public partial class js5Think : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-        bool _getHit = false;
+        bool _sliding = false;
         float _fallMoveSpeed = 0f;
         while (true)
         {
-            if (_getHit)
+            if (_sliding)
             {
                 Vector3 _pos = _root._transform.position;
                 _pos.z -= Time.deltaTime * (_fallMoveSpeed / 2f);
@@ -656,7 +656,7 @@ public partial class js5Think : MonoBehaviour
                             _BenkiFallPos.y = _root._transform.position.y;
                             _fallMoveSpeed = (_BenkiFallPos - _root._transform.position).magnitude;
                             _root.SetDeathType = js5Root.DeathType.benki;
-                            _getHit = true;
+                            _sliding = true;
                             _MyBenkiStep = _BenkiStep;
                             break;
                         case Benki.BenkiStep.Sayonara:
