@@ -10,7 +10,7 @@ public partial class js5Think : MonoBehaviour {
 		float	speed;
 		float	timeout=0.0f;
 
-		float	appelaTime = Time.time;
+		float	appealTime = Time.time;
 
 		while(_InBalcony){
 			js5World.GameField	gf=_root._Live.GetMyField(false);
@@ -78,7 +78,7 @@ public partial class js5Think : MonoBehaviour {
 					_root._HLC.SetTarget(null,0.0f,0.1f);
 					_root._Face.SetFaceType(js5Face.JsFacePreset.泣き);
 					_root._Emotion.Namida(true);
-					if(appelaTime+20.0f> Time.time){
+					if(appealTime+20.0f> Time.time){
           					_root._Anim.MakeTransition("NakiStand");
 					}else{
           					_root._Anim.MakeTransition("NakiSuwari");
@@ -108,7 +108,7 @@ public partial class js5Think : MonoBehaviour {
 					}
 				}
 				if(_root._Live.JSBEhav==js5LiveMgr.JSBehavType.暴力){
-					if(appelaTime+20.0f> Time.time){
+					if(appealTime+20.0f> Time.time){
 						_root._HLC.SetTarget(_root._World.GetPlayerEye(),0.0f,0.1f);
 						_root._Face.SetFaceType(js5Face.JsFacePreset.苦痛小);
 					}else{
@@ -388,7 +388,7 @@ public partial class js5Think : MonoBehaviour {
 									yield return null;
 								}while(_root._AIC.IsArrived()==false);
 								if(_root._World.PlayerArea=="ROOM"){
-									yield return new WaitForSeconds(1.7f+h11(1.5f));
+									yield return new WaitForSeconds(1.7f+RandomPlusMinus(1.5f));
 									CollisionMarker	cols=_root._Sensor.Forward.transform.GetComponent<CollisionMarker>();
 									if(cols!=null && cols._ObjectType!=null){
 										switch(cols._ObjectType.name){
@@ -418,7 +418,7 @@ public partial class js5Think : MonoBehaviour {
 							if(gf.name!="LDK_R"){
 								if(Mathf.Abs(_root._transform.position.x-GameObject.Find("BENKI_FALL_POS").transform.position.x)<1.2f){
 									_root._HLC.SetTarget(null, 0, 0);
-									yield return new WaitForSeconds(1.7f+h1(1.3f)+h1(1.5f));
+									yield return new WaitForSeconds(1.7f+RandomUpTo(1.3f)+RandomUpTo(1.5f));
 									if(BStep==Benki.BenkiStep.approach_dash){
 										_root._Sound.PlayVoice(js5SndMap.VoiceMap.HY08_チャーーーq, 0.5f, 0.0f, false);
 										BStep=Benki.BenkiStep.none;
@@ -430,7 +430,7 @@ public partial class js5Think : MonoBehaviour {
 									_root._HLC.SetTarget(_root._World.GetPlayerEye(), 0, 0.1f);
 									yield return new WaitForSeconds(0.2f);
 									_root._HLC.SetTarget(null, 0, 0);
-									yield return new WaitForSeconds(1.3f+h1(1.5f));
+									yield return new WaitForSeconds(1.3f+RandomUpTo(1.5f));
 									collided=true;
 									break;
 								}
@@ -649,18 +649,18 @@ public partial class js5Think : MonoBehaviour {
 		GameObject		target=null;
 		js5ItemObject		io=null;
 		float			distance=100.0f;
-		float			do1;
+		float			sqrDist;
 
 		for(int c1=0;c1<_Konpeito.Count;c1++){
 			if(_Konpeito[c1]==null) continue;
 
-			do1 = (_Konpeito[c1].transform.position-_root._transform.position).sqrMagnitude;
-			if(distance>do1){
+			sqrDist = (_Konpeito[c1].transform.position-_root._transform.position).sqrMagnitude;
+			if(distance>sqrDist){
 				io=_Konpeito[c1].GetComponent<js5ItemObject>();
 				if(io.GetPositioner().CheckOwner()){
 					continue;
 				}else{
-					distance=do1;
+					distance=sqrDist;
 					target=_Konpeito[c1];
 				}
 			}
@@ -1033,7 +1033,7 @@ public partial class js5Think : MonoBehaviour {
 	IEnumerator	cTakeFood2(){
 		float	timeout=Time.time+0.2f;
 		float	dist;
-		float	distTity;
+		float	foodDist;
 		bool	have;
 
 		do{
@@ -1064,8 +1064,8 @@ public partial class js5Think : MonoBehaviour {
 
 		have=false;
 		do{
-			distTity=Vector3.SqrMagnitude(_LockTargetObject.transform.position-_root._transform.position);
-			if(Input.GetKeyDown(KeyCode.M) && distTity<=dist){
+			foodDist=Vector3.SqrMagnitude(_LockTargetObject.transform.position-_root._transform.position);
+			if(Input.GetKeyDown(KeyCode.M) && foodDist<=dist){
 				have=true;
 				CatchFood();
 				yield break;
@@ -1081,15 +1081,15 @@ public partial class js5Think : MonoBehaviour {
 		GameObject			go=null;
 		js5ItemObject	io=null;
 		float				distance=100.0f;
-		float				do1;
+		float				sqrDist;
 
 		for(int c1=0;c1<_Konpeito.Count;c1++){
 			if(_Konpeito[c1]==null){
 				continue;
 			}
 
-			do1 = (_Konpeito[c1].transform.position-_root._transform.position).sqrMagnitude;
-			if(distance>do1){
+			sqrDist = (_Konpeito[c1].transform.position-_root._transform.position).sqrMagnitude;
+			if(distance>sqrDist){
 				if(NoReservedOnly){
 					io=_Konpeito[c1].GetComponent<js5ItemObject>();
 					if(io.GetPositioner().CheckOwner()){
@@ -1097,7 +1097,7 @@ public partial class js5Think : MonoBehaviour {
 						continue;
 					}
 				}
-				distance=do1;
+				distance=sqrDist;
 				go=_Konpeito[c1];
 			}
 		}
@@ -1129,15 +1129,15 @@ public partial class js5Think : MonoBehaviour {
 		GameObject			go=null;
 		js5ItemObject	io=null;
 		float				distance=100.0f;
-		float				do1;
+		float				sqrDist;
 
 		for(int c1=0;c1<_Food.Count;c1++){
 			if(_Food[c1]==null){
 				continue;
 			}
 
-			do1 = (_Food[c1].transform.position-_root._transform.position).sqrMagnitude;
-			if(distance>do1){
+			sqrDist = (_Food[c1].transform.position-_root._transform.position).sqrMagnitude;
+			if(distance>sqrDist){
 				if(NoReservedOnly){
 					io=_Food[c1].GetComponent<js5ItemObject>();
 					if(io.GetPositioner().CheckOwner()){
@@ -1145,7 +1145,7 @@ public partial class js5Think : MonoBehaviour {
 						continue;
 					}
 				}
-				distance=do1;
+				distance=sqrDist;
 				go=_Food[c1];
 			}
 		}
@@ -1632,8 +1632,8 @@ public partial class js5Think : MonoBehaviour {
 			}
 
 			if(_root._Anim.GetCurrentStateName().IndexOf("rig|NemuruNormal")!=-1 || _root._Anim.GetCurrentStateName().IndexOf("rig|Syagamikomi")!=-1){
-				float		DoResult;
-				float		dot;
+				float		fieldDist;
+				float		sqrDist;
 				Vector3	v;
 				_root._Live.LiveStatValue=js5LiveMgr.LiveStat.sleep;
 				_root._Events._NeikiTes=true;
@@ -1661,8 +1661,8 @@ public partial class js5Think : MonoBehaviour {
 						Mathf.Abs(ab.y-Mathf.Abs(fields[fi].vectors.min.z)));
 						for(int c8=0;c8<16;c8++){
 							v=new Vector3(fields[fi].vectors.min.x+Random.Range(0,(int)cd.x),_root._transform.position.y,fields[fi].vectors.min.z+Random.Range(0,(int)cd.y));
-							DoResult=fields[fi].CheckDistance(v,0.2f);
-							if(DoResult<0.0f && fields[fi].FindID(v)>=0){
+							fieldDist=fields[fi].CheckDistance(v,0.2f);
+							if(fieldDist<0.0f && fields[fi].FindID(v)>=0){
 								Vector3	ip=fields[fi].GetIndexPoint(fields[fi].FindID(v));
 								if(IsOneWayStair(new Vector3(v.x,_root._transform.position.y,v.z))){
 									v=new Vector3((Mathf.Lerp(fields[fi].vectors.min.x,fields[fi].vectors.max.x,Random.Range(0,100)*0.01f)),_root._transform.position.y,fields[fi].vectors.min.z);
@@ -1684,8 +1684,8 @@ public partial class js5Think : MonoBehaviour {
 					}
 					
 					v=_root._World.GetRandomPoint(fields[fi].name);
-					DoResult=fields[fi].CheckDistance(v,0.2f);
-					if(DoResult<0.0f){
+					fieldDist=fields[fi].CheckDistance(v,0.2f);
+					if(fieldDist<0.0f){
 					  int	fidx=fields[fi].FindID(v);
 					  if(fidx>=0){
 						Vector3	ip=fields[fi].GetIndexPoint(fidx);
@@ -1705,10 +1705,10 @@ public partial class js5Think : MonoBehaviour {
 
 				do{
 					if(CheckDanger())	yield break;
-					dot=Vector3.SqrMagnitude(_root._transform.position-v);
-					if(dot>(2.5f*2.5f))	_root._AIC.AgentSpeed=1.5f;
-					else	if(dot>(2f*2f))	_root._AIC.AgentSpeed=1.25f;
-					else	if(dot>(0.5f*0.5f))	_root._AIC.AgentSpeed=1.1f;
+					sqrDist=Vector3.SqrMagnitude(_root._transform.position-v);
+					if(sqrDist>(2.5f*2.5f))	_root._AIC.AgentSpeed=1.5f;
+					else	if(sqrDist>(2f*2f))	_root._AIC.AgentSpeed=1.25f;
+					else	if(sqrDist>(0.5f*0.5f))	_root._AIC.AgentSpeed=1.1f;
 					else{
 						_root._AIC.AgentSpeed=0.98f;
 						yield return new WaitForSeconds(0.04f);
@@ -1928,11 +1928,11 @@ public partial class js5Think : MonoBehaviour {
 		return	_root.Look(target,time);
 	}
 	//	0〜wの揺らぎ
-	private	float	h1(float w){
+	private	float	RandomUpTo(float w){
 		return	Random.Range(0.0f,w);
 	}
 	//	-w〜wの揺らぎ
-	private	float	h11(float w){
+	private	float	RandomPlusMinus(float w){
 		return	Random.Range(-w,w);
 	}
 	private	bool	IsBalconyArea(){

@@ -42,12 +42,12 @@ public partial class js5Think : MonoBehaviour
 			if ( _root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲 ) {
 				_root._Face.SetFaceType ( js5Face.JsFacePreset.テチチ );
 			}
-			float ruldist = Mathf.Lerp ( 1.50f , 2.0f , _root._Live.PersonalityValue );
+			float walkSpeed = Mathf.Lerp ( 1.50f , 2.0f , _root._Live.PersonalityValue );
 			if ( _root._Live.JSBEhav == js5LiveMgr.JSBehavType.野生 ) {
-				ruldist = UnityEngine.Random.Range ( 0.8f , 1.0f );
+				walkSpeed = UnityEngine.Random.Range ( 0.8f , 1.0f );
 			}
 			if ( _root._Live.JSBEhav == js5LiveMgr.JSBehavType.糞蟲 ) {
-				ruldist = UnityEngine.Random.Range ( 0.5f , 1.2f );
+				walkSpeed = UnityEngine.Random.Range ( 0.5f , 1.2f );
 			}
 			var arrived = false;
 			while ( !arrived ) {
@@ -58,7 +58,7 @@ public partial class js5Think : MonoBehaviour
 				}
 				Vector3 playerpos = _root._World.GetPlayer ( null ).transform.position;
 				playerpos += _root._World.GetPlayer ( null ).transform.forward;
-				while ( !SetMoveTarget ( playerpos , ruldist , false , true , 0.1f ) ) {
+				while ( !SetMoveTarget ( playerpos , walkSpeed , false , true , 0.1f ) ) {
 					yield return new WaitForSeconds ( 0.1f );
 				}
 				yield return null;
@@ -154,9 +154,9 @@ public partial class js5Think : MonoBehaviour
 					break;
 				}
 				var angl = Quaternion.AngleAxis ( UnityEngine.Random.Range ( -30.0f , 30.0f ) , Vector3.up );
-				Vector3 dimpos = angl * _root._World.GetPlayer ( null ).transform.forward * keepdist + _root._transform.position;
+				Vector3 escapePos = angl * _root._World.GetPlayer ( null ).transform.forward * keepdist + _root._transform.position;
 				if ( _root._Sensor.Wall ) {
-					dimpos = _root._transform.forward * -keepdist + _root._transform.position;
+					escapePos = _root._transform.forward * -keepdist + _root._transform.position;
 				}
 				var turnSpeed = 4;
 				if ( _root._Live.JSBEhav == js5LiveMgr.JSBehavType.優良 ) {
@@ -187,10 +187,10 @@ public partial class js5Think : MonoBehaviour
 					continue;
 				}
 				var field = _root._World.GetField ( _root._transform.position );
-				dimpos = _root._World.FixOutOfArea ( field.name , new Vector3 ( dimpos.x , 0.0f , dimpos.z ) );
+				escapePos = _root._World.FixOutOfArea ( field.name , new Vector3 ( escapePos.x , 0.0f , escapePos.z ) );
 				do {
 					yield return null;
-				} while ( SetMoveTarget ( dimpos , 1.0f , true , true , 0.1f ) == false );
+				} while ( SetMoveTarget ( escapePos , 1.0f , true , true , 0.1f ) == false );
 				if ( !_DangerScream ) {
 					_root._Sound.PlayVoice ( js5SndMap.VoiceMap.HY08_チャーーーq , 0.5f , 0.0f , false );
 					_DangerScream = true;
@@ -326,18 +326,18 @@ public partial class js5Think : MonoBehaviour
 			}
 			float hp = 0.0f;
 			float hap = 0.0f;
-			float tdf = 0.0f;
-			if ( _LockTargetIO.EatFood ( ref hp , ref hap , ref tdf ) == false ) {
+			float ddnp = 0.0f;
+			if ( _LockTargetIO.EatFood ( ref hp , ref hap , ref ddnp ) == false ) {
 				_root._Live.HitPoints += hp;
 				_root._Live.UnkoTankValue += hp;
 				_root._Live.Happy += hap;
-				_root._Live.DDNPTimer += tdf;
+				_root._Live.DDNPTimer += ddnp;
 				break;
 			}
 			_root._Live.HitPoints += hp;
 			_root._Live.UnkoTankValue += hp;
 			_root._Live.Happy += hap;
-			_root._Live.DDNPTimer += tdf;
+			_root._Live.DDNPTimer += ddnp;
 			yield return new WaitForSeconds ( wfsTime );
 		}
 		if ( _root._Live.DDNPTimer > 0.0f ) {

@@ -118,10 +118,10 @@ public partial class js5Think : MonoBehaviour
 				{ 
 					_root._Anim.MakeTransition("rig|Kaechitee");
 					yield return null;
-					Quaternion targenglot = Quaternion.LookRotation(tv - _root._transform.position, Vector3.up);
-					while(_root._transform.rotation != targenglot)
+					Quaternion targetRot = Quaternion.LookRotation(tv - _root._transform.position, Vector3.up);
+					while(_root._transform.rotation != targetRot)
 					{
-						_root._transform.rotation = Quaternion.RotateTowards(_root._transform.rotation,targenglot, 10.0f * Time.deltaTime);
+						_root._transform.rotation = Quaternion.RotateTowards(_root._transform.rotation,targetRot, 10.0f * Time.deltaTime);
 						yield return null;
 					}
 					yield return null;
@@ -374,10 +374,10 @@ TAGReaction:
 	
 		if ( UnityEngine.Random.Range(0,5) <4)
 		{
-			float taim = 2.5f;
-			if ( type == AppealType.媚び) taim = 5.0f;
-			if ( type == AppealType.ごあいさつ || type == AppealType.ゴハンください ) taim = 8.0f;
-			_NextAppealTime = Time.time + taim;
+			float appealWait = 2.5f;
+			if ( type == AppealType.媚び) appealWait = 5.0f;
+			if ( type == AppealType.ごあいさつ || type == AppealType.ゴハンください ) appealWait = 8.0f;
+			_NextAppealTime = Time.time + appealWait;
 		}
 
 		_RunningLoveAppeal = false;
@@ -391,7 +391,7 @@ TAGReaction:
 	// 吸い寄せられる
 	IEnumerator AppealAbsorbment()
 	{
-		js5SndMap.VoiceMap[] aft = new js5SndMap.VoiceMap[]{
+		js5SndMap.VoiceMap[] walkVoices = new js5SndMap.VoiceMap[]{
 			js5SndMap.VoiceMap.C05_ちゃーd
 			, js5SndMap.VoiceMap.TE08_手ーd
 			, js5SndMap.VoiceMap.C02_茶q
@@ -402,7 +402,7 @@ TAGReaction:
 		if ( _root._World.GetField(_root._transform.position).name.StartsWith("TANK_") == false && _root._Live.JSBEhav != js5LiveMgr.JSBehavType.糞蟲 )
 		{
 			_root._Face.SetFaceType(js5Face.JsFacePreset.半目寝ぼけ);
-			for (int iiie = 0; iiie < 10000; iiie ++)
+			for (int tries = 0; tries < 10000; tries ++)
 			{
 				if ( SetMoveTarget(_root._World.GetJSBed(), 1, false, true, 0.1f) == false )	yield return new WaitForSeconds(0.1f);
 				else break;
@@ -412,7 +412,7 @@ TAGReaction:
 			
 			while (_root._AIC.IsArrived() == false)
 			{
-				_root._Sound.PlayVoiceRandom(aft, new float[]{0.1f, 0.1f, 0.1f, 0.1f, 0.1f});
+				_root._Sound.PlayVoiceRandom(walkVoices, new float[]{0.1f, 0.1f, 0.1f, 0.1f, 0.1f});
 				
 				if ((ft + 4f) < Time.time && _root._Live.JSBEhav == js5LiveMgr.JSBehavType.通常 )
 				{
@@ -468,7 +468,7 @@ TAGReaction:
 			"YokomukiNeteru",
 			"YokomukiNeteru"
 		};
-		int[] lalist = new int[]{ 
+		int[] sides = new int[]{ 
 			0,
 			1,
 			1,
@@ -484,16 +484,16 @@ TAGReaction:
 		_root._Live.LiveStatValue = js5LiveMgr.LiveStat.sleep;
 		float endtime = Time.time + UnityEngine.Random.Range(30f, 60f);
 
-		float applev = 1.0f;
+		float sleepWait = 1.0f;
 		while ( endtime > Time.time )
 		{
-			applev = UnityEngine.Random.Range(1f, 1f + ((endtime - Time.time) / 2f));
-			yield return new WaitForSeconds(applev);
+			sleepWait = UnityEngine.Random.Range(1f, 1f + ((endtime - Time.time) / 2f));
+			yield return new WaitForSeconds(sleepWait);
 			int ra =  UnityEngine.Random.Range(0,10);
 			if ( ra == 3 || ra == 5 || ra == 6)
 			{
 				int rra = UnityEngine.Random.Range(0,7);
-				_root._Anim.MakeTransition(statuslist[rra], lalist[rra]);
+				_root._Anim.MakeTransition(statuslist[rra], sides[rra]);
 			}
 			if ( ra == 0 )
 			{
@@ -504,7 +504,7 @@ TAGReaction:
 				_root._UM.FireAtOnce();
 			}
 			
-			_root._Live.Tired -= 15f * applev;
+			_root._Live.Tired -= 15f * sleepWait;
 		}
 		
 		yield return new WaitForSeconds(1.0f);

@@ -106,7 +106,7 @@ public partial class js5Think : MonoBehaviour {
     /// <summary>
     /// 살짝 시선
     /// </summary>
-    private IEnumerator cSayonara() {
+    private IEnumerator cPairToyShot() {
         yield return null;
         _root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer().transform, null);
         yield return new WaitForSeconds(0.3f);
@@ -267,7 +267,7 @@ public partial class js5Think : MonoBehaviour {
         _root._Emotion.SetMouse(0f, 1f, 0f, 1f);
         string[] anim = new string[] { "AomukeNeteru", "AomukeNeteru2", "AomukeNeteru2b", "AomukeNeteru2", "AomukeNeteru2b", "YokomukiNeteru"
         , "YokomukiNeteru"};
-        int[] agate = new int[] { 0, 1, 1, -1, -1, 1, -1};
+        int[] sides = new int[] { 0, 1, 1, -1, -1, 1, -1};
         const int len = 7;
         _root._Anim.MakeTransition(anim[0]);
         _root._Events._NeikiTes = true;
@@ -281,8 +281,8 @@ public partial class js5Think : MonoBehaviour {
                 case 3:
                 case 5:
                 case 6:
-                    int selk = UnityEngine.Random.Range(0, len);
-                    _root._Anim.MakeTransition(anim[selk], agate[selk]);
+                    int pose = UnityEngine.Random.Range(0, len);
+                    _root._Anim.MakeTransition(anim[pose], sides[pose]);
                     break;
             }
 
@@ -309,7 +309,7 @@ public partial class js5Think : MonoBehaviour {
         _root._Anim.MakeTransition("rig|Osuwari"); //椅子から降りる挙動に変更
         while (!_root._Anim.IsStateDone("rig|Osuwari")) yield return new WaitForSeconds(0.1f);
         if (CheckNingen() != NingensensorZone.none) _root._HLC.SetTarget(_root._World.GetPlayerEye());
-        for (int gpk = 0; gpk < 3; ++gpk) {
+        for (int twitch = 0; twitch < 3; ++twitch) {
             _root._Emotion.EarAngle(0f);
             yield return new WaitForSeconds(0.1f);
             _root._Emotion.EarAngle(90f);

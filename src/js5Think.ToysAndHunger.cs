@@ -90,9 +90,7 @@ public partial class js5Think : MonoBehaviour {
 				}
 
 				if( SetMoveTarget(_LockTargetObject.transform.position, 1f, false) ) {
-					GameObject _eyeAim = null;
-					_eyeAim = _LockTargetObject;
-					_root._HLC.SetTarget(_eyeAim);
+					_root._HLC.SetTarget(_LockTargetObject);
 				}
 
 				// 終了条件(soloCatch)
@@ -179,12 +177,12 @@ public partial class js5Think : MonoBehaviour {
 
 	// ターゲット取得
 	public bool CheckToy(bool NoReservedOnly) {
-		GameObject toys = null;
+		GameObject toy = null;
 
-		ToyController _tmpcnt = null;
+		ToyController _checkedCnt = null;
 
 		// 一番近いおもちゃを探す
-		var _tmp = 100f;
+		var _nearDist = 100f;
 		for( int i = 0; i < _Toys.Count; i++ ) {
 
 			// オブジェクトが壊滅してないか
@@ -193,7 +191,7 @@ public partial class js5Think : MonoBehaviour {
 			}
 
 			var _dist = (_Toys[i].transform.position - _root._transform.position).sqrMagnitude;
-			if( _tmp > _dist ) {
+			if( _nearDist > _dist ) {
 
 				// 予約済チェック
 				if(NoReservedOnly) {
@@ -201,25 +199,25 @@ public partial class js5Think : MonoBehaviour {
 					if(_cnt.GetPositioner().CheckOwner()) {
 						continue;
 					}
-					_tmpcnt = _cnt;
+					_checkedCnt = _cnt;
 				}
 
-				_tmp = _dist;
-				toys = _Toys[i];
+				_nearDist = _dist;
+				toy = _Toys[i];
 			}
 		}
 
 		// キープ中のおもちゃを優先して取る
-		if( toys == null && _PlayToyMode == PlayToyMode.soloCatch && _KeepTarget != null && !_KeepTarget.GetComponent<js5ObjectPositioner>().CheckOwner() ) {
-			toys = _KeepTarget;
+		if( toy == null && _PlayToyMode == PlayToyMode.soloCatch && _KeepTarget != null && !_KeepTarget.GetComponent<js5ObjectPositioner>().CheckOwner() ) {
+			toy = _KeepTarget;
 		}
 
-		if( toys != null ) {
-			_LockTargetObject = toys;
-			if( _tmpcnt == null ) {
+		if( toy != null ) {
+			_LockTargetObject = toy;
+			if( _checkedCnt == null ) {
 				_ToyController = _LockTargetObject.GetComponent<ToyController>();
 			} else {
-				_ToyController = _tmpcnt;
+				_ToyController = _checkedCnt;
 			}
 			_LockTargetPositioner = _LockTargetObject.GetComponent<js5ObjectPositioner>();
 
