@@ -120,7 +120,7 @@ public class js5LiveMgr : MonoBehaviour {
 	float		_NextMabataki;
 	bool		_Working;
 	float		_TargetValue=100.0f;
-	int			_MabSide = 3;
+	int			_MabSide = MabBorth;
 	[SerializeField]	float		_MabatakiMax=100.0f;
 
 	public const int	MabNone = 0;

@@ -116,7 +116,7 @@ public partial class js5Think : MonoBehaviour
 
         _root._SoptTurn.SetTurnLookAt(_root._World.GetPlayer(null).transform, _root._World.GetPlayerEye());
         _root._Face.SetFaceType(face);
-        _root._Anim.MakeTransition(motion, 0, (UnityAction)null);
+        _root._Anim.MakeTransition(motion, 0, null);
         yield return new WaitForSeconds(1f + _root._Live.PersonalityValue * 2f);
 
         _root._Live.MyName = _root._Live.OrigName;

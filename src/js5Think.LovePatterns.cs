@@ -8,7 +8,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat2(){
 		yield return null;
-		if(_root._Live.LiveStatValue == default(js5LiveMgr.LiveStat)){
+		if(_root._Live.LiveStatValue == js5LiveMgr.LiveStat.awake){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			target += _root._World.GetPlayer().transform.forward;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
@@ -49,7 +49,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat3(){
 		yield return null;
-		if(_root._Live.LiveStatValue == default(js5LiveMgr.LiveStat)){
+		if(_root._Live.LiveStatValue == js5LiveMgr.LiveStat.awake){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
 				yield return new WaitForSeconds(0.1f);
@@ -89,7 +89,7 @@ public partial class js5Think : MonoBehaviour
 		
 		IEnumerator IENUM_LovePat4(){
 		yield return null;
-		if(_root._Live.LiveStatValue == default(js5LiveMgr.LiveStat)){
+		if(_root._Live.LiveStatValue == js5LiveMgr.LiveStat.awake){
 			Vector3 target = _root._World.GetPlayer().transform.position;
 			while(!_root._Think.SetMoveTarget( target, 1, false, true )){
 				yield return new WaitForSeconds(0.1f);

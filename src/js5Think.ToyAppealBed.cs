@@ -395,8 +395,8 @@ TAGReaction:
 			js5SndMap.VoiceMap.C05_ちゃーd
 			, js5SndMap.VoiceMap.TE08_手ーd
 			, js5SndMap.VoiceMap.C02_茶q
-			, (js5SndMap.VoiceMap)(-1)
-			, (js5SndMap.VoiceMap)(-1)
+			, js5SndMap.VoiceMap.none
+			, js5SndMap.VoiceMap.none
 		};		
 		float ft = Time.time;
 		if ( _root._World.GetField(_root._transform.position).name.StartsWith("TANK_") == false && _root._Live.JSBEhav != js5LiveMgr.JSBehavType.糞蟲 )
