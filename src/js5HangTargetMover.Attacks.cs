@@ -8,7 +8,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.2f);    
     
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ, 1.5f);
         }
@@ -85,7 +85,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.2f);
 
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ, 1.5f);
         }
@@ -154,7 +154,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
 
 
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5f, 3f, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
         }

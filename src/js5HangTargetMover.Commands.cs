@@ -51,7 +51,7 @@ public partial class js5HangTargetMover: MonoBehaviour
           _TargetRoot._Bone.GetBone("upper_arm.L").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("forearm.L").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("hand.L").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-          if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+          if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1.5f, 0.0f, false);
           else
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY15_テギャーーーq, 1.5f, 0.0f, false);
@@ -66,7 +66,7 @@ public partial class js5HangTargetMover: MonoBehaviour
           _TargetRoot._Bone.GetBone("shin.L").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("foot.L").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("toe.L").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-          if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+          if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1.5f, 0.0f, false);
           else
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY15_テギャーーーq, 1.5f, 0.0f, false);
@@ -80,7 +80,7 @@ public partial class js5HangTargetMover: MonoBehaviour
           _TargetRoot._Bone.GetBone("upper_arm.R").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("forearm.R").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("hand.R").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-          if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+          if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1.5f, 0.0f, false);
           else
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY15_テギャーーーq, 1.5f, 0.0f, false);
@@ -95,7 +95,7 @@ public partial class js5HangTargetMover: MonoBehaviour
           _TargetRoot._Bone.GetBone("shin.R").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("foot.R").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           _TargetRoot._Bone.GetBone("toe.R").tr.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-          if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+          if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1.5f, 0.0f, false);
           else
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY15_テギャーーーq, 1.5f, 0.0f, false);

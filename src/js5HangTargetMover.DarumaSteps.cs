@@ -8,7 +8,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
     {
 
         yield return new WaitForSeconds(0.2f);
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ, 1.5f, 0.0f, false);
         }
@@ -86,7 +86,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
 
 
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5.0f, 3.0f, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
         }
@@ -114,7 +114,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
     {
 
         yield return new WaitForSeconds(0.2f);
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ, 1.5f, 0.0f, false);
         }
@@ -191,7 +191,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
         _TargetRoot._Ghost.AttackJS("chest", _World.GetPlayer().transform.right * -8.0f, 2.0f, js5SndMap.VoiceMap.HY07_チャーe_驚);
         yield return new WaitForSeconds(0.1f);
 
-        if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+        if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             _TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5.0f, 3.0f, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
         }

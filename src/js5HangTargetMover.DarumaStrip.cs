@@ -62,7 +62,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		_TargetRoot._Ghost.AttackJS("chest", _World.GetPlayer(null).transform.right * -4, 2.0f, js5SndMap.VoiceMap.HY16_テギャああああああああ);
 
 		yield return new WaitForSeconds(0.25f);
-		if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer(null).transform.up * 5, 3.0f, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}
@@ -143,7 +143,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		_TargetRoot._Ghost.AttackJS("chest", _World.GetPlayer(null).transform.right * -1, 2.0f, js5SndMap.VoiceMap.HY16_テギャああああああああ);
 
 		yield return new WaitForSeconds(0.25f);
-		if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer(null).transform.up * 5, 3.0f, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}
@@ -224,7 +224,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		_TargetRoot._Ghost.AttackJS("chest", _World.GetPlayer(null).transform.right * -1, 2.0f, js5SndMap.VoiceMap.HY16_テギャああああああああ);
 
 		yield return new WaitForSeconds(0.25f);
-		if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer(null).transform.up * 2, 3.0f, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}

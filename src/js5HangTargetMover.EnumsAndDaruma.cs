@@ -145,7 +145,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 
 	private js5SndMap.VoiceMap ScreamVoice()
 	{
-		if( _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3 )
+		if( _TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL )
 		{
 			return js5SndMap.VoiceMap.HY21_てちゃああああああああ;
 		}

@@ -67,7 +67,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	IEnumerator HandDrop() {
 		yield return new WaitForSeconds(0.2f);
 
-		if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3) {
+		if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL) {
 			_TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ,1.5f,0);
 		} else {
 			_TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY20_テチャァァァァァァq,1.5f,0);
@@ -155,7 +155,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		_TargetRoot._Ghost.AttackJS("chest", _World.GetPlayer().transform.right * -8, 2, js5SndMap.VoiceMap.HY07_チャーe_驚);
 		yield return new WaitForSeconds(0.1f);
 
-		if (_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3) {
+		if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL) {
 			_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5, 3, js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		} else {
 			_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5, 3, js5SndMap.VoiceMap.HY20_テチャァァァァァァq);
@@ -178,7 +178,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	IEnumerator HandDropPants() {
 		yield return new WaitForSeconds(0.2f);
 
-		bool large = _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3;
+		bool large = _TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL;
 		_TargetRoot._Sound.PlayVoice(large ? js5SndMap.VoiceMap.HY21_てちゃああああああああ : js5SndMap.VoiceMap.HY20_テチャァァァァァァq, 1.5f, 0);
 		_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.forward * 10, 3, js5SndMap.VoiceMap.HY24_デホッ);
 		yield return new WaitForSeconds(0.1f);
@@ -223,7 +223,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 			yield return new WaitForSeconds(0.1f);
 		}
 
-		large = _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3;
+		large = _TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL;
 		_TargetRoot._Ghost.AttackJS("head", _World.GetPlayer().transform.up * 5, 3, large ? js5SndMap.VoiceMap.HY21_てちゃああああああああ : js5SndMap.VoiceMap.HY20_テチャァァァァァァq);
 		_TargetRoot._Live.PantsSet = 0;
 		_TargetRoot._Bone.GetBone("head").tr.localScale = new Vector3(0,0,0);

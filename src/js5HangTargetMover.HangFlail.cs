@@ -95,7 +95,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 			if( nextVoiceTime < Time.time ) {
 				root._Face.SetFaceType( js5Face.JsFacePreset.苦痛大 );
 
-				if( root._Live.Size == 2 || root._Live.Size == 3 ) {
+				if( root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL ) {
 					
 					// 台詞と表情
 					float t = root._Sound.PlayVoiceRandom( new js5SndMap.VoiceMap[]{ js5SndMap.VoiceMap.HY28_手エエエン, js5SndMap.VoiceMap.HY22_手ーーん_泣, js5SndMap.VoiceMap.HY22_手ーーん_泣 }, new float[] { 0.7f, 0.6f, 0.8f } );

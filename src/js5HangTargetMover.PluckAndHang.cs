@@ -74,10 +74,10 @@ public partial class js5HangTargetMover : MonoBehaviour {
         if (_TargetRoot._Live.Size == 1) {
             howl = howlsSize1[Random.Range(0, howlsSize1.Length)];
         }
-        else if (_TargetRoot._Live.Size == 2) {
+        else if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L) {
             howl = howlsSize2[Random.Range(0, howlsSize2.Length)];
         }
-        else if (_TargetRoot._Live.Size == 3) {
+        else if (_TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL) {
             howl = howlsSize3[Random.Range(0, howlsSize3.Length)];
         }
         else {
@@ -247,7 +247,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                             js5SndMap.VoiceMap.TCA09_手u茶q,
                         }, new float[] { 0.5f, 0.5f });
 
-                    if (root._Live.Size == 2 || root._Live.Size == 3) {
+                    if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL) {
                          voicelen = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
                             js5SndMap.VoiceMap.TES04_て酢q,
                             js5SndMap.VoiceMap.TSN02_テスンq,
@@ -315,7 +315,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     }
                     if (cryStep == 1 && struggleStart + 1.2f < Time.time) {
                         root._Face.SetFaceType(js5Face.JsFacePreset.苦痛中);
-                        if (root._Live.Size == 2 || root._Live.Size == 3) {
+                        if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL) {
                             root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1f, 0f);
                         }
                         else {
@@ -379,7 +379,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                     //主人公と方向
                     root._BC.RotateBoneWorld("head", _World.GetPlayerEye(), 0.2f, "neck");
 
-                    if (root._Live.Size == 2 || root._Live.Size == 3) {
+                    if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL) {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.TES04_て酢q, 0.8f, 0f);
                     }
                     else {
@@ -392,7 +392,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
                 else if (step == 8) {
                     root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
 
-                    if (root._Live.Size == 2 || root._Live.Size == 3) {
+                    if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL) {
                         root._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ, 1f, 0f);
                     }
                     else {
@@ -508,7 +508,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
             if (voiceTime2 < Time.time) {
                 root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
-                if (root._Live.Size == 2 || root._Live.Size == 3) {
+                if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL) {
                     float voiceLength = root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[] {
                             js5SndMap.VoiceMap.HY28_手エエエン,
                             js5SndMap.VoiceMap.HY22_手ーーん_泣,

@@ -163,11 +163,11 @@ public partial class js5HangTargetMover : MonoBehaviour
 						{
 							dialog = dialogSize1[Random.Range(0, dialogSize1.Length)];
 						}
-						else if (this._TargetRoot._Live.Size == 2)
+						else if (this._TargetRoot._Live.Size == js5LiveMgr.TargetSize.L)
 						{
 							dialog = dialogSize2[Random.Range(0, dialogSize2.Length)];
 						}
-						else if (this._TargetRoot._Live.Size == 3)
+						else if (this._TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 						{
 							dialog = dialogSize3[Random.Range(0, dialogSize3.Length)];
 						}

@@ -95,11 +95,11 @@ public partial class js5HangTargetMover : MonoBehaviour
 		{
 			howl = howlsSize1[UnityEngine.Random.Range(0, howlsSize1.Length)];
 		}
-		else if (mover._TargetRoot._Live.Size == 2)
+		else if (mover._TargetRoot._Live.Size == js5LiveMgr.TargetSize.L)
 		{
 			howl = howlsSize2[UnityEngine.Random.Range(0, howlsSize2.Length)];
 		}
-		else if (mover._TargetRoot._Live.Size == 3)
+		else if (mover._TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			howl = howlsSize3[UnityEngine.Random.Range(0, howlsSize3.Length)];
 		}
@@ -231,7 +231,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 					0f,//ディレイ
 					false//ループ
 					);
-					if (root._Live.Size == 2 || root._Live.Size == 3)
+					if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 					{
 						dur = root._Sound.PlayVoiceRandom(
 						new[]
@@ -331,7 +331,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 					{
 						root._Face.SetFaceType(js5Face.JsFacePreset.苦痛中);
 						//口調
-						if (root._Live.Size == 2 || root._Live.Size == 3)
+						if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 						{
 							root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 0.8f, 0f, false);
 						}
@@ -505,7 +505,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 				{
 					root._BC.RotateBoneWorld("head", mover._World.GetPlayerEye(), 0.2f, "neck", true, null);
 
-					if (root._Live.Size == 2 || root._Live.Size == 3)
+					if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 					{
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.TES04_て酢q, 0.8f, 0f, false);
 					}
@@ -523,7 +523,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 				{
 					root._Face.SetFaceType(js5Face.JsFacePreset.苦痛大);
 					//口調
-					if (root._Live.Size == 2 || root._Live.Size == 3)
+					if (root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 					{
 						root._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ, 0.8f, 0f, false);
 					}

@@ -86,7 +86,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		yield return new WaitForSeconds(0.2f);
 		
 		
-		if(_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}
@@ -176,7 +176,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.2f);
 		
-		if(_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}
@@ -266,7 +266,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.2f);
 		
-		if(_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}
@@ -323,7 +323,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.2f);
 		
-		if(_TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3)
+		if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			_TargetRoot._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ);
 		}

@@ -17,8 +17,8 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		string[] sizedNaderiTextX = new string[] { "데스?]", "데슷??]", "데뎃?]", "데스요?]", "데스웅?]" };
 		string nadeNadeText = "";
 		if ( _TargetRoot._Live.Size == 1 )	nadeNadeText = ( sizedNaderiTextM[Random.Range(0,sizedNaderiTextM.Length)] );
-		else if ( _TargetRoot._Live.Size == 2 )	nadeNadeText = ( sizedNaderiTextW[Random.Range(0,sizedNaderiTextW.Length)] );
-		else if ( _TargetRoot._Live.Size == 3 )	nadeNadeText = ( sizedNaderiTextX[Random.Range(0,sizedNaderiTextX.Length)] );
+		else if ( _TargetRoot._Live.Size == js5LiveMgr.TargetSize.L )	nadeNadeText = ( sizedNaderiTextW[Random.Range(0,sizedNaderiTextW.Length)] );
+		else if ( _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL )	nadeNadeText = ( sizedNaderiTextX[Random.Range(0,sizedNaderiTextX.Length)] );
 		else	nadeNadeText = ( sizedNaderiTextL[Random.Range(0,sizedNaderiTextL.Length)] );
 		
 		// ナデられる
@@ -76,7 +76,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 						_LiftDangerMode = false;
 						_SetLiftDangerMode = false;
 						if ( _TargetRoot._Live.Daruma == false ) {
-							if ( _TargetRoot._Live.Size == 2 || _TargetRoot._Live.Size == 3 ) {
+							if ( _TargetRoot._Live.Size == js5LiveMgr.TargetSize.L || _TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL ) {
 								_TargetRoot._Live.MyName = "[데뎃?]";
 							} else {
 								_TargetRoot._Live.MyName = "[테에?]";

@@ -36,11 +36,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		{
 			ending = endingsSize1[UnityEngine.Random.Range(0, endingsSize1.Length)];
 		}
-		else if(_TargetRoot._Live.Size == 2)
+		else if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L)
 		{
 			ending = endingsSize2[UnityEngine.Random.Range(0, endingsSize2.Length)];
 		}
-		else if(_TargetRoot._Live.Size == 3)
+		else if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			ending = endingsSize3[UnityEngine.Random.Range(0, endingsSize3.Length)];
 		}
@@ -106,7 +106,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 					
 					if(!_TargetRoot._Live.Daruma) 
 					{
-						if(_TargetRoot._Live.Size == 2 ||_TargetRoot._Live.Size == 3 )
+						if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L ||_TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL )
 						{
 							_TargetRoot._Live.MyName = "[데뎃?]";
 						}
@@ -410,11 +410,11 @@ public partial class js5HangTargetMover : MonoBehaviour {
 		{
 			ending = endingsSize1[UnityEngine.Random.Range(0, endingsSize1.Length)];
 		}
-		else if(_TargetRoot._Live.Size == 2)
+		else if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L)
 		{
 			ending = endingsSize2[UnityEngine.Random.Range(0, endingsSize2.Length)];
 		}
-		else if(_TargetRoot._Live.Size == 3)
+		else if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL)
 		{
 			ending = endingsSize3[UnityEngine.Random.Range(0, endingsSize3.Length)];
 		}
@@ -480,7 +480,7 @@ public partial class js5HangTargetMover : MonoBehaviour {
 
 					if(!_TargetRoot._Live.Daruma) 
 					{
-						if(_TargetRoot._Live.Size == 2 ||_TargetRoot._Live.Size == 3 )
+						if(_TargetRoot._Live.Size == js5LiveMgr.TargetSize.L ||_TargetRoot._Live.Size == js5LiveMgr.TargetSize.XL )
 						{
 							_TargetRoot._Live.MyName = "[데뎃?]";
 						}

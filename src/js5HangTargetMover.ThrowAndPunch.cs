@@ -314,7 +314,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 			yield return null;
 			if(jointSpeed > 15)
 			{
-				if(root._Live.Size == 2 || root._Live.Size == 3)
+				if(root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 				{
 					root._Sound.PlayVoice(js5SndMap.VoiceMap.HY21_てちゃああああああああ,0.8f);
 				}else
@@ -324,7 +324,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 				root._Live.HitPoints -= 5;
 			}else if(jointSpeed > 10)
 			{
-				if(root._Live.Size == 2 || root._Live.Size == 3)
+				if(root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 				{
 					root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ,0.8f);
 				}else
@@ -334,7 +334,7 @@ public partial class js5HangTargetMover : MonoBehaviour
 				root._Live.HitPoints -= 0;
 			}else
 			{
-				if(root._Live.Size == 2 || root._Live.Size == 3)
+				if(root._Live.Size == js5LiveMgr.TargetSize.L || root._Live.Size == js5LiveMgr.TargetSize.XL)
 				{
 					root._Sound.PlayVoice(js5SndMap.VoiceMap.HY23_テフッ,0.8f);
 				}else
