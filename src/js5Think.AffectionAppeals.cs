@@ -544,11 +544,11 @@ public partial class js5Think : MonoBehaviour
         {
             size = sizeLab2[Random.Range(0, sizeLab2.Length)];
         }
-        else if (_root._Live.Size == 2)
+        else if (_root._Live.Size == js5LiveMgr.TargetSize.L)
         {
             size = sizeLab3[Random.Range(0, sizeLab3.Length)];
         }
-        else if (_root._Live.Size == 3)
+        else if (_root._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             size = sizeLab4[Random.Range(0, sizeLab4.Length)];        
         }

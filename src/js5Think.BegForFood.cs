@@ -83,7 +83,7 @@ public partial class js5Think : MonoBehaviour
         {
             motion = "rig|Kaechitee";
             face = js5Face.JsFacePreset.苦痛小;
-            if (screamBySize && (_root._Live.Size == 2 || _root._Live.Size == 3))
+            if (screamBySize && (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL))
             {
                 _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY10_ちゃああああああああ, 0f, 0f, false);
             }
@@ -154,11 +154,11 @@ public partial class js5Think : MonoBehaviour
         {
             tails = BegTailChild;
         }
-        else if (_root._Live.Size == 2)
+        else if (_root._Live.Size == js5LiveMgr.TargetSize.L)
         {
             tails = middleTails;
         }
-        else if (_root._Live.Size == 3)
+        else if (_root._Live.Size == js5LiveMgr.TargetSize.XL)
         {
             tails = adultTails;
         }

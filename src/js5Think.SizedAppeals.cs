@@ -32,9 +32,9 @@ public partial class js5Think : MonoBehaviour
 		string name;
 		if( _root._Live.Size == 1 )
 			name = small[UnityEngine.Random.Range(0,small.Length)];
-		else if( _root._Live.Size == 2 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.L )
 			name = medium[UnityEngine.Random.Range(0,medium.Length)];
-		else if( _root._Live.Size == 3 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.XL )
 			name = large[UnityEngine.Random.Range(0,large.Length)];
 		else name = smaller[UnityEngine.Random.Range(0,smaller.Length)];
 
@@ -42,7 +42,7 @@ public partial class js5Think : MonoBehaviour
 			anim = "rig|Kaechitee";
 			face = js5Face.JsFacePreset.苦痛小;
 
-			if(_root._Live.Size == 2 || _root._Live.Size == 3)
+			if(_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
 				_root._Sound.PlayVoice(js5SndMap.VoiceMap.HY10_ちゃああああああああ);
 			else _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY14_テーーんq_泣);
 
@@ -177,9 +177,9 @@ public partial class js5Think : MonoBehaviour
 		string name;
 		if( _root._Live.Size == 1 )
 			name = small[UnityEngine.Random.Range(0,small.Length)];
-		else if( _root._Live.Size == 2 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.L )
 			name = medium[UnityEngine.Random.Range(0,medium.Length)];
-		else if( _root._Live.Size == 3 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.XL )
 			name = large[UnityEngine.Random.Range(0,large.Length)];
 		else name = smaller[UnityEngine.Random.Range(0,smaller.Length)];
 
@@ -187,7 +187,7 @@ public partial class js5Think : MonoBehaviour
 			anim = "rig|Kaechitee";
 			face = js5Face.JsFacePreset.苦痛小;
 
-			if(_root._Live.Size == 2 || _root._Live.Size == 3)
+			if(_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
 				_root._Sound.PlayVoice(js5SndMap.VoiceMap.HY10_ちゃああああああああ);
 			else _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY14_テーーんq_泣);
 			
@@ -323,9 +323,9 @@ public partial class js5Think : MonoBehaviour
 		string name;
 		if( _root._Live.Size == 1 )
 			name = small[UnityEngine.Random.Range(0,small.Length)];
-		else if( _root._Live.Size == 2 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.L )
 			name = medium[UnityEngine.Random.Range(0,medium.Length)];
-		else if( _root._Live.Size == 3 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.XL )
 			name = large[UnityEngine.Random.Range(0,large.Length)];
 		else name = smaller[UnityEngine.Random.Range(0,smaller.Length)];
 
@@ -335,7 +335,7 @@ public partial class js5Think : MonoBehaviour
 
 			_root._Live.UnkoTankValue = 200.0f;
 
-			if(_root._Live.Size == 2 || _root._Live.Size == 3)
+			if(_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
 				_root._Sound.PlayVoice(js5SndMap.VoiceMap.HY10_ちゃああああああああ);
 			else _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY14_テーーんq_泣);
 			
@@ -376,7 +376,7 @@ public partial class js5Think : MonoBehaviour
 			_root._HLC.SetTarget(null,0.0f,0.1f);
 
 
-			if(_root._Live.Size == 2 || _root._Live.Size == 3) {
+			if(_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL) {
 				_root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[]{js5SndMap.VoiceMap.none,
 					js5SndMap.VoiceMap.TES10_手u巣r}, null);
 			} else {
@@ -411,7 +411,7 @@ public partial class js5Think : MonoBehaviour
 			anim = "rig|PlayHold";
 			face = js5Face.JsFacePreset.普通暗い;
 
-			if(_root._Live.Size == 2 || _root._Live.Size == 3) {
+			if(_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL) {
 				_root._Sound.PlayVoiceRandom(new js5SndMap.VoiceMap[]{js5SndMap.VoiceMap.none,
 					js5SndMap.VoiceMap.TES10_手u巣r}, null);
 			} else {
@@ -484,9 +484,9 @@ public partial class js5Think : MonoBehaviour
 		string name;
 		if( _root._Live.Size == 1 )
 			name = small[UnityEngine.Random.Range(0,small.Length)];
-		else if( _root._Live.Size == 2 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.L )
 			name = medium[UnityEngine.Random.Range(0,medium.Length)];
-		else if( _root._Live.Size == 3 )
+		else if( _root._Live.Size == js5LiveMgr.TargetSize.XL )
 			name = large[UnityEngine.Random.Range(0,large.Length)];
 		else name = smaller[UnityEngine.Random.Range(0,smaller.Length)];
 		
@@ -496,7 +496,7 @@ public partial class js5Think : MonoBehaviour
 			
 			_root._Live.UnkoTankValue = 200.0f;
 
-			if(_root._Live.Size == 2 || _root._Live.Size == 3)
+			if(_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
 				_root._Sound.PlayVoice(js5SndMap.VoiceMap.HY10_ちゃああああああああ);
 			else _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY14_テーーんq_泣);
 			

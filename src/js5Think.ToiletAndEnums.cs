@@ -37,7 +37,7 @@ public partial class js5Think : MonoBehaviour{
             {
                 this._root._Face.SetFaceType(js5Face.JsFacePreset.普通暗い);
                 this._root._Anim.MakeTransition("rig|Kaechitee", 0, null);
-                if (this._root._Live.Size == 2 || this._root._Live.Size == 3)
+                if (this._root._Live.Size == js5LiveMgr.TargetSize.L || this._root._Live.Size == js5LiveMgr.TargetSize.XL)
                 {
                     this._root._Sound.PlayVoiceLoop(0, new js5SndMap.VoiceMap[]
                     {
@@ -78,7 +78,7 @@ public partial class js5Think : MonoBehaviour{
             {
                 this._root._Face.SetFaceType(js5Face.JsFacePreset.おあいそ);
                 this._root._Anim.MakeTransition("rig|Techu001b", 0, null);
-                if (this._root._Live.Size == 2 || this._root._Live.Size == 3)
+                if (this._root._Live.Size == js5LiveMgr.TargetSize.L || this._root._Live.Size == js5LiveMgr.TargetSize.XL)
                 {
                     this._root._Sound.PlayVoiceLoop(1, new js5SndMap.VoiceMap[]
                     {
@@ -145,7 +145,7 @@ public partial class js5Think : MonoBehaviour{
                     {
                     "KamePP"
                     }, new int[1], null);
-                    if (this._root._Live.Size == 2 || this._root._Live.Size == 3)
+                    if (this._root._Live.Size == js5LiveMgr.TargetSize.L || this._root._Live.Size == js5LiveMgr.TargetSize.XL)
                     {
                         this._root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1f, 0f, false);
                     }
@@ -161,7 +161,7 @@ public partial class js5Think : MonoBehaviour{
                     {
                     "KameJitabata"
                     }, new int[1], null);
-                    if (this._root._Live.Size == 2 || this._root._Live.Size == 3)
+                    if (this._root._Live.Size == js5LiveMgr.TargetSize.L || this._root._Live.Size == js5LiveMgr.TargetSize.XL)
                     {
                         this._root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 1f, 0f, false);
                     }

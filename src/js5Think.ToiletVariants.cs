@@ -122,7 +122,7 @@ public partial class js5Think : MonoBehaviour
                             break;
                         case Benki.BenkiStep.Flush:
                             _root._Anim.MakeTransition(new string[] { "KameJitabata" }, new int[1]);
-                            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+                            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
                             {
                                 _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 0.8f, 0f);
                             }
@@ -199,7 +199,7 @@ public partial class js5Think : MonoBehaviour
         {
             _root._Face.SetFaceType(js5Face.JsFacePreset.普通暗い);
             _root._Anim.MakeTransition("rig|Kaechitee", 0);
-            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
             {
                 _root._Sound.PlayVoiceLoop(0, new js5SndMap.VoiceMap[1]
                 {
@@ -290,7 +290,7 @@ public partial class js5Think : MonoBehaviour
                             break;
                         case Benki.BenkiStep.Flush:
                             _root._Anim.MakeTransition(new string[] { "KameJitabata" }, new int[1]);
-                            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+                            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
                             {
                                 _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 0.8f, 0f);
                             }
@@ -367,7 +367,7 @@ public partial class js5Think : MonoBehaviour
         {
             _root._Face.SetFaceType(js5Face.JsFacePreset.普通暗い);
             _root._Anim.MakeTransition("rig|Kaechitee", 0);
-            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
             {
                 _root._Sound.PlayVoiceLoop(0, new js5SndMap.VoiceMap[1]
                 {
@@ -410,7 +410,7 @@ public partial class js5Think : MonoBehaviour
         {
             _root._Face.SetFaceType(js5Face.JsFacePreset.おあいそ);
             _root._Anim.MakeTransition("rig|Techu001b", 0);
-            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
             {
                 _root._Sound.PlayVoiceLoop(1, new js5SndMap.VoiceMap[1] {
                     js5SndMap.VoiceMap.TCU08_テ注q
@@ -464,7 +464,7 @@ public partial class js5Think : MonoBehaviour
                             break;
                         case Benki.BenkiStep.Funbari:
                             _root._Anim.MakeTransition(new string[] { "KamePP" }, new int[1]);
-                            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+                            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
                             {
                                 _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 0.8f, 0f);
                             }
@@ -477,7 +477,7 @@ public partial class js5Think : MonoBehaviour
                             break;
                         case Benki.BenkiStep.Flush:
                             _root._Anim.MakeTransition(new string[] { "KameJitabata" }, new int[1]);
-                            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+                            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
                             {
                                 _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 0.8f, 0f);
                             }
@@ -554,7 +554,7 @@ public partial class js5Think : MonoBehaviour
         {
             _root._Face.SetFaceType(js5Face.JsFacePreset.普通暗い);
             _root._Anim.MakeTransition("rig|Kaechitee", 0);
-            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
             {
                 _root._Sound.PlayVoiceLoop(0, new js5SndMap.VoiceMap[1]
                 {
@@ -643,7 +643,7 @@ public partial class js5Think : MonoBehaviour
                             break;
                         case Benki.BenkiStep.Flush:
                             _root._Anim.MakeTransition("KameJitabata");
-                            if (_root._Live.Size == 2 || _root._Live.Size == 3)
+                            if (_root._Live.Size == js5LiveMgr.TargetSize.L || _root._Live.Size == js5LiveMgr.TargetSize.XL)
                             {
                                 _root._Sound.PlayVoice(js5SndMap.VoiceMap.HY16_テギャああああああああ, 0.8f, 0f);
                             }

@@ -63,9 +63,9 @@ public partial class js5Think : MonoBehaviour {
 		float setSpeed;
 		if(_root._Live.Size == 1)
 			setSpeed = speed * 1.0f;
-		else if(_root._Live.Size == 2)
+		else if(_root._Live.Size == js5LiveMgr.TargetSize.L)
 			setSpeed = speed * 1.15f;
-		else if(_root._Live.Size == 3)
+		else if(_root._Live.Size == js5LiveMgr.TargetSize.XL)
 			setSpeed = speed * 1.3f;
 		else
 			setSpeed = speed * 0.7f;
